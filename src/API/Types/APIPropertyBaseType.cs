@@ -1,0 +1,15 @@
+namespace IxlaRia.API.Types
+{
+    /// <summary>
+    /// Kept in the same order as AFPropertyBaseType.
+    /// </summary>
+    public enum APIPropertyBaseType
+    {
+        Boolean,
+        Colour,
+        DateTime,
+        Double,
+        Integer,
+        String
+    }
+}

@@ -1,0 +1,65 @@
+using IxlaRia.Kernel.IxlaRiaDocument;
+using IxlaRia.Kernel.Events;
+using IxlaRia.Kernel.Types.DataSets;
+using IxlaRia.Kernel.Types.Exceptions;
+
+namespace IxlaRia.Kernel.Commands
+{
+    /// <summary>
+    /// Renames a property type found by Guid1 and changes its base type when it differs. An empty
+    /// Guid1 changes nothing but still reports an update event.
+    /// </summary>
+    internal class PropertyTypeUpdate : IxlaRiaAbstractCommand
+    {
+
+        #region Constructors
+
+        internal PropertyTypeUpdate(AFDataSetMap map, IAFCommandArguments args, Rhino.RhinoDoc doc) : base(map, args, doc)
+        {
+        }
+        #endregion //Constructors
+
+        #region Methods
+
+        internal override AFTransactionEventArgs Execute()
+        {
+            try
+            {
+                if (CmdArgs.Guid1 != System.Guid.Empty)
+                {
+                    var pt = IxlaRia.IxlaRiaDoc.GetPropertyType(CmdArgs.Guid1);
+                    pt.Rename(CmdArgs.String1);
+                    // ChangeType is called only on a real difference, so an unchanged base type is
+                    // left untouched.
+                    if (CmdArgs.BasePropertyType != pt.BaseType)
+                    {
+                        pt.ChangeType(CmdArgs.BasePropertyType);
+                    }
+                }
+                return new AFTransactionEventArgs
+                {
+                    EventType = AFDataEventType.PropertyTypeUpdate
+                };
+            }
+            catch (AFException)
+            {
+                throw;
+            }
+        }
+
+        internal override AFTransactionEventArgs UnExecute()
+        {
+            try
+            {
+                // Undo deletes the type by the name in String1 rather than restoring its old name
+                // and base type.
+                return PropertyTypeDelete.Delete(CmdArgs);
+            }
+            catch (AFException)
+            {
+                throw;
+            }
+        }
+        #endregion //Methods
+    }
+}

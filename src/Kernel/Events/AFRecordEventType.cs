@@ -1,0 +1,10 @@
+namespace IxlaRia.Kernel.Events
+{
+    public enum AFRecordEventType
+    {
+        /// <summary>
+        /// ObjectCopied is the only record event.
+        /// </summary>
+        ObjectCopied
+    }
+}

@@ -1,0 +1,301 @@
+using IxlaRia.API;
+using IxlaRia.API.Types;
+using IxlaRia.Kernel.Events;
+using IxlaRia.Kernel.Types.IxlaRiaData;
+using IxlaRia.Kernel.Types.IxlaRiaObjects;
+using IxlaRia.Kernel.Types.Categories;
+using IxlaRia.Kernel.Types.DataSets;
+using IxlaRia.Kernel.Types.Exceptions;
+using IxlaRia.Kernel.Types.Records;
+using IxlaRia.Kernel.Utilities;
+using IxlaRia.Lang.Enum;
+using Rhino;
+using Rhino.Collections;
+using Rhino.DocObjects;
+using System;
+using System.Collections.Generic;
+using System.Data.SQLite;
+using System.Linq;
+
+namespace IxlaRia.Kernel.Transactions {
+	internal class LoadAPISchema : AbstractAFTransaction {
+		internal LoadAPISchema(AFDataSetMap AFDataSetMap, AFTransactionEventArgs CmdArgs, RhinoDoc doc)
+			: base(AFDataSetMap, CmdArgs, doc) { }
+
+		internal override AFTransactionEventArgs Execute() {
+			TransArgs.Schema = new AFSchema(TransArgs.APISchema.PropertyTypes.Select(item => item.Value.Name).ToList(),
+				TransArgs.APISchema.Categories.Select(item => item.Value.Name).ToList(),
+				TransArgs.APISchema.DataSets.Select(item => item.Value.Name).ToList());
+
+			// check the merge bool value and verify that the update of dataSets will be possible
+			bool dataSetFailed = false;
+
+			#region create Propertytypes and Categories or verify that they exist
+			// check and create imported propertyTypes
+			var newPropertyTypes = new List<AFPropertyType>();
+			var updatePropertyTypes = new List<AFPropertyType>();
+			// there is no categoryId i.e. the propertyType is not part of a category
+			foreach (var item in TransArgs.APISchema.PropertyTypes) {
+				// if there is a propertyType mismatch break the for loop
+				if (!CheckPropertyType(item.Value, ref newPropertyTypes, ref updatePropertyTypes, Guid.Empty)) {
+					dataSetFailed = true;
+					break;
+				}
+			}
+
+			// check and create imported categories
+			var newCategories = new List<AFCategory>();
+			var updateCategories = new List<AFCategory>();
+
+			if (!dataSetFailed) {
+				foreach (var item in TransArgs.APISchema.Categories) {
+					// if there is a Categories mismatch break the for loop
+					if (!CheckCategory(item.Value, ref newCategories, ref updateCategories, Guid.Empty)) {
+						dataSetFailed = true;
+						break;
+					}
+				}
+			}
+			#endregion
+
+			// a list for all new DataSets
+			var newDataSets = new List<AFDataSet>();
+			// a list for all new virtual DataSets
+			var newVirtualDataSets = new List<AFDataSet>();
+
+			if (!dataSetFailed) {
+				// a list for all new data rows for the DataSets(Tables)
+				var argRowsToCreate = new List<Tuple<string, SQLiteParameter[]>>();
+
+				foreach (var item in TransArgs.APISchema.DataSets) {
+					AFDataSet newAFDataSet;
+					// if the current dataSet already exist
+					if (DataSetMap.Contains(item.Value.Name)) {
+						var existingAFDataSet = DataSetMap.GetDataSet(item.Value.Name);
+						if (TransArgs.APISchema.IsMerge) {
+							// if the dataSet can be merged we have the option to add records to the source
+							// afterwards
+							if (existingAFDataSet.Compare(item.Value)) {
+								var dataSet = existingAFDataSet;
+								newAFDataSet = dataSet;
+							}
+							else {
+								throw new AFException(AFExceptionCode.Failed, IxlaRia.GetTranslationString(AF_Lang_Exception.DataSetDoesNotExist, item.Value.Name));
+							}
+						}
+						else {
+							// if the source and imported data set are equal add new values 
+							// continue and add the records
+							if (existingAFDataSet.Compare(item.Value)) {
+								newAFDataSet = existingAFDataSet;
+
+								// unlock if the records have been deleted in this file and are set to locked, in 
+								// order to add records
+								// this needs do be done since merge is false
+								newAFDataSet.UnLock();
+							}
+							else {
+								// reset AFDataSet before update or restart
+								existingAFDataSet.RemoveActiveRecords();
+								existingAFDataSet.Delete();
+								DataSetMap.RemoveDataSet(existingAFDataSet);
+
+								// the existing dataset didn't fit, so we remove everything and create a new one
+								newAFDataSet = new AFDataSet(item.Value) {
+									IsVirtual = false
+								};
+							}
+						}
+					}
+					else {
+						newAFDataSet = new AFDataSet(item.Value) {
+							IsVirtual = false
+						};
+					}
+
+					// counter for database id
+					long recordDbId = 0;
+					// for each record -> find the RhinoObject or Group and add the IxlaRia.Types.Records.AFRecords
+					// to its UserData
+					// add the record to the DataSet
+					// check the values and update the ordinal list
+					foreach (var item3 in item.Value.Records) {
+						// get the RhinoObject 
+						if (IxlaRiaUtilities.TryGetRhinoObject(item3.Key, out RhinoObject rhObj)) {
+
+							AFRecord newAFRecord;
+
+							// check if the RhinoObject already has a record, if so use this, if not create a new one
+							if (rhObj.Attributes.UserData.Find(typeof(AFRecord)) is AFRecord afRecord) {
+								newAFRecord = afRecord;
+								newAFRecord.GenSaveDict();
+							}
+							else {
+								newAFRecord = new AFRecord {
+									ComponentId = rhObj.Id,
+									SerializedRecordData = new ArchivableDictionary()
+								};
+							}
+
+							// adding the record to the UserData of the RhinoObject
+							if (!rhObj.Attributes.UserData.Add(newAFRecord)) {
+								throw new AFException(AFExceptionCode.Failed, IxlaRia.GetTranslationString(AF_Lang_Exception.IxlaRiaRecordCouldNotBeAddedToRhinoObject, rhObj.Id.ToString()));
+							}
+
+							// create a ArchivableDictionary from the Values of the record
+							ArchivableDictionary dict = IxlaRiaUtilities.ConvertAPIRecordtoDict(item3.Value);
+							// SerializedRecordData[dataSet name]
+							newAFRecord.SerializedRecordData.Set(newAFDataSet.Name, dict);
+
+							// if the newAFObject is created add it to the Modelcomponent dictionary and add the data to SQLiteDB
+							// add it to the data base so that it gets save as a collection
+							if (newAFDataSet.AFObjectTryAdd(rhObj, newAFRecord, out AFObject newAFObject)) {
+								IxlaRia.IxlaRiaDoc.ModelComponents.ObjectTryAdd(newAFObject);
+
+								// add the data to the database 
+									argRowsToCreate.Add(SQL.FromArchivableDictionary(newAFDataSet, dict, item3.Key, ref recordDbId));
+							}
+						}
+						// here we look for a Group
+						else if (IxlaRiaUtilities.TryGetGroup(item3.Key, out Group group)) {
+
+							AFRecord newAFRecord;
+
+							// check if the RhinoObject already has a record, if so use this, if not create a new one
+							if (group.UserData.Find(typeof(AFRecord)) is AFRecord afRecord) {
+								newAFRecord = afRecord;
+								newAFRecord.GenSaveDict();
+							}
+							else {
+								newAFRecord = new AFRecord() {
+									ComponentId = item3.Key,
+									SerializedRecordData = new ArchivableDictionary()
+								};
+								group.UserData.Add(newAFRecord);
+							}
+
+							// if the newAFObject is created add it to the Modelcomponent dictionary and add the data to SQLiteDB
+
+							// create a ArchivableDictionary from the Values of the record
+							ArchivableDictionary dict = IxlaRiaUtilities.ConvertAPIRecordtoDict(item3.Value);
+							// SerializedRecordData[dataSet name]
+							newAFRecord.SerializedRecordData.Set(newAFDataSet.Name, dict);
+
+							// add it to the data base so that it gets save as a collection
+							if (newAFDataSet.AFObjectTryAdd(group, newAFRecord, out AFObject newAFObject)) {
+								IxlaRia.IxlaRiaDoc.ModelComponents.ObjectTryAdd(newAFObject);
+
+								// add the data to the database 
+								argRowsToCreate.Add(SQL.FromArchivableDictionary(newAFDataSet, dict, item3.Key, ref recordDbId));
+							}
+						}
+						else {
+							throw new AFException(AFExceptionCode.Failed, IxlaRia.GetTranslationString(AF_Lang_Exception.IxlaRiaRecordCouldNotBeAddedToRhinoObject, item3.Key.ToString()));
+						}
+					}
+
+					if (item.Value.IsVirtual) {
+						newVirtualDataSets.Add(newAFDataSet);
+					}
+					else {
+						newDataSets.Add(newAFDataSet);
+					}
+
+					// if the source is another open dataset it is already added
+					if (!DataSetMap.Contains(item.Value.Name)) {
+						DataSetMap.AddDataSet(newAFDataSet);
+					}
+				}
+
+				// insert all records of the new dataSet(Table)
+				AFDataConnection.Instance.Insert(argRowsToCreate);
+			}
+
+			TransArgs.DataSets = newDataSets;
+			TransArgs.DataSetsToUpdate = newVirtualDataSets;
+
+			return TransArgs;
+		}
+
+		internal override AFTransactionEventArgs UnExecute() {
+			try {
+				return TransArgs;
+			}
+			catch (Exception) {
+
+				throw;
+			}
+		}
+
+		/// <summary>
+		/// Check the propertyType comming from source. 
+		/// If the propertyType is in the currentdoc and match the existing one return true and add the 
+		/// mathes doc propertyType to the updatePropertyTypes list.
+		/// If the doc dose not containe the propertyType, create a new one an add it to the new PropertyType list 
+		/// and return true.
+		/// </summary>
+		/// <returns></returns>
+		private static bool CheckPropertyType(APIPropertyType propertyType, ref List<AFPropertyType> newPropertyTypes, ref List<AFPropertyType> updatePropertyTypes, Guid categoryId) {
+			if (IxlaRia.IxlaRiaDoc.ContainsPropertyType(propertyType.Id)) {
+				var existingAFPropertyType = IxlaRia.IxlaRiaDoc.GetPropertyType(propertyType.Id);
+				if (!existingAFPropertyType.Compare(propertyType)) {
+					return false;
+				}
+				else {
+					updatePropertyTypes.Add(existingAFPropertyType);
+				}
+			}
+			else {
+				if (IxlaRia.IxlaRiaDoc.ContainsPropertyType(propertyType.Name)) {
+					return false;
+				}
+				else {
+					var v = IxlaRia.IxlaRiaDoc.NewPropertyType(propertyType.Name, propertyType.Id, propertyType.BaseType.ToAFPropertyBaseType());
+					v.CreatedByCategoryId = categoryId;
+
+					//Add item to the new PropertyTypes list
+					newPropertyTypes.Add(v);
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// Check the category comming from source. 
+		/// If the category is in the currentdoc and match the existing one return true and add the 
+		/// mathes doc category to the updateCategories list.
+		/// If the doc dose not containe the category, create a new one an add it to the newCategories list 
+		/// and return true.
+		/// </summary>
+		/// <returns></returns>
+		private static bool CheckCategory(APICategory category, ref List<AFCategory> newCategories,
+			ref List<AFCategory> updateCategories, Guid dataSetId) {
+			// categories
+			if (IxlaRia.IxlaRiaDoc.ContainsCategory(category.Id)) {
+				var existingAFCategory = IxlaRia.IxlaRiaDoc.GetCategory(category.Id);
+				if (!existingAFCategory.Merge(category)) {
+					return false;
+				}
+				updateCategories.Add(existingAFCategory);
+			}
+			else {
+				if (IxlaRia.IxlaRiaDoc.ContainsCategory(category.Name)) {
+					return false;
+				}
+				else {
+					var newAFCategory = IxlaRia.IxlaRiaDoc.NewCategory(category.Name, category.Id, category.Colour.ToAFColour());
+					if (!newAFCategory.Merge(category)) {
+						return false;
+					}
+					if (newAFCategory.CreatedByDataSet == null) {
+						newAFCategory.CreatedByDataSet = new List<Guid>();
+					}
+					newAFCategory.CreatedByDataSet.Add(dataSetId);
+					newCategories.Add(newAFCategory);
+				}
+			}
+
+			return true;
+		}
+	}
+}

@@ -1,0 +1,141 @@
+using IxlaRia.Kernel.Commands;
+using IxlaRia.Kernel.Types.Exceptions;
+using IxlaRia.Kernel.Utilities;
+using IxlaRia.Lang.Enum;
+using Rhino;
+using Rhino.Commands;
+using Rhino.Input;
+using Rhino.Input.Custom;
+using Rhino.UI;
+using System;
+using System.Runtime.InteropServices;
+
+namespace IxlaRia.RhinoCommands
+{
+    /// <summary>
+    /// Rhino command that exports the whole IxlaRia document to a SQLite database file.
+    /// </summary>
+    [Guid("C66B9442-546F-4797-8788-49F28200530E"), CommandStyle(Style.None)]
+    public class RCExportSQLite : RCAbstract
+    {
+        static RCExportSQLite instance;
+        public static RCExportSQLite Instance
+        {
+            get { return instance; }
+        }
+
+        /// <summary>
+        /// Passed unchanged when the user presses Enter without browsing.
+        /// </summary>
+        private string path = @"C:\";
+
+        public RCExportSQLite()
+        {
+            AFEnglishName = RCNames.AF_ExportSQLite.ToString();
+            instance = this;
+        }
+
+        public override string EnglishName
+        {
+            get { return AFEnglishName; }
+        }
+
+        public override string LocalName
+        {
+            get
+            {
+                var currentLanguageId = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+                return AFEnglishName;
+            }
+        }
+
+        protected override Result RunCommand(RhinoDoc doc, RunMode mode)
+        {
+            try
+            {
+                var dataSetnames = IxlaRia.IxlaRiaDoc.ListActiveDataSetNames();
+                // With no active data set there is nothing to export, so the command is cancelled
+                // before prompting.
+                if (!(dataSetnames.Count > 0))
+                {
+                    RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetsNoneInIxlaRia));
+                    return Result.Cancel;
+                }
+
+                using (GetString gs = new GetString())
+                {
+                    gs.SetCommandPrompt(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.ExportSQLite));
+                    gs.AcceptNothing(true);
+
+                    int optionBrowse = gs.AddOption(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Browse));
+
+                    while (true)
+                    {
+                        var result = gs.Get();
+                        if (result == GetResult.Option)
+                        {
+                            var option = gs.Option();
+
+                            if (gs.OptionIndex() == optionBrowse)
+                            {
+
+                                SaveFileDialog fileDialog = new SaveFileDialog()
+                                {
+                                    Title = IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.SelectFile),
+                                    DefaultExt = ".sqlite3",
+                                    Filter = IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.SelectFileAFSQLiteFilter)
+                                };
+
+                                // Cancelling the save dialog ends the command instead of returning
+                                // to the prompt.
+                                if (fileDialog.ShowSaveDialog())
+                                {
+                                    path = fileDialog.FileName;
+                                }
+                                else
+                                {
+                                    return Result.Cancel;
+                                }
+
+                                // The options are not cleared first, so this adds a second Browse
+                                // option and the stored index then points to the new one.
+                                optionBrowse = gs.AddOption(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Browse));
+                            }
+
+                        }
+                        else if (result == GetResult.Cancel)
+                        {
+                            // Only Cancel aborts the command; Enter or any other result goes on to
+                            // export to the current path.
+                            return Result.Cancel;
+                        }
+                        else break;
+                    }
+
+                    var arguments = new AFCommandArguments
+                    {
+                        String1 = path,
+                        InvokeHistory = false,
+                        EventType = AFCommandTypes.ExportSQLite
+                    };
+                    IxlaRia.IxlaRiaDoc.ExecuteCommand(arguments);
+
+                    RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.ExportSQLiteReturn, path));
+                    RegisterUndoEvent();
+
+                    return Result.Success;
+                }
+            }
+            catch (AFException ex)
+            {
+                IxlaRiaUtilities.DisplayAFException(ex);
+                return Result.Failure;
+            }
+            catch (ArgumentException ae)
+            {
+                IxlaRiaUtilities.DisplaySystemException(ae);
+                return Result.Failure;
+            }
+        }
+    }
+}
