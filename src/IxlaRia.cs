@@ -326,7 +326,7 @@ namespace IxlaRia
 			catch (ArgumentNullException argnullex) { throw new AFException(argnullex); }
 			catch (KeyNotFoundException keynotfoundexp) { throw new AFException(keynotfoundexp); }
 		}
-		internal static string GetTranslationString(object key, string[] args)
+		internal static string GetTranslationString(object key, params string[] args)
 		{
 			try
 			{

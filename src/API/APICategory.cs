@@ -4,7 +4,6 @@ using System.Linq;
 using Grasshopper.Kernel.Types;
 using IxlaRia.API.Events;
 using IxlaRia.Kernel.Types.Categories;
-using IxlaRia.Kernel.Types.Element.Reference;
 using Eto.Drawing;
 
 

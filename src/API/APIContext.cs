@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
 using System.Linq;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.API
 {

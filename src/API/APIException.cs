@@ -31,16 +31,16 @@ namespace IxlaRia.API
         /// The wrapper keeps the AF message and its inner exception but not the AF exception
         /// itself, so its stack trace is lost.
         /// </summary>
-        internal APIException(AFException ex)
-            : base(ex.Message, ex.InnerException)
+        internal APIException(AFException exception)
+            : base(exception.Message, exception.InnerException)
         { 
-            Code = ConvertAFExceptionCodeToAPIExceptionCode(ex.Code);
+            Code = ConvertAFExceptionCodeToAPIExceptionCode(exception.Code);
         }
         /// <summary>
         /// Any exception that is not an AF exception maps to Failed.
         /// </summary>
-        internal APIException(Exception ex)
-            : base(ex.Message, ex.InnerException)
+        internal APIException(Exception exception)
+            : base(exception.Message, exception.InnerException)
         {
             Code = APIExceptionCode.Failed;
         }

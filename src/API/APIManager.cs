@@ -11,7 +11,7 @@ using IxlaRia.Kernel.Utilities;
 using IxlaRia.Lang.Enum;
 using IxlaRia.RhinoCommands;
 using IxlaRia.UI.Panels;
-using Rhino.UI.Panels;
+using Rhino.UI;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using Eto.Drawing;
 using Rhino;
 
-using IxlaRia.Commands;
 using IxlaRia.Kernel;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.IO;
@@ -16,7 +15,6 @@ using Rhino.Geometry;
 using Rhino.Geometry.Intersect;
 using Rhino.DocObjects;
 
-using IxlaRia.Kernel.Types.Geometry;
 using IxlaRia.Kernel.Types.IxlaRiaData;
 using IxlaRia.Kernel.Types.Categories;
 using IxlaRia.Kernel.Types.Colour;

@@ -10,7 +10,6 @@ using IxlaRia.Lang.Enum;
 using IxlaRia.Kernel.Utilities;
 using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Commands;
-using IxlaRia.Kernel.Geometry;
 using IxlaRia.Kernel.Types;
 
 namespace IxlaRia.RhinoCommands

@@ -16,6 +16,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using IResult = Rhino.Input.GetResult;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {
@@ -51,7 +52,7 @@ namespace IxlaRia.RhinoCommands
 		{
 			get
 			{
-				int language = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+				int language = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
 
 				switch (language)
 				{
@@ -95,7 +96,7 @@ namespace IxlaRia.RhinoCommands
 							Colour = new AFColour(colour.AsSystemColor()),
 							EventType = AFCommandTypes.CategoryChangeColour
 						};
-						_ = IxlaRiaDoc.ExecuteCommand(args);
+						IxlaRiaDoc.ExecuteCommand(args);
 
 						RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.CategoryChangeColourReturn, category.Name));
 
@@ -111,7 +112,7 @@ namespace IxlaRia.RhinoCommands
 
 				using (GetString gs = new GetString())
 				{
-					_ = gs.SetCommandPrompt(GetTranslationString(RC_Lang_CommandPrompt.CategoryChangeColour));
+					gs.SetCommandPrompt(GetTranslationString(RC_Lang_CommandPrompt.CategoryChangeColour));
 					gs.AcceptNothing(true);
 
 					// Names are sorted so the option list order does not depend on how the
@@ -203,7 +204,7 @@ namespace IxlaRia.RhinoCommands
 							Colour = new AFColour(ocColour.CurrentValue.A, ocColour.CurrentValue.R, ocColour.CurrentValue.G, ocColour.CurrentValue.B),
 							EventType = AFCommandTypes.CategoryChangeColour
 						};
-						_ = IxlaRiaDoc.ExecuteCommand(args);
+						IxlaRiaDoc.ExecuteCommand(args);
 
 						RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.CategoryChangeColourReturn, category.Name));
 

@@ -7,6 +7,7 @@ using IxlaRia.Kernel.Utilities;
 using IxlaRia.Lang.Enum;
 using Rhino;
 using Rhino.Commands;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {
@@ -37,7 +38,7 @@ namespace IxlaRia.RhinoCommands
 		{
 			get
 			{
-				int language = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+				int language = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
 
 				switch (language)
 				{
@@ -96,7 +97,7 @@ namespace IxlaRia.RhinoCommands
 					InvokeHistory = true,
 					EventType = AFCommandTypes.CategoryColourBy
 				};
-				_ = IxlaRiaDoc.ExecuteCommand(args);
+				IxlaRiaDoc.ExecuteCommand(args);
 
 				// The on/off word is fixed English text passed into the translated message.
 				string with = "off";

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {
@@ -38,7 +39,7 @@ namespace IxlaRia.RhinoCommands
 		{
 			get
 			{
-				int language = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+				int language = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
 
 				switch (language)
 				{
@@ -75,7 +76,7 @@ namespace IxlaRia.RhinoCommands
 
 				using (GetString gs = new GetString())
 				{
-					_ = gs.SetCommandPrompt(GetTranslationString(RC_Lang_CommandPrompt.CategoryDelete));
+					gs.SetCommandPrompt(GetTranslationString(RC_Lang_CommandPrompt.CategoryDelete));
 					gs.AcceptNothing(true);
 
 					int ci = 0;
@@ -126,7 +127,7 @@ namespace IxlaRia.RhinoCommands
 						CategoryId = IxlaRiaDoc.GetCategory(categories[ci]).Id,
 						EventType = AFCommandTypes.CategoryDelete
 					};
-					_ = IxlaRiaDoc.ExecuteCommand(args);
+					IxlaRiaDoc.ExecuteCommand(args);
 
 					RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.CategoryDeleteReturn, categories[ci]));
 

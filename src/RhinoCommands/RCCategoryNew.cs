@@ -11,6 +11,7 @@ using Rhino.Input.Custom;
 using System;
 using System.Runtime.InteropServices;
 using IResult = Rhino.Input.GetResult;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {
@@ -38,7 +39,7 @@ namespace IxlaRia.RhinoCommands
 		{
 			get
 			{
-				int language = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+				int language = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
 
 				switch (language)
 				{
@@ -69,7 +70,7 @@ namespace IxlaRia.RhinoCommands
 
 				using (GetString gs = new GetString())
 				{
-					_ = gs.SetCommandPrompt(GetTranslationString(RC_Lang_CommandPrompt.CategoryNew));
+					gs.SetCommandPrompt(GetTranslationString(RC_Lang_CommandPrompt.CategoryNew));
 
 					// Options
 					int opColour = gs.AddOptionColor(GetTranslationString(RC_Lang_CommandOption.Colour), ref ocColour);
@@ -113,7 +114,7 @@ namespace IxlaRia.RhinoCommands
 						Colour = new AFColour(ocColour.CurrentValue.A, ocColour.CurrentValue.R, ocColour.CurrentValue.G, ocColour.CurrentValue.B),
 						EventType = AFCommandTypes.CategoryNew
 					};
-					_ = IxlaRiaDoc.ExecuteCommand(args);
+					IxlaRiaDoc.ExecuteCommand(args);
 
 					RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.CategoryNewReturn, args.String1));
 

@@ -11,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {
@@ -44,7 +45,7 @@ namespace IxlaRia.RhinoCommands
 		{
 			get
 			{
-				int language = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+				int language = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
 
 				switch (language)
 				{
@@ -71,7 +72,7 @@ namespace IxlaRia.RhinoCommands
 			{
 				using (GetString gs = new GetString())
 				{
-					_ = gs.SetCommandPrompt(GetTranslationString(RC_Lang_CommandPrompt.CategoryRename));
+					gs.SetCommandPrompt(GetTranslationString(RC_Lang_CommandPrompt.CategoryRename));
 					// Enter with no text is refused, so a typed string is required to finish the
 					// rename.
 					gs.AcceptNothing(false);
@@ -141,7 +142,7 @@ namespace IxlaRia.RhinoCommands
 						String1 = gs.StringResult(),
 						EventType = AFCommandTypes.CategoryRename
 					};
-					_ = IxlaRiaDoc.ExecuteCommand(args);
+					IxlaRiaDoc.ExecuteCommand(args);
 
 					RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.CategoryRenameReturn, categories[ci], args.String1));
 

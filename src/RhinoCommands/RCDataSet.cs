@@ -11,9 +11,6 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using Rhino.Render;
 using Rhino.UI.Controls;
-using IxlaRia.Attributes;
-using IxlaRia.Core;
-using IxlaRia.DataTable.Enum;
 using IxlaRia.Kernel.Commands;
 using IxlaRia.Kernel.Events;
 using IxlaRia.Kernel.Types.Colour;
@@ -22,8 +19,8 @@ using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Types.Records;
 using IxlaRia.Kernel.Utilities;
 using IxlaRia.Lang.Enum;
-using IxlaRia.Rhino.Enum;
 using IxlaRia.UI;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {

@@ -9,6 +9,7 @@ using Rhino.Input;
 using Rhino.Input.Custom;
 using System;
 using System.Collections.Generic;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {

@@ -9,6 +9,7 @@ using Rhino.Input.Custom;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {

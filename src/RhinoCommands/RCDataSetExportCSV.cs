@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Runtime.InteropServices;
 using Rhino.UI;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {

@@ -13,6 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using Rhino.UI;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 
-using IxlaRia.GH.Attributes;
 using IxlaRia.Kernel;
 using IxlaRia.Kernel.Commands;
 using IxlaRia.Kernel.Events;
-using IxlaRia.Kernel.Events.ChangedArgs;
-using IxlaRia.Kernel.Events.EventArgs;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Utilities;
@@ -380,7 +377,7 @@ namespace IxlaRia.RhinoCommands
                             } else {
                                 // Both branches break, so Enter, Escape and any other result all
                                 // go on to apply the current selections.
-                                if (rc == GetResult.Nothing || rc == GetResult.Default) {
+                                if (rc == GetResult.Nothing) {
                                     break;
                                 } else {
                                     break;

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
-using IxlaRia.GH.Attributes;
 using IxlaRia.Kernel;
 using IxlaRia.Kernel.Commands;
 using IxlaRia.Kernel.Events;
-using IxlaRia.Kernel.Events.ChangedArgs;
-using IxlaRia.Kernel.Events.EventArgs;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Utilities;

@@ -1,8 +1,6 @@
 using IxlaRia.Kernel.Commands;
-using IxlaRia.Kernel.Events.Interfaces;
 using IxlaRia.Kernel.Types.Colour;
 using IxlaRia.Kernel.Utilities;
-using FarmUtilities.Kernel.Types.UndoRedoCacheManager;
 using Rhino;
 using Rhino.Commands;
 using Rhino.Input;

@@ -1,9 +1,7 @@
 using IxlaRia.Kernel.Commands;
-using IxlaRia.Kernel.Events.Interfaces;
 using IxlaRia.Kernel.Types.Categories;
 using IxlaRia.Kernel.Types.Colour;
 using IxlaRia.Kernel.Utilities;
-using FarmUtilities.Kernel.Types.UndoRedoCacheManager;
 using Rhino;
 using Rhino.Commands;
 using Rhino.Display;

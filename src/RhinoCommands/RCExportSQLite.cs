@@ -44,7 +44,7 @@ namespace IxlaRia.RhinoCommands
         {
             get
             {
-                var currentLanguageId = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+                var currentLanguageId = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
                 return AFEnglishName;
             }
         }

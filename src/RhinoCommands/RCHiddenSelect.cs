@@ -47,7 +47,7 @@ namespace IxlaRia.RhinoCommands
         {
             get
             {
-                var currentLanguageId = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+                var currentLanguageId = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
                 return RCNames.AF_HiddenSelect.ToString();
             }
         }

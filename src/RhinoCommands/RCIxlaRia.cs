@@ -63,7 +63,7 @@ namespace IxlaRia.RhinoCommands
     {
       get
       {
-        var id = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+        var id = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
         
 
         return AFEnglishName;

@@ -42,7 +42,7 @@ namespace IxlaRia.RhinoCommands
     {
       get
       {
-        var id = ApplicationSettings.AppearanceSettings.LanguageIdentifier;
+        var id = Rhino.ApplicationSettings.AppearanceSettings.LanguageIdentifier;
         
         return AFEnglishName;
       }

@@ -13,6 +13,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Runtime.InteropServices;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.RhinoCommands
 {
@@ -668,12 +669,12 @@ namespace IxlaRia.RhinoCommands
             }
             catch (ArgumentNullException ex)
             {
-                ex.DisplaySystemException();
+                IxlaRiaUtilities.DisplaySystemException(ex);
                 return Result.Failure;
             }
             catch (AFException ex)
             {
-                ex.DisplayAFException();
+                IxlaRiaUtilities.DisplayAFException(ex);
                 return Result.Failure;
             }
         }

@@ -1,5 +1,4 @@
 using IxlaRia.Kernel.Types.Attributes;
-using IxlaRia.Kernel.Types.Geometry;
 using System;
 using System.Collections.Generic;
 

@@ -19,6 +19,20 @@ namespace IxlaRia.API.Types
         [GeometricAttributeTypeAttributes(typeof(Y_Value))]
         YValue,
         [GeometricAttributeTypeAttributes(typeof(Z_Value))]
-        ZValue
+        ZValue,
+        Geometry,
+        BoundingBoxArea,
+        BoundingBoxVolume,
+        DisplayColour,
+        Triangles,
+        CentroidX,
+        CentroidY,
+        CentroidZ,
+        Radius,
+        Diameter,
+        Angle,
+        ControlPointCount,
+        FaceCount,
+        VertexCount
     }
 }

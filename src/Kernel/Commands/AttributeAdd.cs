@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using IxlaRia.Kernel.Exceptions;
 using IxlaRia.Kernel.Types.Attributes;
 using IxlaRia.Kernel.Types.Records;
 using IxlaRia.Kernel.Types.DataSets;
@@ -9,7 +8,6 @@ using IxlaRia.Kernel.Utilities;
 using IxlaRia.Lang.Enum;
 using Rhino.DocObjects;
 using Rhino;
-using IxlaRia.Kernel.Types.NumberDomain;
 using IxlaRia.Kernel.Events;
 using System.Data;
 

@@ -122,7 +122,7 @@ namespace IxlaRia.Kernel.Commands
                         // Built from the colouring attribute's category id, so a cell only matches
                         // when that attribute belongs to this element's category.
                         string categoryString = attribute.CategoryId.ToString() + "_" + element.Id.ToString() + "_" + element.Name;
-                        foreach (var rhObj in dataSet.GetModelComponents())
+                        foreach (var rhObj in dataSet.GetModelComponents().OfType<RhinoObject>())
                         {
                             // Rows.Find needs a primary key on the table
                             // (MissingPrimaryKeyException otherwise) and returns null for an

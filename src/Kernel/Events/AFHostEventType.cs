@@ -12,6 +12,8 @@ namespace IxlaRia.Kernel.Events
         FileOpen,
         FileClose,
         ObjectSelected,
-        ObjectDeSelected
+        ObjectDeSelected,
+        Save,
+        Closing
     }
 }

@@ -8,6 +8,7 @@ using Rhino.DocObjects.Tables;
 using Rhino.Runtime;
 using System;
 using IxlaRia.Kernel.Commands;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.Kernel.Events
 {

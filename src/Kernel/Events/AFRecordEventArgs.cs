@@ -1,5 +1,4 @@
 using System;
-using IxlaRia.Kernel.Selection;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.Types.Records;
 

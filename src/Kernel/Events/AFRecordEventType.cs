@@ -5,6 +5,7 @@ namespace IxlaRia.Kernel.Events
         /// <summary>
         /// ObjectCopied is the only record event.
         /// </summary>
-        ObjectCopied
+        ObjectCopied,
+        TreeCopy
     }
 }

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
-using IxlaRia.Kernel.Exceptions;
 using IxlaRia.Kernel.IO;
 using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Types.Preferences;
@@ -12,12 +11,8 @@ using IxlaRia.Kernel.Utilities;
 using Rhino.Commands;
 using IxlaRia.Kernel.Types.IxlaRiaData;
 using System.Data.SqlClient;
-using IxlaRia.Kernel.Exporters;
 using Rhino.DocObjects;
 using Rhino.Geometry;
-using IxlaRia.Kernel.Json;
-using IxlaRia.Kernel.Schema;
-using IxlaRia.Kernel.Attributes;
 
 namespace IxlaRia.Kernel.Events
 {

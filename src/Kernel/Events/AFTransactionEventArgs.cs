@@ -47,11 +47,11 @@ namespace IxlaRia.Kernel.Events
         /// </summary>
         internal bool? Toggle { get; set; }
 
-        internal Dictionary<Rhino.DocObjects.ModelComponent, IxlaRia.Kernel.Types.Records.AFRecord> RecordPairs { get; set; }
+        internal Dictionary<Rhino.DocObjects.ModelComponent, global::IxlaRia.Kernel.Types.Records.AFRecord> RecordPairs { get; set; }
 
-        internal IxlaRia.API.APISchema APISchema { get; set; }
+        internal global::IxlaRia.API.APISchema APISchema { get; set; }
 
-        internal IxlaRia.Kernel.Types.IxlaRiaData.AFSchema Schema { get; set; }
+        internal global::IxlaRia.Kernel.Types.IxlaRiaData.AFSchema Schema { get; set; }
 
         //SPECIAL FLAGS
 

@@ -3,7 +3,6 @@ using IxlaRia.Kernel.Types.IxlaRiaData;
 using IxlaRia.Kernel.Types.IxlaRiaObjects;
 using IxlaRia.Kernel.Types.Attributes;
 using IxlaRia.Kernel.Types.Categories;
-using IxlaRia.Kernel.Types.Collections;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Types.Records;
@@ -16,6 +15,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using static IxlaRia.IxlaRia;
 namespace IxlaRia.Kernel.Transactions
 
 {
@@ -137,7 +137,7 @@ namespace IxlaRia.Kernel.Transactions
                                                 string atrName = dict.Keys[i];
                                                 // The ID entry is a key, not an attribute, so it is
                                                 // skipped and never removed.
-                                                if (!atrName.Equals(AF_Lang_Constant.ID.GetTranslationString(), StringComparison.CurrentCultureIgnoreCase))
+                                                if (!atrName.Equals(GetTranslationString(AF_Lang_Constant.ID), StringComparison.CurrentCultureIgnoreCase))
                                                     attrs.Add(dataSet.GetAttribute(atrName));
                                             }
                                         }
@@ -387,8 +387,8 @@ namespace IxlaRia.Kernel.Transactions
                                 if (!rhObj.Attributes.UserData.Add(rec))
                                 {
                                     // we could not add the record to the rhino object, throw error
-                                    throw new AFException(AFExceptionCode.Failed, AF_Lang_Exception.IxlaRiaRecordCouldNotBeAddedToRhinoObject
-                                        .GetTranslationString(refData.Key.Id.ToString()));
+                                    throw new AFException(AFExceptionCode.Failed, GetTranslationString(AF_Lang_Exception.IxlaRiaRecordCouldNotBeAddedToRhinoObject,
+                                        refData.Key.Id.ToString()));
                                 }
                             }
                         }
@@ -414,8 +414,8 @@ namespace IxlaRia.Kernel.Transactions
                                 if (!g.UserData.Add(rec))
                                 {
                                     // we could not add the record to the group, throw error
-                                    throw new AFException(AFExceptionCode.Failed, AF_Lang_Exception.IxlaRiaRecordCouldNotBeAddedToRhinoObject
-                                        .GetTranslationString(refData.Key.Id.ToString()));
+                                    throw new AFException(AFExceptionCode.Failed, GetTranslationString(AF_Lang_Exception.IxlaRiaRecordCouldNotBeAddedToRhinoObject,
+                                        refData.Key.Id.ToString()));
                                 }
                             }
 
@@ -424,7 +424,7 @@ namespace IxlaRia.Kernel.Transactions
                         {
                             // Only Rhino objects and groups can carry a record; any other
                             // component type is rejected.
-                            throw new ArgumentException(nameof(refData.Key), AF_Lang_Exception.ArgumentNullException.GetTranslationString());
+                            throw new ArgumentException(nameof(refData.Key), GetTranslationString(AF_Lang_Exception.ArgumentNullException));
                         }
 
 
@@ -474,7 +474,7 @@ namespace IxlaRia.Kernel.Transactions
                 }
                 else
                 {
-                    throw new AFException(AFExceptionCode.Failed, AF_Lang_Exception.TransactionDataCastError.GetTranslationString(transArgs.OldData.GetType().ToString()));
+                    throw new AFException(AFExceptionCode.Failed, GetTranslationString(AF_Lang_Exception.TransactionDataCastError, transArgs.OldData.GetType().ToString()));
                 }
 
             }

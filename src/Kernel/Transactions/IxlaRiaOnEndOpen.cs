@@ -14,6 +14,7 @@ using IxlaRia.Kernel.Types.Records;
 using IxlaRia.Kernel.Utilities;
 using System.Xml.Schema;
 using IxlaRia.Lang.Enum;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.Kernel.Transactions
 {
@@ -62,7 +63,7 @@ namespace IxlaRia.Kernel.Transactions
           //Set the datasets column names for Sqlite
           String sqliteCreateStatement = "CREATE TABLE [" + writeDataSet.Name.Replace("]", "]]") + "] " + "([ID] TEXT primary key," ;
           var tempAtrStore = new Dictionary<string, AFAttribute>();
-          foreach (var atr in writeDataSet.Schema.ConvertByteArrayToType<Dictionary<string, AFAttribute>>())
+          foreach (var atr in IxlaRiaUtilities.ConvertByteArrayToType<Dictionary<string, AFAttribute>>(writeDataSet.Schema))
           {
             // CATEGORY is not a SQLite column type, so category attributes are stored as TEXT.
             if (atr.Value.SQLiteType == SQLiteType.CATEGORY)

@@ -17,7 +17,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data.SQLite;
 using System.Linq;
-using static IxlaRia.IxlaRiaDoc;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.Kernel.Transactions
 {

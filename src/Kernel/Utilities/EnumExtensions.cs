@@ -87,9 +87,9 @@ namespace IxlaRia.Kernel.Utilities
                         // Object property types not listed below leave the current rule unchanged.
                         switch (attribute.ObjectProperty.ObjectPropertyType)
                         {
-                            case AFObjectPropertyType.AREA:
-                            case AFObjectPropertyType.LENGTH:
-                            case AFObjectPropertyType.VOLUME:
+                            case AFObjectPropertyType.Area:
+                            case AFObjectPropertyType.Length:
+                            case AFObjectPropertyType.Volume:
                             case AFObjectPropertyType.NORMX:
                             case AFObjectPropertyType.NORMY:
                             case AFObjectPropertyType.NORMZ:

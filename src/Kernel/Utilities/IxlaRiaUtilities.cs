@@ -6,19 +6,10 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Text.RegularExpressions;
 using IxlaRia.API;
 using IxlaRia.API.Types;
-using IxlaRia.Kernel.Commands.Subscriptions;
-using IxlaRia.Kernel.Delegates;
 using IxlaRia.Kernel.IO;
 using IxlaRia.Kernel.Types.Attributes;
-using IxlaRia.Kernel.Types.Attributes.Geometric;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.Types.Exceptions;
-using IxlaRia.Kernel.Types.Ports.Database;
-using IxlaRia.Kernel.Types.Query;
-using IxlaRia.Kernel.Utilities.SQLiteKernel.Extensions;
-using IxlaRia.Kernel.Utilities.SQLiteKernel.Framework;
-using IxlaRia.Kernel.Utilities.SQLiteKernel.Framework.Enums;
-using IxlaRia.Kernel.Utilities.SQLiteKernel.Framework.Parsing;
 using IxlaRia.Properties;
 using IxlaRia.UI.Types;
 using Rhino;
@@ -659,21 +650,21 @@ namespace IxlaRia.Kernel.Utilities
             return rhinoObject != null;
         }
 
-        internal static bool TryGetGroup(Guid id, out Group group)
+        internal static bool TryGetGroup(Guid id, out Rhino.DocObjects.Group group)
         {
             group = IxlaRia.IxlaRiaDoc.RhinoDocument.Groups.FindId(id);
 
             return group != null;
         }
 
-        internal static bool TryGetGroup(string name, out Group group)
+        internal static bool TryGetGroup(string name, out Rhino.DocObjects.Group group)
         {
             group = IxlaRia.IxlaRiaDoc.RhinoDocument.Groups.FindName(name);
 
             return group != null;
         }
 
-        internal static bool TryGetGroup(int index, out Group group)
+        internal static bool TryGetGroup(int index, out Rhino.DocObjects.Group group)
         {
             group = IxlaRia.IxlaRiaDoc.RhinoDocument.Groups.FindIndex(index);
 

@@ -16,6 +16,7 @@ using Grasshopper.Kernel;
 using Rhino.Collections;
 using Rhino.DocObjects;
 using IxlaRia.Kernel.Types.Categories;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.Kernel.Utilities
 {

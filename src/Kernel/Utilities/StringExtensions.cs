@@ -30,7 +30,7 @@ namespace IxlaRia.Kernel.Utilities
                         // "hELLO" becomes "Hello": the first character is upper-cased with
                         // invariant rules and the rest lower-cased with IxlaRia.CI.
                         return input.First().ToString(IxlaRia.CI).ToUpperInvariant() +
-                               input[1..].ToLower(IxlaRia.CI);
+                               input.Substring(1).ToLower(IxlaRia.CI);
                 }
             }
             catch (AFException)
@@ -69,7 +69,7 @@ namespace IxlaRia.Kernel.Utilities
             }
         }
 
-        internal static string GetUserStringKey(string dataName, string attributeName)
+        internal static string GetUserStringKey(this string dataName, string attributeName)
         {
             // The key is "dataName_attributeName"; an underscore inside either part makes the key
             // read ambiguously.

@@ -47,7 +47,7 @@ namespace IxlaRia.UI.Controls
                     {
                         // The WPF resource bitmap is converted to an Eto image through Rhino's
                         // platform service.
-                        imgView.Image = (Image)PlatformServiceProvider.Service.ToEto(Properties.Resources.locked);
+                        imgView.Image = (Image)PlatformServiceProvider.Service.ToEto(global::IxlaRia.Properties.Resources.locked.ToBitmap());
                         // The background is the row's colour, so the lock icon sits on the same
                         // swatch colour.
                         imgView.BackgroundColor = (Color)tupleValue.Item1;

@@ -136,9 +136,9 @@ namespace IxlaRia.UI.Controls
                     {
                         // Only geometric object properties are checked as numbers; other object
                         // property types accept any text.
-                        case AFObjectPropertyType.X:
-                        case AFObjectPropertyType.Y:
-                        case AFObjectPropertyType.Z:
+                        case AFObjectPropertyType.XValue:
+                        case AFObjectPropertyType.YValue:
+                        case AFObjectPropertyType.ZValue:
                         case AFObjectPropertyType.Length:
                         case AFObjectPropertyType.Width:
                         case AFObjectPropertyType.Height:

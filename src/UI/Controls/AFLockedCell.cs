@@ -85,7 +85,7 @@ namespace IxlaRia.UI.Controls
                         // image the reused control last showed.
                         if (t.Item2)
                         {
-                            iv.Image = (Image)PlatformServiceProvider.Service.ToEtoIcon(Properties.Resources.locked.Handle);
+                            iv.Image = (Image)PlatformServiceProvider.Service.ToEtoIcon(global::IxlaRia.Properties.Resources.locked.Handle);
                             iv.BackgroundColor = t.Item1;
 
                         }

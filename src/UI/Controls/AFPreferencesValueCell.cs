@@ -8,6 +8,7 @@ using Rhino.UI.Controls;
 using SWM = System.Windows.Media;
 using Colors = Eto.Drawing.Colors;
 using IxlaRia.Kernel.Types.Colour;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.UI.Controls
 {

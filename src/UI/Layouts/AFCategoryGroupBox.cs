@@ -12,9 +12,7 @@ using Eto.Forms;
 using Eto.Wpf.Forms.Controls;
 using Rhino.ApplicationSettings;
 using Rhino.UI.Controls;
-using DateTimePicker = Rhino.UI.Controls.DateTimePicker;
 using Divider = Rhino.UI.Controls.Divider;
-using NumericUpDown = Rhino.UI.Controls.NumericUpDown;
 
 namespace IxlaRia.UI.Layouts
 {

@@ -1,7 +1,6 @@
 using IxlaRia.Kernel.Events;
 using IxlaRia.Lang.Enum;
 using IxlaRia.UI.Controls;
-using IxlaRia.UI.Drawing;
 using IxlaRia.UI.ViewModels;
 using Eto.Drawing;
 using Eto.Forms;

@@ -41,7 +41,7 @@ namespace IxlaRia.UI.Layouts
             // The label binds to its DataContext, not to the ViewModel field, so the text only
             // updates when the inherited DataContext is an AFPanelViewModel. Example: a count of 3
             // shows the translated prefix followed by ": 3".
-            dataSetLabel.BindDataContext<string>(
+            dataSetLabel.BindDataContext(
                 c => c.Text,
                 Binding.Property<AFPanelViewModel, int>(vm => vm.NumberOfDataSets)
                 .Convert<string>(v => IxlaRia.GetTranslationString(AF_Lang_Constant.DataSets) + ": " + v.ToString()),
@@ -54,7 +54,7 @@ namespace IxlaRia.UI.Layouts
                 TextAlignment = TextAlignment.Center,
                 Width = 120
             };
-            categoryLabel.BindDataContext<string>(
+            categoryLabel.BindDataContext(
                 c => c.Text,
                 Binding.Property<AFPanelViewModel, int>(vm => vm.NumberOfCategories)
                 .Convert<string>(v => IxlaRia.GetTranslationString(AF_Lang_Constant.CATEGORIES) + ": " + v.ToString()),
@@ -67,7 +67,7 @@ namespace IxlaRia.UI.Layouts
                 TextAlignment = TextAlignment.Center,
                 Width = 120,
             };
-            propertyTypeLabel.BindDataContext<string>(
+            propertyTypeLabel.BindDataContext(
                 c => c.Text,
                 Binding.Property<AFPanelViewModel, int>(vm => vm.NumberOfPropertyTypes)
                 .Convert<string>(v => IxlaRia.GetTranslationString(AF_Lang_Constant.PropertyTypes) + ": " + v.ToString()),

@@ -1,7 +1,4 @@
-using IxlaRia.Args;
-using IxlaRia.Controller;
 using IxlaRia.Lang.Enum;
-using IxlaRia.UI.Base;
 using IxlaRia.UI.Controls;
 using IxlaRia.UI.ViewModels;
 using Eto.Drawing;

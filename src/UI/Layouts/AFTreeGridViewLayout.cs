@@ -5,7 +5,6 @@ using IxlaRia.UI.Controls;
 using Eto.Wpf.Forms;
 using ScrollViewer = System.Windows.Controls.ScrollViewer;
 using ScrollBarVisibility = System.Windows.Controls.ScrollBarVisibility;
-using IxlaRia.UI.Utilities;
 
 namespace IxlaRia.UI.Layouts
 {

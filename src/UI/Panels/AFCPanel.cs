@@ -4,7 +4,6 @@ using IxlaRia.Kernel.Events;
 using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Utilities;
 using IxlaRia.UI.Layouts;
-using IxlaRia.UI.Properties;
 using IxlaRia.UI.Types;
 using IxlaRia.UI.ViewModels;
 using Eto.Forms;
@@ -15,7 +14,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using static IxlaRia.IxlaRiaDoc;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.UI.Panels
 {
@@ -117,9 +116,9 @@ namespace IxlaRia.UI.Panels
         {
             if (!EventsAttached)
             {
-                RhinoAppState.Context.IxlaRiaHostEvent += OnHostEvent;
-                RhinoAppState.Context.IxlaRiaDataEvent += OnAFDataEvent;
-                APIManager.API_Context.OnAPIInternalDataEvent += OnAPIDataEvent;
+                IxlaRiaDoc.RhinoAppState.Context.IxlaRiaHostEvent += OnHostEvent;
+                IxlaRiaDoc.RhinoAppState.Context.IxlaRiaDataEvent += OnAFDataEvent;
+                IxlaRiaDoc.APIManager.API_Context.OnAPIInternalDataEvent += OnAPIDataEvent;
                 KeyDown += OnKeyDown;
                 EventsAttached = true;
             }
@@ -129,9 +128,9 @@ namespace IxlaRia.UI.Panels
         {
             if (EventsAttached)
             {
-                RhinoAppState.Context.IxlaRiaHostEvent -= OnHostEvent;
-                RhinoAppState.Context.IxlaRiaDataEvent -= OnAFDataEvent;
-                APIManager.API_Context.OnAPIInternalDataEvent -= OnAPIDataEvent;
+                IxlaRiaDoc.RhinoAppState.Context.IxlaRiaHostEvent -= OnHostEvent;
+                IxlaRiaDoc.RhinoAppState.Context.IxlaRiaDataEvent -= OnAFDataEvent;
+                IxlaRiaDoc.APIManager.API_Context.OnAPIInternalDataEvent -= OnAPIDataEvent;
                 KeyDown -= OnKeyDown;
                 EventsAttached = false;
             }
@@ -349,11 +348,11 @@ namespace IxlaRia.UI.Panels
             // Modifiers must be exactly Control, so Ctrl+Shift+Z does not trigger Undo.
             if (e.Key == Keys.Z && Keyboard.Modifiers == Keys.Control)
             {
-                Undo();
+                IxlaRiaDoc.Undo();
             }
             if (e.Key == Keys.Y && Keyboard.Modifiers == Keys.Control)
             {
-                Redo();
+                IxlaRiaDoc.Redo();
             }
         }
 

@@ -1,7 +1,6 @@
 using IxlaRia.API;
 using IxlaRia.API.Types;
 using IxlaRia.Kernel.Types.Categories;
-using IxlaRia.UI.Properties;
 using Eto.Drawing;
 using System;
 using System.ComponentModel;

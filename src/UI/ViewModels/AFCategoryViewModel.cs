@@ -6,9 +6,7 @@ using Eto.Forms;
 
 using Rhino.DocObjects;
 
-using IxlaRia.API.DataHandling;
 using IxlaRia.API.Events;
-using IxlaRia.Extensions;
 using IxlaRia.Kernel.Events;
 using IxlaRia.Kernel.Types.Categories;
 using IxlaRia.Kernel.Types.Exceptions;

@@ -3,6 +3,7 @@ using IxlaRia.Lang.Enum;
 using IxlaRia.UI.Types;
 using Eto.Forms;
 using System.Collections.Generic;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.UI.ViewModels
 {

@@ -1,5 +1,4 @@
 using IxlaRia.Kernel.Events;
-using IxlaRia.Kernel.Factories;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.Utilities;
 using IxlaRia.Lang.Enum;
@@ -12,6 +11,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.UI.ViewModels
 {

@@ -1,7 +1,6 @@
 using Rhino.ApplicationSettings;
 using IxlaRia.UI.Controls;
 using IxlaRia.UI.Types;
-using IxlaRia.UI.Utilities;
 using Eto.Drawing;
 using Eto.Forms;
 using System;
@@ -15,6 +14,7 @@ using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Events;
 using IxlaRia.Kernel;
 using IxlaRia.RhinoCommands;
+using static IxlaRia.IxlaRia;
 
 
 namespace IxlaRia.UI.Views

@@ -1,4 +1,3 @@
-using IxlaRia.Kernel.Enum;
 using IxlaRia.Kernel.Types.Categories;
 using IxlaRia.Kernel.Types.Colour;
 using IxlaRia.Kernel.Types.Exceptions;

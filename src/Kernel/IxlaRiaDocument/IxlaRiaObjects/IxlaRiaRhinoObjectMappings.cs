@@ -40,7 +40,7 @@ namespace IxlaRia.Kernel.IxlaRiaDocument.IxlaRiaObjects
             {
                 // Returns false and keeps the existing entry when the Id is already registered;
                 // duplicates never replace.
-                return DocObjects.TryAdd(ixlariaObject.RhinoObject.Id, ixlariaObject);
+                return DocObjects.TryAdd(ixlariaObject.Component.Id, ixlariaObject);
             }
             catch (ArgumentNullException e)
             {

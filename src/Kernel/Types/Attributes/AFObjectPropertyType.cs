@@ -23,6 +23,24 @@ namespace IxlaRia.Kernel.Types.Attributes
         [GeometricAttributeTypeAttributes(typeof(Y_Value))]
         YValue,
         [GeometricAttributeTypeAttributes(typeof(Z_Value))]
-        ZValue
+        ZValue,
+        NORMX,
+        NORMY,
+        NORMZ,
+        BoundingBoxMin,
+        BoundingBoxMax,
+        BoundingBoxLength,
+        BoundingBoxDiagonal,
+        BoundingBoxCenterX,
+        BoundingBoxCenterY,
+        CentroidX,
+        CentroidY,
+        CentroidZ,
+        Circumference,
+        Width,
+        Height,
+        ControlPointCount,
+        FaceCount,
+        VertexCount
     }
 }

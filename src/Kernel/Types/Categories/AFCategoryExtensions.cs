@@ -2,7 +2,7 @@ using IxlaRia.API;
 
 namespace IxlaRia.Kernel.Types.Categories
 {
-    internal class AFCategoryExtensions
+    internal static class AFCategoryExtensions
     {
         /// <summary>
         /// Categories count as the same only when both id and name match; colours and lock state
@@ -22,7 +22,7 @@ namespace IxlaRia.Kernel.Types.Categories
         /// Returns false, with no element merge, when the categories differ; otherwise the result
         /// of the element merge.
         /// </summary>
-        internal static bool Merge(AFCategory category1, APICategory category2)
+        internal static bool Merge(this AFCategory category1, APICategory category2)
         {
             if (!Compare(category1, category2))
                 return false;

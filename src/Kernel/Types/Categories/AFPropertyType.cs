@@ -157,12 +157,12 @@ namespace IxlaRia.Kernel.Types.Categories {
         }
     }
 
-    internal class AFPropertyTypeExtensions {
+    internal static class AFPropertyTypeExtensions {
         /// <summary>
         /// All three checks always run, but any one mismatch makes the result false; the Id must
         /// match too, so two types with the same name but different Ids do not compare equal.
         /// </summary>
-        internal static bool Compare( AFPropertyType propertyType1, APIPropertyType propertyType2 ) {
+        internal static bool Compare( this AFPropertyType propertyType1, APIPropertyType propertyType2 ) {
             bool boo = true;
 
             if ( propertyType1.Id != propertyType2.Id ) {

@@ -874,8 +874,8 @@ namespace IxlaRia.Kernel.Types.DataSets
                                     case AFObjectPropertyType.Circumference:
                                     case AFObjectPropertyType.Length:
                                     case AFObjectPropertyType.Volume:
-                                    case AFObjectPropertyType.X:
-                                    case AFObjectPropertyType.Y:
+                                    case AFObjectPropertyType.XValue:
+                                    case AFObjectPropertyType.YValue:
                                         if (dataRow.ItemArray[i + 1] is double d)
                                         {
                                             valueDict.Add(new APIAttribute(clientId, attributes[i]), d);
@@ -1181,8 +1181,8 @@ namespace IxlaRia.Kernel.Types.DataSets
                                     case AFObjectPropertyType.Circumference:
                                     case AFObjectPropertyType.Length:
                                     case AFObjectPropertyType.Volume:
-                                    case AFObjectPropertyType.X:
-                                    case AFObjectPropertyType.Y:
+                                    case AFObjectPropertyType.XValue:
+                                    case AFObjectPropertyType.YValue:
 
                                         if (double.TryParse(row.ItemArray[i].ToString(),
                                                 out var geoVal))

@@ -3,14 +3,14 @@ using IxlaRia.API;
 
 namespace IxlaRia.Kernel.Types.DataSets
 {
-    internal class AFDataSetExtensions
+    internal static class AFDataSetExtensions
     {
         /// <summary>
         /// Equal only when the names match exactly, including case, and the attribute comparison
         /// agrees. The name is checked first, so attributes are compared only for sets with the
         /// same name.
         /// </summary>
-        internal static bool Compare(AFDataSet dataSet1, APIDataSet dataSet2)
+        internal static bool Compare(this AFDataSet dataSet1, APIDataSet dataSet2)
         {
             if (dataSet1.Name != dataSet2.Name)
             { return false; }

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.SQLite;
-using IxlaRia.IxlaRiaDoc;
 using IxlaRia.Kernel.Types.Attributes;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Utilities;
 using IxlaRia.Lang.Enum;
 using Rhino.Collections;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.Kernel.Types.IxlaRiaData
 {
@@ -373,7 +373,7 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
             {
                 string defaultId = IxlaRia.GetTranslationString(AF_Lang_Constant.ID);
                 var snap = new Dictionary<Guid, Dictionary<Guid, DataRow>>();
-                foreach (var set in IxlaRiaDoc.IxlaRiaDoc.ListDataSets())
+                foreach (var set in IxlaRiaDoc.ListDataSets())
                 {
                     var tableSnap = new Dictionary<Guid, DataRow>();
                     cmd = GetCommand("SELECT * FROM [" + set.Name + "];");

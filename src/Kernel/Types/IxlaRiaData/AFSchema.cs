@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO.Compression;
 using System.Linq;
-using IxlaRia.IxlaRiaDoc;
-using IxlaRia.Kernel.Core;
 using IxlaRia.Kernel.Types.Attributes;
 using IxlaRia.Kernel.Types.Categories;
 using IxlaRia.Kernel.Types.DataSets;
-using IxlaRia.Kernel.Types.Query;
 using IxlaRia.Kernel.Types.Records;
 using IxlaRia.Kernel.Utilities;
+using static IxlaRia.IxlaRia;
 
 namespace IxlaRia.Kernel.Types.IxlaRiaData
 {
@@ -38,9 +36,9 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
             {
                 // Property type names must match exactly, while category names are compared
                 // ignoring case.
-                if (IxlaRiaDoc.IxlaRiaDoc.ListActivePropertyTypeNames().Any(n => n == name))
+                if (IxlaRiaDoc.ListActivePropertyTypeNames().Any(n => n == name))
                 {
-                    var pt = IxlaRiaDoc.IxlaRiaDoc.GetPropertyType(name);
+                    var pt = IxlaRiaDoc.GetPropertyType(name);
                     // The key is pt.Name, not the requested name, so each key always matches the
                     // stored copy's Name.
                     PropertyTypes.Add(pt.Name, pt.ShallowCopy());
@@ -48,17 +46,17 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
             }
             foreach (var name in categoryNames)
             {
-                if (IxlaRiaDoc.IxlaRiaDoc.ListAllActiveCategories().Any(c => c.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase)))
+                if (IxlaRiaDoc.ListAllActiveCategories().Any(c => c.Name.Equals(name, StringComparison.CurrentCultureIgnoreCase)))
                 {
-                    var c = IxlaRiaDoc.IxlaRiaDoc.GetCategory(name);
+                    var c = IxlaRiaDoc.GetCategory(name);
                     Categories.Add(c.Name, c.ShallowCopy());
                 }
             }
             foreach (var name in dataSetNames)
             {
-                if (IxlaRiaDoc.IxlaRiaDoc.ContainsDataSet(name))
+                if (IxlaRiaDoc.ContainsDataSet(name))
                 {
-                    var ds = IxlaRiaDoc.IxlaRiaDoc.GetDataSet(name);
+                    var ds = IxlaRiaDoc.GetDataSet(name);
                     DataSets.Add(ds.Name, ds.ShallowCopy());
                 }
             }

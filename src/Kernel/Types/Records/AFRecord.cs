@@ -9,6 +9,7 @@ using IxlaRia.Kernel.Utilities;
 using IxlaRia.Kernel.Types.Exceptions;
 using IxlaRia.Kernel.Types.DataSets;
 using IxlaRia.Kernel.Events;
+using static IxlaRia.IxlaRia;
 
 
 namespace IxlaRia.Kernel.Types.Records

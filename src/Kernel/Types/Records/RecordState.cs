@@ -11,6 +11,7 @@ namespace IxlaRia.Kernel.Types.Records
         UnDeleted,
         Copy,
         Loaded,
-        Pasted
+        Pasted,
+        Modified
     }
 }
