@@ -18,6 +18,12 @@ namespace IxlaRia.Tests
             HostEngine.LoadPlugIn(typeof(IxlaRiaPlugin).Assembly);
         }
 
+        /// <summary>Closes the active document and starts a new one, as the host's New does.</summary>
+        internal static Rhino.RhinoDoc NewDocument()
+        {
+            return HostEngine.NewDocument();
+        }
+
         internal static string Run(params string[] lines)
         {
             var output = new StringWriter();
