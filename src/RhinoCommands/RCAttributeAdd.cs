@@ -147,7 +147,7 @@ namespace IxlaRia.RhinoCommands
                     // against the enum; objPropTypes maps a picked position back to the value.
                     foreach (AFObjectPropertyType gt in Enum.GetValues(typeof(AFObjectPropertyType)).Cast<AFObjectPropertyType>())
                     {
-                        if (gt == AFObjectPropertyType.None) { continue; }
+                        if (gt == AFObjectPropertyType.None || !System.Attribute.IsDefined(typeof(AFObjectPropertyType).GetField(gt.ToString()), typeof(GeometricAttributeTypeAttributes))) { continue; }
                         objPropTypes.Add(gt);
                         propTypeNames.Add(gt.ToString());
                         // Puts the remembered geometry property first in the option, so repeating
@@ -363,9 +363,7 @@ namespace IxlaRia.RhinoCommands
 
                     IxlaRia.IxlaRiaDoc.ExecuteCommand(args);
 
-                    // String1 was not set here, so the message relies on whatever ExecuteCommand
-                    // puts there.
-                    RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.AttributeNewReturn, new String[]{args.String1, SelectedDataSet}));
+                    RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.AttributeNewReturn, new String[]{args.AttributeName, SelectedDataSet}));
                     RegisterUndoEvent();
 
                     return Result.Success;

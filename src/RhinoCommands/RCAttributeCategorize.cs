@@ -259,7 +259,7 @@ namespace IxlaRia.RhinoCommands
 
                     IxlaRia.IxlaRiaDoc.ExecuteCommand(args);
 
-                    RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.AttributeCategorize, new String[]{selectedAttribute, selectedDataSet}));
+                    RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.AttributeCategorizeReturn, new String[]{selectedAttribute, selectedDataSet}));
                     RegisterUndoEvent();
 
                     return Result.Success;

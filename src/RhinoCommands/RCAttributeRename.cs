@@ -159,8 +159,8 @@ namespace IxlaRia.RhinoCommands
                         DataSetName = selectedDataSet
                     };
                     IxlaRia.IxlaRiaDoc.ExecuteCommand(arguments);
-                    RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.AttributeRenameReturn, arguments.String2,
-                                                        arguments.String1, arguments.DataSetName));
+                    RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.AttributeRenameReturn, arguments.String1,
+                                                        arguments.String2, arguments.DataSetName));
                     RegisterUndoEvent();
                     return Result.Success;
                 }

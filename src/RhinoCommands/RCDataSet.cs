@@ -406,6 +406,7 @@ namespace IxlaRia.RhinoCommands
           // This is a prefix match with the current culture, so it returns the first active name
           // that starts with the stored selection.
           index = dataSetNameList.FindIndex(x => x.StartsWith(SelectedDataSetName, StringComparison.CurrentCulture));
+          if (index < 0) { index = 0; }
         }
         else { SelectedDataSetName = dataSetNameList[index]; }
 

@@ -210,7 +210,7 @@ namespace IxlaRia.RhinoCommands
                 IxlaRiaDoc.ExecuteTransaction(e);
 
                 RhinoApp.WriteLine(GetTranslationString(
-                    RC_Lang_CommandPrompt.DataSetAddTo,
+                    RC_Lang_CommandPrompt.DataSetAddToReturn,
                     recordPair.Count.ToString(CI), selectedDataSetName));
 
                 RegisterUndoEvent();

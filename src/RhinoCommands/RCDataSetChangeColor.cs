@@ -82,7 +82,7 @@ namespace IxlaRia.RhinoCommands
 
                     IxlaRiaDoc.ExecuteCommand(arg);
 
-                    RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.DataSetChangeColour, dataSetAF.Name));
+                    RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.DataSetChangeColourReturn, dataSetAF.Name));
 
                     RegisterUndoEvent();
 

@@ -250,7 +250,7 @@ namespace IxlaRia.RhinoCommands
                             IxlaRiaDoc.ExecuteTransaction(e);
                             // The count reported is the number of objects that passed the filter,
                             // not the number picked.
-                            RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetAddTo, mcDataPairs.Count.ToString(IxlaRia.CI), selectedDataSetName));
+                            RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetAddToReturn, mcDataPairs.Count.ToString(IxlaRia.CI), selectedDataSetName));
 
                             // Registered only after the transaction succeeds; cancel and exception
                             // paths return before this point.

@@ -112,10 +112,8 @@ namespace IxlaRia.RhinoCommands
 					SelectedElement = elementNames[selectedElementIndex];
 				}
 
-				// Looked up by the remembered name, not by the index, so this relies on
-				// SelectedCategory having been set on one of the paths above.
-				category = IxlaRia.IxlaRiaDoc.GetCategory(SelectedCategory);
-				if (category.TryGetElement(SelectedElement, out var element))
+				category = IxlaRia.IxlaRiaDoc.GetCategory(categories[selectedCategoryIndex]);
+				if (category.TryGetElement(elementNames[selectedElementIndex], out var element))
 				{
 					// The property list is built from the element's current properties. Its order
 					// sets the indices shown in the prompt.

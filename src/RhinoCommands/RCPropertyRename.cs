@@ -87,8 +87,8 @@ namespace IxlaRia.RhinoCommands
                     SelectedElement = elemNames[iElem];
                 }
 
-                AFCategory cat = IxlaRia.IxlaRiaDoc.GetCategory(SelectedCategory);
-                if (cat.TryGetElement(SelectedElement, out AFElement elem))
+                AFCategory cat = IxlaRia.IxlaRiaDoc.GetCategory(categories[i]);
+                if (cat.TryGetElement(elemNames[iElem], out AFElement elem))
                 {
                     // Property names follow the element's collection order, not sorted order. The
                     // option list reports back a position in this list.

@@ -556,15 +556,15 @@ namespace IxlaRia.RhinoCommands
                     // If user clicked OK or pressed Enter.
                     if (category != null && element != null && property != null)
                     {
-                        // If parsing fails, newValue stays null. The command still executes with
-                        // NewData as null.
-                        object newValue = null;
+                        // If parsing fails, newValue stays the typed text, which the kernel
+                        // refuses as a value of the wrong type.
+                        object newValue = gs.StringResult();
 
                         switch (property.PropertyType.BaseType)
                         {
                             case AFPropertyBaseType.Boolean:
                                 // Besides bool.TryParse forms such as "true" and "False", "1" and
-                                // "0" are accepted. Any other text leaves newValue null.
+                                // "0" are accepted. Any other text is left as typed.
                                 if (bool.TryParse(gs.StringResult(), out bool tempVar))
                                 {
                                     newValue = tempVar;

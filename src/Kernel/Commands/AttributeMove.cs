@@ -55,9 +55,8 @@ namespace IxlaRia.Kernel.Commands
       {
         // create command data
         AFDataSet dataSet = DataSetMap.GetDataSet( CmdArgs.DataSetName );
-        // Undo removes the attribute named by String1, which is the target dataset name used in
-        // Execute.
-        dataSet.AttributeRemove( CmdArgs.String1 );
+        // Undo moves attribute String2 back from the target dataset String1.
+        DataSetMap.GetDataSet( CmdArgs.String1 ).AttributeMove( dataSet, CmdArgs.String2 );
 
         // create command to post document changes
         AFTransactionEventArgs result = new AFTransactionEventArgs

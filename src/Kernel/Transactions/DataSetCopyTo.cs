@@ -32,6 +32,19 @@ namespace IxlaRia.Kernel.Transactions
         { 
             try
             {
+                // AF_DataSetCopyTo names its target set and leaves the records to the objects: they
+                // are added to that set, and a move (IsCopy false) first takes them out of their sets.
+                if(TransArgs.DataSetName != null)
+                {
+                    if(!TransArgs.IsCopy)
+                    {
+                        var move = new AFTransactionEventArgs { EventType = AFDataEventType.TransactionDataSetRemoveFrom, RecordPairs = TransArgs.RecordPairs.Keys.OfType<RhinoObject>().Where(o => o.Attributes.UserData.Find(typeof(AFRecord)) != null).ToDictionary(o => (ModelComponent)o, o => (AFRecord)o.Attributes.UserData.Find(typeof(AFRecord))) };
+                        DataSetRemoveFrom.Remove(DataSetMap, ref move);
+                    }
+                    TransArgs.DataSet = DataSetMap.GetDataSet(TransArgs.DataSetName);
+                    DataSetAddTo.MakeAdd(ref TransArgs);
+                    return TransArgs;
+                }
                 CopyTo(DataSetMap, ref TransArgs);
                 return TransArgs;
             }

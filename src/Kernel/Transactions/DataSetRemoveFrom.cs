@@ -80,6 +80,8 @@ namespace IxlaRia.Kernel.Transactions
                 switch (transArgs.EventType)
                 {
                     case AFDataEventType.TransactionDataSetAddTo: // if remove items from one dataset remove info from all others
+                    case AFDataEventType.TransactionDataSetCopyTo:
+                    case AFDataEventType.TransactionDataSetRemoveFrom:
                         // A named data set that exists is the only one affected. If the name is
                         // unknown or empty, every data set the records belong to is used.
                         if (transArgs.DataSetName != null && !String.IsNullOrEmpty(transArgs.DataSetName) && dataSetMap.Contains(transArgs.DataSetName))

@@ -209,6 +209,11 @@ namespace IxlaRia.Kernel.Transactions {
 
 				// insert all records of the new dataSet(Table)
 				AFDataConnection.Instance.Insert(argRowsToCreate);
+
+				// geometric values are taken from the Rhino objects once the rows exist
+				foreach (var dataSet in newDataSets.Concat(newVirtualDataSets).Where(d => d.ContainsAttributeType(Types.Attributes.AFAttributeType.ObjectProperty))) {
+					dataSet.UpdateGeometricAttributes(dataSet.Records.Values.Select(o => (ModelComponent)o.Component).ToList());
+				}
 			}
 
 			TransArgs.DataSets = newDataSets;

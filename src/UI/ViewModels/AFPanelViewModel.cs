@@ -825,7 +825,7 @@ namespace IxlaRia.UI.ViewModels
             this.PropertyRenameCommand = new Command();
             PropertyRenameCommand.Executed += (s, e) =>
             {
-                RCCalling.PropertyRemove();
+                RCCalling.PropertyRename();
             };
 
             #endregion

@@ -1,5 +1,5 @@
 // Stand-in for the host SDK's Rhino.Collections.ArchivableDictionary: a string-keyed dictionary of simple
-// values (string, Guid, bool, int, double, float) and nested dictionaries that the binary archive classes
+// values (string, Guid, bool, int, long, double, float) and nested dictionaries that the binary archive classes
 // (Rhino.FileIO) can write and read. Keys keep the order they were first set in.
 using System;
 using System.Collections;
@@ -23,6 +23,7 @@ namespace Rhino.Collections
         public bool Set(string key, double val) { return SetValue(key, val); }
         public bool Set(string key, float val) { return SetValue(key, val); }
         public bool Set(string key, int val) { return SetValue(key, val); }
+        public bool Set(string key, long val) { return SetValue(key, val); }
         public bool Set(string key, string val) { return SetValue(key, val); }
 
         /// <summary>Adds the key, or replaces its value in place (the key keeps its position).</summary>

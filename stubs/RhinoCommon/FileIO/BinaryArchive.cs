@@ -24,6 +24,7 @@ namespace Rhino.FileIO
         Bool = 10,
         Double = 11,
         Float = 12,
+        Long = 13,
     }
 
     public class BinaryArchiveWriter
@@ -82,6 +83,7 @@ namespace Rhino.FileIO
                     case Guid g: Tag(ArchiveTag.Guid); writer.Write(g.ToByteArray()); break;
                     case bool b: Tag(ArchiveTag.Bool); writer.Write(b); break;
                     case int i: Tag(ArchiveTag.Int); writer.Write(i); break;
+                    case long l: Tag(ArchiveTag.Long); writer.Write(l); break;
                     case double d: Tag(ArchiveTag.Double); writer.Write(d); break;
                     case float f: Tag(ArchiveTag.Float); writer.Write(f); break;
                     default: throw new InvalidDataException("A dictionary value of type " + item.Value.GetType() + " cannot be archived.");
@@ -162,6 +164,30 @@ namespace Rhino.FileIO
             return Guarded(() => { Expect(ArchiveTag.Dictionary); return RawDictionary(); }, null);
         }
 
+        /// <summary>Reads every value to the end of the stream, whatever its kind, and returns the
+        /// dictionaries among them (the host's What lists their keys).</summary>
+        internal List<ArchivableDictionary> ReadDictionaries()
+        {
+            var found = new List<ArchivableDictionary>();
+            Guarded(() =>
+            {
+                while (reader.BaseStream.Position < reader.BaseStream.Length)
+                {
+                    switch ((ArchiveTag)reader.ReadByte())
+                    {
+                        case ArchiveTag.ChunkVersion: RawBytes(8); break;
+                        case ArchiveTag.ByteArray: RawBytes(reader.ReadInt32()); break;
+                        case ArchiveTag.Guid: RawBytes(16); break;
+                        case ArchiveTag.String: RawString(); break;
+                        case ArchiveTag.Int: reader.ReadInt32(); break;
+                        case ArchiveTag.Dictionary: found.Add(RawDictionary()); break;
+                        default: throw new InvalidDataException("Unknown tag.");
+                    }
+                }
+            });
+            return found;
+        }
+
         private ArchivableDictionary RawDictionary()
         {
             int count = reader.ReadInt32();
@@ -179,6 +205,7 @@ namespace Rhino.FileIO
                     case ArchiveTag.Guid: value = new Guid(RawBytes(16)); break;
                     case ArchiveTag.Bool: value = reader.ReadBoolean(); break;
                     case ArchiveTag.Int: value = reader.ReadInt32(); break;
+                    case ArchiveTag.Long: value = reader.ReadInt64(); break;
                     case ArchiveTag.Double: value = reader.ReadDouble(); break;
                     case ArchiveTag.Float: value = reader.ReadSingle(); break;
                     default: throw new InvalidDataException("Unknown dictionary value tag " + (byte)tag + ".");

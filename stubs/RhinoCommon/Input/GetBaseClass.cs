@@ -163,6 +163,7 @@ namespace Rhino.Input.Custom
             if (token == null) return GetResult.Cancel;
             if (token.Length == 0)
             {
+                stringResult = string.Empty; // Enter leaves an empty string result
                 GetResult? e = onEnter?.Invoke();
                 return e ?? (acceptNothing ? GetResult.Nothing : GetResult.Cancel);
             }

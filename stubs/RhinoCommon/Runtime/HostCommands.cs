@@ -213,9 +213,22 @@ namespace Rhino.Runtime
                 foreach (var kv in o.Attributes.UserStrings)
                     RhinoApp.WriteLine($"  {kv.Key}={kv.Value}");
                 foreach (var ud in o.Attributes.UserData.Items)
-                    RhinoApp.WriteLine($"  user data: {ud.Description} ({ud.GetType().Name})");
+                    RhinoApp.WriteLine($"  user data: {ud.Description} ({ud.GetType().Name}){UserDataKeys(ud)}");
             }
             return Result.Success;
+        }
+
+        /// <summary>The keys of the dictionaries that user data writes when it is saved, as " [a, b]".</summary>
+        private static string UserDataKeys(Rhino.DocObjects.Custom.UserData ud)
+        {
+            if (!ud.ShouldWrite) return string.Empty;
+            using (var stream = new System.IO.MemoryStream())
+            {
+                if (!ud.CallWrite(new Rhino.FileIO.BinaryArchiveWriter(stream))) return string.Empty;
+                stream.Position = 0;
+                var keys = new Rhino.FileIO.BinaryArchiveReader(stream).ReadDictionaries().SelectMany(d => d.Keys);
+                return $" [{string.Join(", ", keys)}]";
+            }
         }
     }
 }

@@ -66,6 +66,7 @@ namespace Rhino.Runtime
         public static PlugIn LoadPlugIn(Assembly assembly)
         {
             if (assembly == null) throw new ArgumentNullException(nameof(assembly));
+            Rhino.UI.EtoPlatform.HostEtoPlatform.Register(); // the host supplies Eto's platform before plug-ins load
             Type[] types;
             try { types = assembly.GetTypes(); }
             catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }

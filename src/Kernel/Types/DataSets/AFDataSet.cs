@@ -1368,7 +1368,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                             attributeName));
                 }
 
-                var atter = dataSet.GetAttribute(attributeName);
+                var atter = GetAttribute(attributeName);
 
                 dataSet.AttributeAdd(attributeName, Guid.NewGuid(), atter.AttributeType, atter.ObjectProperty.ObjectPropertyType,atter.CategoryId, false,
                     atter.IsAutoIncrement);

@@ -486,6 +486,9 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                     case AFObjectPropertyType.Area:
                     case AFObjectPropertyType.Length:
                     case AFObjectPropertyType.Volume:
+                    case AFObjectPropertyType.XValue:
+                    case AFObjectPropertyType.YValue:
+                    case AFObjectPropertyType.ZValue:
                       {
                         value = NumericLiteral(row[attribute.Name]);
                         break;
@@ -705,6 +708,9 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                   case AFObjectPropertyType.CentroidZ:
                   case AFObjectPropertyType.Volume:
                   case AFObjectPropertyType.Length:
+                  case AFObjectPropertyType.XValue:
+                  case AFObjectPropertyType.YValue:
+                  case AFObjectPropertyType.ZValue:
                     {
                       if (kvp.Value != null && kvp.Value != DBNull.Value && kvp.Value is IConvertible d)
                       {
