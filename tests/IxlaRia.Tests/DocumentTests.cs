@@ -16,7 +16,7 @@ namespace IxlaRia.Tests
         {
             Host.NewDocument();
             string o = Host.Run("IxlaRia", "AF_DataSetNew Walls", "Box 0,0,0 1,1,1", "Box 2,2,0 3,3,1", "SelAll", "AF_DataSetAddTo \"\"",
-                "AF_AttributeAdd Height", "AF_AttributeAdd Type=Integer Count", "AF_CategoryNew Cat1", "AF_PropertyTypeNew Ptype1", "SelNone");
+                "AF_AttributeAdd Type=String Height", "AF_AttributeAdd Type=Integer Count", "AF_CategoryNew Cat1", "AF_PropertyTypeNew Ptype1", "SelNone");
             File.AppendAllText("/tmp/doc_out.txt", o);
             Guid[] ids = IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds().ToArray();
             RCAbstract.SelectedDataSetName = "Walls";

@@ -98,7 +98,7 @@ namespace IxlaRia.Kernel.Types.Records
       get
       {
         // Once a save dictionary exists its keys win over CopyList and DataSets; Write fills it
-        // from the dataset names, which must parse as Guids here or Guid.Parse throws.
+        // from the dataset names, which are looked up here for their ids.
         if(SerializedRecordData == null)
         {
           if(CopyList == null)
@@ -110,7 +110,7 @@ namespace IxlaRia.Kernel.Types.Records
           }
         } else
         {
-          return SerializedRecordData.Keys.ToList().ConvertAll(Guid.Parse);
+          return SerializedRecordData.Keys.ToList().ConvertAll(name => IxlaRiaDoc.GetDataSet(name).Id);
         }
       }
     }
