@@ -143,8 +143,8 @@ namespace IxlaRia.RhinoCommands
                     List<AFObjectPropertyType> objPropTypes = new List<AFObjectPropertyType>();
                     List<string> propTypeNames = new List<string>();
                     var objPropTypesIndex = 0;
-                    // None is left out of the geometry list, so list positions are shifted by one
-                    // against the enum; objPropTypes maps a picked position back to the value.
+                    // None and members without a geometric type marker are left out of the geometry
+                    // list; objPropTypes maps a picked position back to the value.
                     foreach (AFObjectPropertyType gt in Enum.GetValues(typeof(AFObjectPropertyType)).Cast<AFObjectPropertyType>())
                     {
                         if (gt == AFObjectPropertyType.None || !System.Attribute.IsDefined(typeof(AFObjectPropertyType).GetField(gt.ToString()), typeof(GeometricAttributeTypeAttributes))) { continue; }
@@ -285,6 +285,7 @@ namespace IxlaRia.RhinoCommands
                                             AttrGeoListIndex =
                                                 getString.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.AttributeGeoType),
                                                     propTypeNames, DefaultAttrGeometry);
+                                            AtterPropertyType = objPropTypes[DefaultAttrGeometry];
                                         break;
                                     case AFAttributeType.Category:
                                             CategoryListIndex = getString.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category),

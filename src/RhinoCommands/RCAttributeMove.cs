@@ -76,6 +76,7 @@ namespace IxlaRia.RhinoCommands
                 using (GetString goGetCommand = new GetString())
                 {
                     goGetCommand.SetCommandPrompt(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.AttributeMove));
+                    goGetCommand.AcceptNothing(true);
                     // The returned value is the index of this option among those added, used to
                     // tell which option the user changed.
                     int indexDSFrom = goGetCommand.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DataSetFrom), _dataSetNames, indexFrom);

@@ -64,8 +64,8 @@ namespace IxlaRia.RhinoCommands
         public static RCCategoriesExport Instance => instance;
 
         /// <summary>
-        /// This export path is fixed when the command is constructed and is the same value passed
-        /// to the kernel and printed to the user.
+        /// The export path (set by Browse) is the same value passed to the kernel and printed to
+        /// the user.
         /// </summary>
         string path = "C:\\";
 
@@ -89,7 +89,7 @@ namespace IxlaRia.RhinoCommands
             try
             {
                 // Names are sorted so they come out in a stable order. If no category is active,
-                // the command cancels before it prompts, executes anything or registers undo.
+                // the command cancels before it prompts or executes anything.
                 var categoryNames = IxlaRia.IxlaRiaDoc.ListActiveCategoryNames()
                     .OrderBy(n => n).ToList();
                 if (categoryNames.Count <= 0)
@@ -117,6 +117,14 @@ namespace IxlaRia.RhinoCommands
 
                         if (optionIndex == excelPicker)
                         {
+                            var fileDialog = new SaveFileDialog()
+                            {
+                                Title = IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.SelectFile),
+                                DefaultExt = ".afc",
+                                Filter = IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.CategoryFileFilter)
+                            };
+                            if (!fileDialog.ShowSaveDialog()) return Result.Cancel;
+                            path = fileDialog.FileName;
                         }
 
                         if (!gridData) continue;
@@ -133,10 +141,7 @@ namespace IxlaRia.RhinoCommands
                     EventType = AFCommandTypes.CategoriesExport,
                 };
                 IxlaRia.IxlaRiaDoc.ExecuteCommand(args);
-                RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.CategoryExport, path));
-                // Undo is registered only after ExecuteCommand returns without throwing. A failure
-                // skips it and returns Failure.
-                RegisterUndoEvent();
+                RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.CategoryExportReturn, path));
                 return Result.Success;
             }
             catch (AFException e)

@@ -5,6 +5,7 @@ using IxlaRia.Kernel.Utilities;
 using IxlaRia.Lang.Enum;
 using Rhino;
 using Rhino.Commands;
+using Rhino.UI;
 
 namespace IxlaRia.RhinoCommands
 {
@@ -19,7 +20,7 @@ namespace IxlaRia.RhinoCommands
         public static RCCategoriesImport Instance => instance;
 
         /// <summary>
-        /// This fixed path is both the import source passed to the kernel and the path echoed in
+        /// The chosen file is both the import source passed to the kernel and the path echoed in
         /// the confirmation message.
         /// </summary>
         string path = "C:\\";
@@ -43,7 +44,16 @@ namespace IxlaRia.RhinoCommands
             //---- Command Code ----//
             try
             {
-                // No prompt comes first, so the import runs straight away with the stored path.
+                var fileDialog = new OpenFileDialog()
+                {
+                    Title = IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.SelectFile),
+                    DefaultExt = ".afc",
+                    Filter = IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.CategoryFileFilter),
+                    MultiSelect = false
+                };
+                if (!fileDialog.ShowOpenDialog()) return Result.Cancel;
+                path = fileDialog.FileName;
+
                 // InvokeHistory is true, while the export sets it to false.
                 AFCommandArguments args = new()
                 {

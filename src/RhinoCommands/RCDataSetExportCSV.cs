@@ -160,8 +160,6 @@ namespace IxlaRia.RhinoCommands
 
                     IxlaRiaDoc.ExecuteCommand(e);
                     RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetCSVExportReturn, SelectedDataSetName, path));
-                    // An undo event is registered even though export only writes a file.
-                    RegisterUndoEvent();
                     return Result.Success;
                 }
             }

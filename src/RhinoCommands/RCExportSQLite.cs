@@ -121,7 +121,6 @@ namespace IxlaRia.RhinoCommands
                     IxlaRia.IxlaRiaDoc.ExecuteCommand(arguments);
 
                     RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.ExportSQLiteReturn, path));
-                    RegisterUndoEvent();
 
                     return Result.Success;
                 }

@@ -189,7 +189,6 @@ namespace IxlaRia.RhinoCommands
                     {
                         RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.SchemaExportReturn, RCAbstract.SelectedDataSetName, path));
                     }
-                    RegisterUndoEvent();
 
                     return Result.Success;
                 }

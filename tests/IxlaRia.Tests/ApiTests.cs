@@ -75,6 +75,7 @@ namespace IxlaRia.Tests
             var events = new List<APIEventType>();
             APIEvent.APIEventHandler handler = (s, e) => events.Add(e.EventType);
             IxlaRiaAPI.DataEventHandler += handler;
+            var state = IxlaRia.IxlaRiaDoc.RhinoAppState.GetState();
             try
             {
                 IxlaRiaAPI.IxlaRiaEventsDisable();
@@ -88,7 +89,8 @@ namespace IxlaRia.Tests
             finally
             {
                 IxlaRiaAPI.DataEventHandler -= handler;
-                IxlaRiaAPI.IxlaRiaEventsEnable();
+                // back to the state found; a second Enable would subscribe the host events twice
+                if (IxlaRia.IxlaRiaDoc.RhinoAppState.GetState() != state) IxlaRia.IxlaRiaDoc.RhinoAppState.SetState(state);
                 IxlaRiaAPI.PluginUnRegister(client);
             }
         }

@@ -15,9 +15,8 @@ namespace IxlaRia.Tests
         private static Guid[] BuildWalls()
         {
             Host.NewDocument();
-            string o = Host.Run("IxlaRia", "AF_DataSetNew Walls", "Box 0,0,0 1,1,1", "Box 2,2,0 3,3,1", "SelAll", "AF_DataSetAddTo \"\"",
+            Host.Run("IxlaRia", "AF_DataSetNew Walls", "Box 0,0,0 1,1,1", "Box 2,2,0 3,3,1", "SelAll", "AF_DataSetAddTo \"\"",
                 "AF_AttributeAdd Type=String Height", "AF_AttributeAdd Type=Integer Count", "AF_CategoryNew Cat1", "AF_PropertyTypeNew Ptype1", "SelNone");
-            File.AppendAllText("/tmp/doc_out.txt", o);
             Guid[] ids = IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds().ToArray();
             RCAbstract.SelectedDataSetName = "Walls";
             RCAbstract.SelectedAttributeName = "Height";
@@ -47,41 +46,179 @@ namespace IxlaRia.Tests
             return text.ToString();
         }
 
+        private static string TempFile() => Path.Combine(Path.GetTempPath(), "doc-" + Guid.NewGuid() + ".3dm");
+
         [Fact]
-        public void SaveAndOpenBringBackDataSetsRowsCategoriesAndPropertyTypes()
+        public void SaveAndOpenBringBackDataSetsRowsCategoriesPropertyTypesAndPreferences()
         {
             BuildWalls();
-            string path = Path.Combine(Path.GetTempPath(), "doc-save-" + Guid.NewGuid() + ".3dm");
             string before = Dump();
-            string output = Host.Run("Save " + path);
+            string path = TempFile();
+            Host.Run("Save " + path);
             Host.NewDocument();
-            IxlaRia.IxlaRiaDoc.SetDefaultPreferences();
-            string empty = Dump();
-            output += Host.Run("Open " + path);
-            string after = Dump();
+            IxlaRia.IxlaRiaDoc.SetDefaultPreferences(); // as in a fresh host session
+            Assert.DoesNotContain("Walls", Dump());
+
+            string output = Host.Run("Open " + path);
             File.Delete(path);
-            File.AppendAllText("/tmp/doc_out.txt", output + before + "=====\n" + empty + "=====\n" + after);
-            Assert.Equal(before, after);
+
+            Assert.Contains("Opened", output);
+            Assert.Equal(before, Dump()); // the long value 123456789 too
+        }
+
+        [Fact]
+        public void ImportAddsTheFilesDataSetToTheOpenDocument()
+        {
+            BuildWalls();
+            string path = TempFile();
+            Host.Run("Save " + path);
+            Host.NewDocument();
+
+            Host.Run("IxlaRia", "AF_DataSetNew Other", "Import " + path);
+            File.Delete(path);
+
+            Assert.Equal(new[] { "Other", "Walls" }, IxlaRia.IxlaRiaDoc.ListDataSets().Select(d => d.Name).OrderBy(n => n));
+            Assert.Equal(2, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds().Count);
+        }
+
+        [Fact]
+        public void UndoAndRedoStepADataSetCommandBackAndForth()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_DataSetNew Undone");
+
+            string undo = Host.Run("Undo");
+            bool goneAfterUndo = !IxlaRia.IxlaRiaDoc.ContainsDataSet("Undone");
+            string redo = Host.Run("Redo");
+
+            Assert.Contains("Undo AF_DataSetNew", undo);
+            Assert.True(goneAfterUndo);
+            Assert.Contains("Redo AF_DataSetNew", redo);
+            Assert.True(IxlaRia.IxlaRiaDoc.ContainsDataSet("Undone"));
+        }
+
+        [Fact]
+        public void CopyDeleteAndUndoOfDeleteKeepTheRowsInStep()
+        {
+            Guid[] ids = BuildWalls();
+            var walls = IxlaRia.IxlaRiaDoc.GetDataSet("Walls");
+
+            Host.Run("SelId " + ids[0], "Copy", "SelNone");
+            DataRow[] rows = walls.GetDataTable().Select();
+            Assert.Equal(3, rows.Length);
+            Assert.Equal(2, rows.Count(r => "tall".Equals(r["Height"]))); // the copy keeps the value
+
+            Host.Run("SelId " + ids[1], "Delete");
+            Assert.DoesNotContain(ids[1], walls.ListRhinoIds());
+
+            string output = Host.Run("Undo");
+            DataRow back = walls.GetDataTable().Select().Single(r => r["ID"].ToString() == ids[1].ToString());
+            Assert.DoesNotContain("Failed", output);
+            Assert.Equal(123456789L, Convert.ToInt64(back["Count"]));
+        }
+
+        [Fact]
+        public void AreaTextLabelsAClosedCurveAndRefusesAnOpenOne()
+        {
+            Host.NewDocument();
+            string added = Host.Run("Rectangle 0,0,0 2,3,0", "Line 0,0,0 5,5,0");
+            string[] ids = added.Split('\n').Where(l => l.StartsWith("Added Curve")).Select(l => l.Trim().Split(' ')[2]).ToArray();
+
+            string open = Host.Run("AF_AreaText 1,1,0 " + ids[1]);
+            string closed = Host.Run("AF_AreaText 1,1,0 " + ids[0], "What");
+
+            Assert.Contains("The Selected Curve was not Closed", open);
+            Assert.Contains("3 object(s)", closed);
+            Assert.Equal(1, Host.Count(closed, " Annotation "));
+        }
+
+        [Fact]
+        public void HiddenSelectSelectsOnlyQueuedMemberObjects()
+        {
+            Guid[] ids = BuildWalls();
+            string added = Host.Run("Point 9,9,9");
+            Guid other = Guid.Parse(added.Split('\n').First(l => l.StartsWith("Added")).Trim().Split(' ')[2]);
+            RCHiddenSelect.ObjectsToSelect = new System.Collections.Concurrent.ConcurrentQueue<Guid>(new[] { ids[0], other });
+
+            string output = Host.Run("SelNone", "AF_HiddenSelect", "What");
+
+            Assert.Equal(1, Host.Count(output, " selected"));
+            Assert.Contains(ids[0] + " Brep layer=Default selected", output);
         }
     
         [Fact]
-        public void Probe()
+        public void LayerAndChangeLayerAreFollowed()
         {
-            BuildWalls();
-            string path = Path.Combine(Path.GetTempPath(), "doc-imp-" + Guid.NewGuid() + ".3dm");
-            string o = Host.Run("Save " + path);
             Host.NewDocument();
-            o += Host.Run("IxlaRia", "AF_DataSetNew Other", "Import " + path);
-            o += Dump();
-            o += "===import again\n" + Host.Run("Import " + path) + Dump();
+            Host.Run("IxlaRia", "AF_DataSetNew X", "Layer L2", "Undo"); // undoes the plug-in's layer step, not the set
+            Assert.True(IxlaRia.IxlaRiaDoc.ContainsDataSet("X"));
+
+            Host.Run("Layer L5", "AF_DataSetTracking IsTracking Layer=L5 \"\"", "Layer Default", "Box 0,0,0 1,1,1");
+            Assert.Empty(IxlaRia.IxlaRiaDoc.GetDataSet("X").ListRhinoIds());
+
+            Host.Run("SelLast", "ChangeLayer L5");
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("X").ListRhinoIds());
+        }
+
+        [Fact]
+        public void SelectingAMemberObjectReachesThePlugInsSelectionEvent()
+        {
+            Guid[] ids = BuildWalls();
+            var selected = new List<Guid>();
+            Kernel.Events.AFEvent.RhinoObjectSelectionEventHandler handler = (s, e) => selected.AddRange(e.SelectionDict.Values.SelectMany(v => v.ToList()));
+            IxlaRia.IxlaRiaDoc.RhinoAppState.Context.AFObjectSelected += handler;
+            try
+            {
+                Host.Run("SelId " + ids[1]);
+            }
+            finally
+            {
+                IxlaRia.IxlaRiaDoc.RhinoAppState.Context.AFObjectSelected -= handler;
+            }
+
+            Assert.Equal(new[] { ids[1] }, selected);
+        }
+    
+        /// <summary>Saves a file holding a set "Walls" with one box and a string attribute
+        /// "Height", then starts a document with another set "Walls" (another id) holding one box and
+        /// the attribute given, and imports the file into it, answering the dialogs.</summary>
+        private static string ImportWallsInto(string attribute, params string[] answers)
+        {
             Host.NewDocument();
-            o += "===undo\n" + Host.Run("AF_DataSetNew Undone", "Undo") + Dump() + Host.Run("Redo") + Dump()+ Host.Run("Undo", "Undo", "Redo") + Dump();
-            var ids = BuildWalls();
-            o += "===copy\n" + Host.Run("SelId " + ids[0], "Copy") + Dump();
-            o += "===delete\n" + Host.Run("SelNone", "SelId " + ids[1], "Delete") + Dump();
-            o += "===undo delete\n" + Host.Run("Undo") + Dump();
-            o += "===changelayer\n" + Host.Run("SelNone", "SelId " + ids[1], "ChangeLayer L2", "Layer L3") + Dump();
-            File.AppendAllText("/tmp/doc_out.txt", o);
+            Host.Run("IxlaRia", "AF_DataSetNew Walls", "Box 0,0,0 1,1,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd Type=String Height", "SelNone");
+            string path = TempFile();
+            Host.Run("Save " + path);
+            Host.NewDocument();
+            Host.Run("AF_DataSetNew Walls", "Box 5,5,0 6,6,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd " + attribute, "SelNone");
+            string output = Host.Run("Import " + path + " " + string.Join(" ", answers));
+            File.Delete(path);
+            return output;
+        }
+
+        [Fact]
+        public void ImportOfASetWithOtherAttributesAsksAndMergesOnOk()
+        {
+            string output = ImportWallsInto("Type=String Width", "\"Merge Data\"");
+
+            var walls = IxlaRia.IxlaRiaDoc.GetDataSet("Walls");
+            Assert.Contains("Merge Data", output);
+            Assert.Equal(new[] { "Width", "Height" }, walls.GetAttributeNames());
+            Assert.Equal(2, walls.ListRhinoIds().Count);
+        }
+
+        [Fact]
+        public void ImportMergeDialogCancelPaths()
+        {
+            // Abort at the first question: nothing is merged, the objects stay.
+            ImportWallsInto("Type=String Width", "Abort");
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds());
+            Assert.Contains("2 object(s)", Host.Run("What"));
+
+            // Same attribute name with another type, then Abort: the pasted objects are deleted.
+            string output = ImportWallsInto("Type=Integer Height", "\"Merge Data\"", "Abort");
+            Assert.Equal(2, Host.Count(output, "Button"));
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds());
+            Assert.Contains("1 object(s)", Host.Run("What"));
         }
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using IxlaRia.Kernel.Types.Preferences;
 using IxlaRia.RhinoCommands;
 using IxlaRia.UI.Panels;
 using Rhino.Commands;
@@ -43,6 +44,24 @@ namespace IxlaRia.Tests
             Host.Run("IxlaRia", "AF_Categories");
 
             Assert.Contains(AFCPanel.PanelId, Panels.GetOpenPanelIds());
+        }
+
+        /// <summary>Default resets the document's preferences at once; Cancel puts the old ones
+        /// back, Ok keeps them.</summary>
+        [Fact]
+        public void AFPreferencesAppliesOnOkOnly()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia");
+            IxlaRia.IxlaRiaDoc.SetPreferenceValue(AFPreferenceKey.ShowIdAttribute, false);
+
+            string cancel = Host.Run("AF_Preferences Default Cancel");
+            Assert.Contains("Button ( Default Cancel Ok )", cancel);
+            Assert.DoesNotContain("New Settings applied.", cancel);
+            Assert.Equal(false, IxlaRia.IxlaRiaDoc.GetPrefences()[AFPreferenceKey.ShowIdAttribute].Value);
+
+            Assert.Contains("New Settings applied.", Host.Run("AF_Preferences Default Ok"));
+            Assert.Equal(true, IxlaRia.IxlaRiaDoc.GetPrefences()[AFPreferenceKey.ShowIdAttribute].Value);
         }
 
         /// <summary>Each panel action's RCCalling method runs its command through RunScript; only

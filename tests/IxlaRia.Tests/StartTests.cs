@@ -8,6 +8,7 @@ namespace IxlaRia.Tests
         [Fact]
         public void PlugInStartsAndAddsACategoryOnce()
         {
+            Host.NewDocument();
             string output = Host.Run("IxlaRia", "AF_CategoryNew Walls", "AF_CategoryNew Walls");
 
             Assert.Equal(1, Host.Count(output, "Category 'Walls' added to IxlaRia."));

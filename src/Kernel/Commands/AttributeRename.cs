@@ -42,7 +42,7 @@ namespace IxlaRia.Kernel.Commands
         }
         else
         {
-          throw new AFException( AFExceptionCode.Information, IxlaRia.GetTranslationString( AF_Lang_Information.AttributeAlreadyInDataSet, dataSet.Name, CmdArgs.String1 ) );
+          throw new AFException( AFExceptionCode.Information, IxlaRia.GetTranslationString( AF_Lang_Information.AttributeAlreadyInDataSet, dataSet.Name, CmdArgs.String2 ) );
         }
 
         // create command to post document changes
@@ -93,7 +93,7 @@ namespace IxlaRia.Kernel.Commands
         }
         else
         {
-          throw new AFException( AFExceptionCode.Information, IxlaRia.GetTranslationString( AF_Lang_Information.AttributeAlreadyInDataSet, dataSet.Name, CmdArgs.String2 ) );
+          throw new AFException( AFExceptionCode.Information, IxlaRia.GetTranslationString( AF_Lang_Information.AttributeAlreadyInDataSet, dataSet.Name, CmdArgs.String1 ) );
         }
       }
       catch ( AFException Exception ) {

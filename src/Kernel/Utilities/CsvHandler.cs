@@ -28,8 +28,9 @@ namespace IxlaRia.Kernel.Utilities
                 {
                     // The first line is taken as the header; every column is typed as string, and
                     // a repeated header name makes Add throw DuplicateNameException. An empty file
-                    // makes ReadLine return null, so Split fails before any column is added.
-                    string[] headers = reader.ReadLine().Split(delimiter);
+                    // makes ReadLine return null, so Split fails before any column is added. The
+                    // trailing delimiter that Write puts on every line is dropped.
+                    string[] headers = reader.ReadLine().TrimEnd(delimiter).Split(delimiter);
                     foreach (var header in headers)
                     {
                         dataTable.Columns.Add(header, typeof(string));
@@ -39,7 +40,7 @@ namespace IxlaRia.Kernel.Utilities
                     {
                         // Fields are split on the delimiter alone, so a quoted value that contains
                         // the delimiter is broken into several fields.
-                        var rows = reader.ReadLine().Split(delimiter);
+                        var rows = reader.ReadLine().TrimEnd(delimiter).Split(delimiter);
                         var row = dataTable.NewRow();
                         // A row with more fields than there are headers throws when indexing past
                         // the last column; a shorter row leaves the remaining columns null.

@@ -876,6 +876,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                                     case AFObjectPropertyType.Volume:
                                     case AFObjectPropertyType.XValue:
                                     case AFObjectPropertyType.YValue:
+                                    case AFObjectPropertyType.ZValue:
                                         if (dataRow.ItemArray[i + 1] is double d)
                                         {
                                             valueDict.Add(new APIAttribute(clientId, attributes[i]), d);
@@ -1183,6 +1184,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                                     case AFObjectPropertyType.Volume:
                                     case AFObjectPropertyType.XValue:
                                     case AFObjectPropertyType.YValue:
+                                    case AFObjectPropertyType.ZValue:
 
                                         if (double.TryParse(row.ItemArray[i].ToString(),
                                                 out var geoVal))
@@ -1364,7 +1366,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                 if (dataSet.AttributeData.ContainsColumn(attributeName))
                 {
                     throw new AFException(AFExceptionCode.Warning,
-                        IxlaRia.GetTranslationString(AF_Lang_Information.AttributeAlreadyInDataSet, Name,
+                        IxlaRia.GetTranslationString(AF_Lang_Information.AttributeAlreadyInDataSet, dataSet.Name,
                             attributeName));
                 }
 

@@ -638,8 +638,8 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
         }
 
         /// <summary>
-        /// Loads the source columns and then throws them away. No data is moved, and columnName and
-        /// toTable are not used.
+        /// Copies the values of columnName from fromTable into the same column of toTable, row by
+        /// row on matching ID; rows of toTable without a match get NULL.
         /// </summary>
         internal void MoveColumn(string fromTable, string toTable, string columnName)
         {
@@ -647,6 +647,7 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
             try
             {
                 liColumns = GetColumnNames(fromTable);
+                ExecuteSQLStatement("UPDATE [" + toTable + "] SET [" + columnName + "]=(SELECT [" + columnName + "] FROM [" + fromTable + "] WHERE [" + fromTable + "].ID=[" + toTable + "].ID);");
             }
             catch
             {

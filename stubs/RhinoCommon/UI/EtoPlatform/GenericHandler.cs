@@ -49,6 +49,7 @@ namespace Rhino.UI.EtoPlatform
             if (name == "ShowDialog" && typeof(FileDialog.IHandler).IsAssignableFrom(handlerType)) return ShowFileDialog();
             if (name == "ShowModal" && typeof(Dialog.IHandler).IsAssignableFrom(handlerType)) { ShowModal(); return null; }
             if (name == "Close") closed = true;
+            if (name == "get_Enabled" || name == "get_Visible") return true; // controls start enabled and visible
             return DefaultOf(method.ReturnType);
         }
 

@@ -24,10 +24,12 @@ namespace Rhino.UI.EtoPlatform
             t.IsInterface && !t.ContainsGenericParameters
             && (t.Name == "IHandler" || typeof(Eto.Widget.IHandler).IsAssignableFrom(t));
 
-        /// <summary>Makes this the Eto platform, once.</summary>
+        /// <summary>Makes this the Eto platform, once, with the Eto application the host runs
+        /// (Dialog.ShowModal adds the dialog to Application.Instance).</summary>
         internal static void Register()
         {
             if (Eto.Platform.Instance == null) Eto.Platform.Initialize(new HostEtoPlatform());
+            if (Eto.Forms.Application.Instance == null) new Eto.Forms.Application(Eto.Platform.Instance);
         }
     }
 }

@@ -1,0 +1,196 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
+using System.Text.RegularExpressions;
+using IxlaRia.Kernel.Commands;
+using IxlaRia.Kernel.Types.Attributes;
+using IxlaRia.Kernel.Types.Exceptions;
+using IxlaRia.RhinoCommands;
+using Xunit;
+
+namespace IxlaRia.Tests
+{
+    public class AttributeTests
+    {
+        /// <summary>Makes a 2x3x4 box, a 3-4-5 line and a point at 1,2,3, adds them to a new data
+        /// set "Walls" and returns their ids in that order.</summary>
+        private static Guid[] NewDataSetWithShapes()
+        {
+            Host.NewDocument();
+            RCAbstract.SelectedAttributeName = null;
+            string output = Host.Run("IxlaRia", "Box 0,0,0 2,3,4", "Line 0,0,0 3,4,0", "Point 1,2,3", "AF_DataSetNew Walls", "SelAll", "AF_DataSetAddTo \"\"");
+            // The panel selects the new data set's tab, which sets the selected data set name.
+            RCAbstract.SelectedDataSetName = "Walls";
+            Assert.Contains("DataSet 'Walls' added to IxlaRia.", output);
+            return Regex.Matches(output, @"Added \w+ ([0-9a-f-]{36})").Cast<Match>().Select(m => Guid.Parse(m.Groups[1].Value)).ToArray();
+        }
+
+        private static object Value(string dataSet, Guid id, string attribute)
+        {
+            DataTable table = IxlaRia.IxlaRiaDoc.GetDataSet(dataSet).GetDataTable();
+            return table.Select("ID = '" + id + "'").Single()[attribute];
+        }
+
+        /// <summary>Sets the statics as the grid's cell view model does and runs the hidden
+        /// command through RunScript.</summary>
+        private static void UpdateValues(string dataSet, string attribute, Dictionary<Guid, object> values)
+        {
+            RCAbstract.SelectedDataSetName = dataSet;
+            RCAbstract.SelectedAttributeName = attribute;
+            RCAttributeUpdateValues.IsUIUpdate = true;
+            RCAttributeUpdateValues.NewValues = values;
+            RCCalling.AttributeUpdateValues();
+        }
+
+        [Fact]
+        public void AttributeAddMakesEachTypeAndComputesGeometry()
+        {
+            Guid[] ids = NewDataSetWithShapes();
+
+            string output = Host.Run(
+                "AF_AttributeAdd Type=String Name",
+                "AF_AttributeAdd Type=ObjectProperty Len",
+                "AF_AttributeAdd Type=ObjectProperty GeometricType=Volume Vol",
+                "AF_AttributeAdd Type=ObjectProperty GeometricType=Area Ar",
+                "AF_AttributeAdd Type=ObjectProperty GeometricType=NORMX GeometricType=ZValue Z",
+                "AF_AttributeAdd Type=Integer IsSequential=Yes Nr",
+                "AF_AttributeAdd Type=Boolean Default=True Ok",
+                "AF_AttributeAdd Type=DateTime Built",
+                "AF_AttributeAdd Type=String name");
+
+            Assert.Contains("Attribute 'Vol' added to IxlaRia DataSet 'Walls'.", output);
+            Assert.Contains("Invalid value for GeometricType: NORMX", output);
+            Assert.Contains("DataSet 'Walls' already contains an Attribute with name 'name'", output);
+            var dataSet = IxlaRia.IxlaRiaDoc.GetDataSet("Walls");
+            Assert.Equal(new[] { "Ar", "Built", "Len", "Name", "Nr", "Ok", "Vol", "Z" }, dataSet.GetAttributeNames().OrderBy(n => n));
+            Assert.True(dataSet.HasSequentialAttribute);
+            Assert.Equal(24.0, Convert.ToDouble(Value("Walls", ids[0], "Vol")), 6);
+            Assert.Equal(52.0, Convert.ToDouble(Value("Walls", ids[0], "Ar")), 6);
+            Assert.Equal(5.0, Convert.ToDouble(Value("Walls", ids[1], "Len")), 6);
+            Assert.Equal(3.0, Convert.ToDouble(Value("Walls", ids[2], "Z")), 6);
+        }
+
+        [Fact]
+        public void AttributeRenameRenamesAndRefusesATakenName()
+        {
+            NewDataSetWithShapes();
+
+            string output = Host.Run("AF_AttributeAdd Type=String Name", "AF_AttributeAdd Type=String Kind",
+                "AF_AttributeRename Attribute=Name Label", "AF_AttributeRename Attribute=Label kind");
+
+            Assert.Contains("Attribute 'Name' renamed to 'Label' in IxlaRia DataSet 'Walls'.", output);
+            Assert.Contains("DataSet 'Walls' already contains an Attribute with name 'kind'", output);
+            Assert.Equal(new[] { "Kind", "Label" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames().OrderBy(n => n));
+        }
+
+        [Fact]
+        public void AttributeMoveMovesToTheOtherDataSetAndUndoMovesBack()
+        {
+            Guid[] ids = NewDataSetWithShapes();
+            Host.Run("AF_DataSetNew Doors", "SelAll", "AF_DataSetAddTo DataSet=Doors \"\"",
+                "AF_AttributeAdd DataSet=Walls Type=String Name", "AF_AttributeAdd DataSet=Walls Type=Double Width");
+            UpdateValues("Walls", "Width", new Dictionary<Guid, object> { { ids[0], 0.25 } });
+
+            string output = Host.Run("AF_AttributeMove FromDataSet=Walls Attribute=Width ToDataSet=Walls \"\"",
+                "AF_AttributeMove FromDataSet=Walls Attribute=Width ToDataSet=Doors \"\"");
+
+            Assert.Contains("Nothing got moved - same IxlaRia DataSet", output);
+            Assert.Contains("Attribute 'Width' moved from IxlaRia DataSet 'Walls' to 'Doors'.", output);
+            Assert.Equal(new[] { "Name" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
+            Assert.Equal(new[] { "Width" }, IxlaRia.IxlaRiaDoc.GetDataSet("Doors").GetAttributeNames());
+            Assert.Equal(0.25, Value("Doors", ids[0], "Width"));
+            Host.Run("Undo");
+            Assert.Equal(new[] { "Name", "Width" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
+            Assert.Equal(0.25, Value("Walls", ids[0], "Width"));
+            Assert.Empty(IxlaRia.IxlaRiaDoc.GetDataSet("Doors").GetAttributeNames());
+        }
+
+        [Fact]
+        public void AttributeRemoveDropsTheColumnAndUndoRestoresItsValues()
+        {
+            Guid[] ids = NewDataSetWithShapes();
+            Host.Run("AF_AttributeAdd Type=ObjectProperty GeometricType=XValue X", "AF_AttributeAdd Type=String Name");
+
+            string output = Host.Run("AF_AttributeRemove Attribute=X \"\"");
+
+            Assert.Contains("Attribute 'X' removed from IxlaRia DataSet 'Walls'", output);
+            Assert.Equal(new[] { "Name" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
+            Host.Run("Undo");
+            Assert.Equal(1.0, Convert.ToDouble(Value("Walls", ids[2], "X")), 6);
+        }
+
+        [Fact]
+        public void AttributeUpdateValuesWritesValuesAndMovesAPoint()
+        {
+            Guid[] ids = NewDataSetWithShapes();
+            Host.Run("AF_AttributeAdd Type=String Name", "AF_AttributeAdd Type=ObjectProperty GeometricType=YValue Y");
+
+            UpdateValues("Walls", "Name", new Dictionary<Guid, object> { { ids[0], "Oak" }, { ids[1], "Pine" } });
+            Assert.Equal("Oak", Value("Walls", ids[0], "Name"));
+            Host.Run("Undo");
+            Assert.Equal(DBNull.Value, Value("Walls", ids[0], "Name"));
+
+            UpdateValues("Walls", "Y", new Dictionary<Guid, object> { { ids[2], 7.0 } });
+
+            Assert.Equal(7.0, Convert.ToDouble(Value("Walls", ids[2], "Y")), 6);
+            var point = (Rhino.Geometry.Point)IxlaRia.IxlaRiaDoc.RhinoDocument.Objects.FindId(ids[2]).Geometry;
+            Assert.Equal(new Rhino.Geometry.Point3d(1, 7, 3), point.Location);
+        }
+
+        [Fact]
+        public void AttributeCategorizeMakesOneElementPerValue()
+        {
+            Guid[] ids = NewDataSetWithShapes();
+            Host.Run("AF_AttributeAdd Type=String Material", "AF_AttributeAdd Type=Double Width");
+            UpdateValues("Walls", "Material", new Dictionary<Guid, object> { { ids[0], "Oak" }, { ids[1], "Pine" }, { ids[2], "Oak" } });
+
+            string output = Host.Run("AF_AttributeCategorize Attribute=Material CreateNew=No \"\"");
+
+            Assert.Contains("Attribute 'Material' in DataSet 'Walls' categorized.", output);
+            var category = IxlaRia.IxlaRiaDoc.GetCategory("Material");
+            Assert.Equal(new[] { "Oak", "Pine" }, category.Elements.Values.Select(e => e.Name).OrderBy(n => n));
+            var attribute = IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttribute("Material");
+            Assert.Equal(AFAttributeType.Category, attribute.AttributeType);
+            Assert.EndsWith("_Oak", (string)Value("Walls", ids[2], "Material"));
+
+            var kernelArgs = new AFCommandArguments
+            {
+                EventType = AFCommandTypes.CategoryCategorizeAttribute,
+                DataSetName = "Walls",
+                AttributeName = "Width",
+                String1 = "Width_cat",
+            };
+            var refusal = Assert.Throws<AFException>(() => IxlaRia.IxlaRiaDoc.ExecuteCommand(kernelArgs));
+            Assert.Contains("IxlaRia Attributes 'Width' of wrong type.", refusal.Message);
+        }
+
+        [Fact]
+        public void CategoryColourByColoursObjectsFromElementsAndBackFromTheLayer()
+        {
+            Guid[] ids = NewDataSetWithShapes();
+            Host.Run("AF_AttributeAdd Type=String Material");
+            UpdateValues("Walls", "Material", new Dictionary<Guid, object> { { ids[0], "Oak" }, { ids[1], "Pine" } });
+            Host.Run("AF_AttributeCategorize Attribute=Material CreateNew=No \"\"");
+            var oak = IxlaRia.IxlaRiaDoc.GetCategory("Material").Elements.Values.Single(e => e.Name == "Oak");
+            Rhino.RhinoDoc doc = IxlaRia.IxlaRiaDoc.RhinoDocument;
+
+            RCAbstract.SelectedDataSetName = "Walls";
+            RCAbstract.SelectedAttributeName = "Material";
+            RCAbstract.Status = true;
+            RCCalling.CategoryColourBy();
+
+            var box = doc.Objects.FindId(ids[0]).Attributes;
+            Assert.Equal(oak.Colour.ToDrawingColor().ToArgb(), box.ObjectColor.ToArgb());
+            Assert.Equal(Rhino.DocObjects.ObjectColorSource.ColorFromObject, box.ColorSource);
+            Assert.True(IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttribute("Material").ColourObjects);
+
+            RCAbstract.Status = false;
+            RCCalling.CategoryColourBy();
+
+            box = doc.Objects.FindId(ids[0]).Attributes;
+            Assert.Equal(doc.Layers[box.LayerIndex].Color.ToArgb(), box.ObjectColor.ToArgb());
+            Assert.Equal(Rhino.DocObjects.ObjectColorSource.ColorFromLayer, box.ColorSource);
+        }
+    }
+}

@@ -1,0 +1,148 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Data.SQLite;
+using System.IO;
+using System.Linq;
+using IxlaRia.Kernel.Types.Attributes;
+using IxlaRia.Kernel.Types.Categories;
+using IxlaRia.Kernel.Types.DataSets;
+using Xunit;
+
+namespace IxlaRia.Tests
+{
+    public class FileTests
+    {
+        private static string TempFile(string name)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "ixlaria-files-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return Path.Combine(dir, name);
+        }
+
+        private static AFDataSet DataSet(string name) => IxlaRia.IxlaRiaDoc.GetDataSet(name);
+
+        /// <summary>Data set Walls with a box and a line, a String attribute Name and a Double attribute Width.</summary>
+        private static void Walls()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "Box 0,0,0 2,3,4", "Line 0,0,0 3,4,0", "AF_DataSetNew Walls", "SelAll", "AF_DataSetAddTo DataSet=Walls \"\"",
+                "AF_AttributeAdd DataSet=Walls Type=String Name", "AF_AttributeAdd DataSet=Walls Type=Double Width");
+        }
+
+        [Fact]
+        public void DataSetExportCSVWritesTheIdAndAttributeColumns()
+        {
+            Walls();
+            string file = TempFile("walls.csv");
+            string output = Host.Run($"AF_DataSetExportCSV DataSet=Walls Browse {file} \"\"");
+
+            Assert.Contains($"DataSet 'Walls' successfully exported to '{file}'.", output);
+            string[] lines = File.ReadAllLines(file);
+            Assert.Equal("ID;Name;Width;", lines[0]);
+            var ids = DataSet("Walls").GetDataTable().Rows.Cast<DataRow>().Select(r => r["ID"].ToString()).ToList();
+            Assert.Equal(ids.Select(id => id + ";;;"), lines.Skip(1));
+        }
+
+        [Fact]
+        public void DataSetImportCSVChangesTheEditedValue()
+        {
+            Walls();
+            string file = TempFile("walls.csv");
+            Host.Run($"AF_DataSetExportCSV DataSet=Walls Browse {file} \"\"");
+            string[] lines = File.ReadAllLines(file);
+            string id = lines[1].Split(';')[0];
+            lines[1] = id + ";Brick;2.5;";
+            File.WriteAllLines(file, lines);
+
+            string output = Host.Run($"AF_DataSetImportCSV DataSet=Walls Browse {file} \"\"");
+
+            Assert.Contains($"File '{file}' successfully imported into DataSet 'Walls'.", output);
+            DataRow row = DataSet("Walls").GetDataTable().Rows.Cast<DataRow>().Single(r => r["ID"].ToString() == id);
+            Assert.Equal("Brick", row["Name"]);
+            Assert.Equal(2.5, Convert.ToDouble(row["Width"]));
+
+            // A header naming an attribute the set lacks is refused by the code's own check.
+            File.WriteAllLines(file, new[] { "ID;Height;", id + ";3;" });
+            Assert.Contains("Attribute with name 'Height' does not exist in DataSet 'Walls'", Host.Run($"AF_DataSetImportCSV DataSet=Walls Browse {file} \"\""));
+        }
+
+        [Fact]
+        public void CategoriesExportedAndImportedIntoANewDocumentComeBack()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_CategoryNew Walls", "AF_ElementAdd Category=Walls Brick", "AF_ElementAdd Category=Walls Concrete",
+                "AF_PropertyTypeNew BaseType=Double Thickness", "AF_PropertyAdd Category=Walls Element=Brick PropertyType=Thickness Thickness",
+                "AF_PropertyUpdateValue Category=Walls Element=Brick Property=Thickness 0.24");
+            string file = TempFile("cats");
+
+            // A name with another extension than .afc is refused by the kernel's check.
+            Assert.Contains($"Specified file '{file}.txt' is not valid.", Host.Run($"AF_CategoriesExport Browse {file}.txt \"\""));
+            Assert.Contains($"Categories exported to file '{file}.afc'.", Host.Run($"AF_CategoriesExport Browse {file} \"\""));
+
+            Host.NewDocument();
+            string output = Host.Run("IxlaRia", $"AF_CategoriesImport {file}.afc");
+
+            Assert.Contains($"Categories successfully imported from file '{file}.afc'.", output);
+            AFCategory walls = IxlaRia.IxlaRiaDoc.GetCategory("Walls");
+            Assert.Equal(new[] { "Brick", "Concrete" }, walls.Elements.Values.Select(e => e.Name).OrderBy(n => n));
+            Assert.True(walls.TryGetElement("Brick", out AFElement brick));
+            AFProperty thickness = brick.GetProperty("Thickness");
+            Assert.Equal(AFPropertyBaseType.Double, thickness.PropertyType.BaseType);
+            Assert.Equal(0.24, Convert.ToDouble(thickness.Value));
+            Assert.Equal(AFPropertyBaseType.Double, IxlaRia.IxlaRiaDoc.GetPropertyType("Thickness").BaseType);
+        }
+
+        [Fact]
+        public void SchemaExportedAndImportedIntoANewDocumentGivesTheSetsWithoutRows()
+        {
+            Walls();
+            string file = TempFile("schema.af");
+            Assert.Contains($"IxlaRia Schema successfully exported to '{file}'.", Host.Run($"AF_ExportSchema Browse {file} \"\""));
+
+            Host.NewDocument();
+            string output = Host.Run("IxlaRia", $"AF_ImportSchema {file}");
+
+            Assert.Contains($"IxlaRia Schema '{file}' successfully imported.", output);
+            AFDataSet walls = DataSet("Walls");
+            Assert.Equal(AFAttributeType.String, walls.GetAttribute("Name").AttributeType);
+            Assert.Equal(AFAttributeType.Double, walls.GetAttribute("Width").AttributeType);
+            Assert.Equal(0, walls.GetDataTable().Rows.Count);
+        }
+
+        [Fact]
+        public void ExportSQLiteWritesTheDataSetTables()
+        {
+            Walls();
+            Host.Run("AF_DataSetNew Doors");
+            string file = TempFile("db");
+            Assert.Contains($"Embedded SQLite database successfully exported to '{file}.sqlite3'.", Host.Run($"AF_ExportSQLite Browse {file} \"\""));
+
+            using (var connection = new SQLiteConnection($"Data Source={file}.sqlite3"))
+            {
+                connection.Open();
+                var tables = new List<string>();
+                using (var reader = new SQLiteCommand("SELECT name FROM sqlite_master WHERE type='table' ORDER BY name", connection).ExecuteReader())
+                    while (reader.Read()) tables.Add(reader.GetString(0));
+                Assert.Equal(new[] { "Doors", "Walls" }, tables);
+
+                var ids = new List<string>();
+                using (var reader = new SQLiteCommand("SELECT ID, Name, Width FROM [Walls]", connection).ExecuteReader())
+                    while (reader.Read()) ids.Add(reader.GetString(0));
+                Assert.Equal(DataSet("Walls").GetDataTable().Rows.Cast<DataRow>().Select(r => r["ID"].ToString()).OrderBy(i => i), ids.OrderBy(i => i));
+            }
+        }
+
+        [Fact]
+        public void UndoRightAfterAnExportUndoesTheCommandBeforeIt()
+        {
+            Walls();
+            Host.Run("Point 9,9,9", $"AF_ExportSchema Browse {TempFile("schema.af")} \"\"", $"AF_DataSetExportCSV DataSet=Walls Browse {TempFile("walls.csv")} \"\"", "Undo");
+
+            // The point goes; the attributes added before it stay.
+            Assert.Contains("2 object(s)", Host.Run("What"));
+            Assert.True(DataSet("Walls").ContainsAttribute("Width"));
+            Assert.True(DataSet("Walls").ContainsAttribute("Name"));
+        }
+    }
+}
