@@ -5,7 +5,7 @@ set -euo pipefail
 ROOT="$(cd "$(dirname "${BASH_SOURCE[0]}")/../.." && pwd)"
 
 find_exe() {
-  find -L "$ROOT/stubs/Rhino/bin" -path '*/net48/Rhino.exe' 2>/dev/null | sort | head -n 1
+  { find -L "$ROOT/stubs/Rhino/bin" -path '*/net48/Rhino.exe' 2>/dev/null || true; } | sort | head -n 1
 }
 
 EXE="$(find_exe)"
