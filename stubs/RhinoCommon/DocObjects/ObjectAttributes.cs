@@ -39,20 +39,20 @@ namespace Rhino.DocObjects
         /// through each item's OnDuplicate.</summary>
         internal ObjectAttributes Duplicate()
         {
-            var a = new ObjectAttributes
-            {
-                LayerIndex = LayerIndex,
-                ObjectColor = ObjectColor,
-                ColorSource = ColorSource,
-            };
-            foreach (var kv in UserStrings) a.UserStrings[kv.Key] = kv.Value;
-            a.Groups.AddRange(Groups);
+            var a = CopyWithoutUserData();
             UserData.CopyTo(a.UserData);
             return a;
         }
 
         /// <summary>A snapshot that shares the user data items (for old/new attribute reports and undo).</summary>
         internal ObjectAttributes Snapshot()
+        {
+            var a = CopyWithoutUserData();
+            foreach (var ud in UserData.Items) a.UserData.AddShared(ud);
+            return a;
+        }
+
+        private ObjectAttributes CopyWithoutUserData()
         {
             var a = new ObjectAttributes
             {
@@ -62,7 +62,6 @@ namespace Rhino.DocObjects
             };
             foreach (var kv in UserStrings) a.UserStrings[kv.Key] = kv.Value;
             a.Groups.AddRange(Groups);
-            foreach (var ud in UserData.Items) a.UserData.AddShared(ud);
             return a;
         }
 
