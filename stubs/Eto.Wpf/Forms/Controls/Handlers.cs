@@ -14,11 +14,12 @@ namespace Eto.Wpf.Forms.Controls
     {
     }
 
-    public class ButtonHandler : Widget.IHandler
+    /// <summary>Eto's handler contract, so Eto.Style.Add&lt;handler&gt; accepts each handler type; the
+    /// handler exposes only its WPF Control.</summary>
+    public abstract class CompileOnlyHandler<TControl> : Widget.IHandler
     {
-        public Button Control { get; set; }
+        public TControl Control { get; set; }
 
-        // Eto's handler contract, so Eto.Style.Add<handler> accepts the type.
         string Widget.IHandler.ID { get; set; }
         Widget Widget.IHandler.Widget { get; set; }
         IntPtr Widget.IHandler.NativeHandle { get { return IntPtr.Zero; } }
@@ -27,68 +28,10 @@ namespace Eto.Wpf.Forms.Controls
         void Widget.IHandler.UnhandleEvent(string id) { }
     }
 
-    public class GroupBoxHandler : Widget.IHandler
-    {
-        public GroupBox Control { get; set; }
-
-        // Eto's handler contract, so Eto.Style.Add<handler> accepts the type.
-        string Widget.IHandler.ID { get; set; }
-        Widget Widget.IHandler.Widget { get; set; }
-        IntPtr Widget.IHandler.NativeHandle { get { return IntPtr.Zero; } }
-        void Widget.IHandler.Initialize() { }
-        void Widget.IHandler.HandleEvent(string id, bool defaultEvent) { }
-        void Widget.IHandler.UnhandleEvent(string id) { }
-    }
-
-    public class PanelHandler : Widget.IHandler
-    {
-        public Border Control { get; set; }
-
-        // Eto's handler contract, so Eto.Style.Add<handler> accepts the type.
-        string Widget.IHandler.ID { get; set; }
-        Widget Widget.IHandler.Widget { get; set; }
-        IntPtr Widget.IHandler.NativeHandle { get { return IntPtr.Zero; } }
-        void Widget.IHandler.Initialize() { }
-        void Widget.IHandler.HandleEvent(string id, bool defaultEvent) { }
-        void Widget.IHandler.UnhandleEvent(string id) { }
-    }
-
-    public class ScrollableHandler : Widget.IHandler
-    {
-        public EtoBorder Control { get; set; }
-
-        // Eto's handler contract, so Eto.Style.Add<handler> accepts the type.
-        string Widget.IHandler.ID { get; set; }
-        Widget Widget.IHandler.Widget { get; set; }
-        IntPtr Widget.IHandler.NativeHandle { get { return IntPtr.Zero; } }
-        void Widget.IHandler.Initialize() { }
-        void Widget.IHandler.HandleEvent(string id, bool defaultEvent) { }
-        void Widget.IHandler.UnhandleEvent(string id) { }
-    }
-
-    public class GridViewHandler : Widget.IHandler
-    {
-        public EtoDataGrid Control { get; set; }
-
-        // Eto's handler contract, so Eto.Style.Add<handler> accepts the type.
-        string Widget.IHandler.ID { get; set; }
-        Widget Widget.IHandler.Widget { get; set; }
-        IntPtr Widget.IHandler.NativeHandle { get { return IntPtr.Zero; } }
-        void Widget.IHandler.Initialize() { }
-        void Widget.IHandler.HandleEvent(string id, bool defaultEvent) { }
-        void Widget.IHandler.UnhandleEvent(string id) { }
-    }
-
-    public class TreeGridViewHandler : Widget.IHandler
-    {
-        public EtoDataGrid Control { get; set; }
-
-        // Eto's handler contract, so Eto.Style.Add<handler> accepts the type.
-        string Widget.IHandler.ID { get; set; }
-        Widget Widget.IHandler.Widget { get; set; }
-        IntPtr Widget.IHandler.NativeHandle { get { return IntPtr.Zero; } }
-        void Widget.IHandler.Initialize() { }
-        void Widget.IHandler.HandleEvent(string id, bool defaultEvent) { }
-        void Widget.IHandler.UnhandleEvent(string id) { }
-    }
+    public class ButtonHandler : CompileOnlyHandler<Button> { }
+    public class GroupBoxHandler : CompileOnlyHandler<GroupBox> { }
+    public class PanelHandler : CompileOnlyHandler<Border> { }
+    public class ScrollableHandler : CompileOnlyHandler<EtoBorder> { }
+    public class GridViewHandler : CompileOnlyHandler<EtoDataGrid> { }
+    public class TreeGridViewHandler : CompileOnlyHandler<EtoDataGrid> { }
 }
