@@ -205,6 +205,7 @@ namespace IxlaRia.Kernel
             {
                 throw new AFException(InvOpEx);
             }
+            finally { this.RhinoAppState.SetState(AFEventState.LISTEN); }
         }
 
         //This looks fishy and is a result of the latest API change to remove all references to RhinoCommon from the API
@@ -269,7 +270,7 @@ namespace IxlaRia.Kernel
             {
                 throw new AFException(e);
             }
-
+            finally { this.RhinoAppState.SetState(AFEventState.LISTEN); }
         }
         #region I/O
         //Load File

@@ -396,11 +396,11 @@ namespace IxlaRia.Kernel.Events
     }
 
     /// <summary>
-    /// Subscribes every handler to the static RhinoDoc and Command events. Calling it twice without
-    /// Inactive in between subscribes each handler twice.
+    /// Subscribes every handler to the static RhinoDoc and Command events, once however often it is called.
     /// </summary>
     internal void Active()
     {
+      Inactive();
       RhinoDoc.AddRhinoObject += AddRhinoObjectHandler;
       RhinoDoc.DeleteRhinoObject += DeleteRhinoObjectHandler;
       RhinoDoc.ReplaceRhinoObject += ReplaceRhinoObjectHandler;

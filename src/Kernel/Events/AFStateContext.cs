@@ -324,7 +324,9 @@ namespace IxlaRia.Kernel.Events
             {
                 IxlaRiaUtilities.DisplayAFException(iex);
             }
-
+            // The host's undo or redo has ended here; the next command is a new step.
+            IxlaRia.IxlaRiaDoc.UndoActive = false;
+            IxlaRia.IxlaRiaDoc.RedoActive = false;
         }
 
         private void CleanUpStateContext()
