@@ -17,10 +17,9 @@ namespace IxlaRia.RhinoCommands
     public class RCHiddenSelect : Command
     {
         /// <summary>
-        /// Filled by other code before the command runs; it must not be null, since the loop below
-        /// enumerates it directly.
+        /// Filled by other code before the command runs; empty until then.
         /// </summary>
-        public static ConcurrentQueue<Guid> ObjectsToSelect { get; set; }
+        public static ConcurrentQueue<Guid> ObjectsToSelect { get; set; } = new ConcurrentQueue<Guid>();
 
         static RCHiddenSelect _instance;
 

@@ -98,6 +98,60 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void AfterARefusedCommandDeletesAreStillFollowed()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "Box 0,0,0 1,1,1", "Box 0,0,0 2,2,2", "AF_DataSetNew Walls", "SelAll", "AF_DataSetAddTo \"\"");
+
+            string refused = Host.Run("AF_DataSetNew Walls", "SelNone", "SelLast", "Delete");
+
+            Assert.Contains("already exists", refused);
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds());
+        }
+
+        [Fact]
+        public void AfterTheHostUndoesItsOwnStepTheNextCommandIsItsOwnUndoStep()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_DataSetNew A", "Box 0,0,0 1,1,1", "Undo", "AF_DataSetNew D");
+
+            string output = Host.Run("Undo");
+
+            Assert.DoesNotContain("Nothing to undo", output);
+            Assert.Equal(new[] { "A" }, IxlaRia.IxlaRiaDoc.ListActiveDataSetNames());
+        }
+
+        [Fact]
+        public void SaveAfterARenameKeepsTheValues()
+        {
+            BuildWalls();
+            string path = TempFile();
+            Host.Run("AF_AttributeRename DataSet=Walls Attribute=Height Name", "Save " + path);
+            Host.NewDocument();
+
+            Host.Run("Open " + path);
+            File.Delete(path);
+
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetDataTable().Select("Name = 'tall'"));
+        }
+
+        [Fact]
+        public void RedoOfAnImportBringsBackTheRows()
+        {
+            BuildWalls();
+            string path = TempFile();
+            Host.Run("AF_DataSetNew Roofs", "SelAll", "AF_DataSetAddTo DataSet=Roofs \"\"", "Save " + path);
+            Host.NewDocument();
+
+            string output = Host.Run("IxlaRia", "Import " + path, "Undo", "Redo");
+            File.Delete(path);
+
+            Assert.DoesNotContain("Failed", output);
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetDataTable().Select("Height = 'tall'"));
+            Assert.Equal(2, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds().Count);
+        }
+
+        [Fact]
         public void CopyDeleteAndUndoOfDeleteKeepTheRowsInStep()
         {
             Guid[] ids = BuildWalls();
@@ -138,7 +192,9 @@ namespace IxlaRia.Tests
             Guid[] ids = BuildWalls();
             string added = Host.Run("Point 9,9,9");
             Guid other = Guid.Parse(added.Split('\n').First(l => l.StartsWith("Added")).Trim().Split(' ')[2]);
-            RCHiddenSelect.ObjectsToSelect = new System.Collections.Concurrent.ConcurrentQueue<Guid>(new[] { ids[0], other });
+            Assert.DoesNotContain(" selected", Host.Run("SelNone", "AF_HiddenSelect", "What")); // nothing queued yet
+            RCHiddenSelect.ObjectsToSelect.Enqueue(ids[0]);
+            RCHiddenSelect.ObjectsToSelect.Enqueue(other);
 
             string output = Host.Run("SelNone", "AF_HiddenSelect", "What");
 
@@ -204,6 +260,26 @@ namespace IxlaRia.Tests
             Assert.Contains("Merge Data", output);
             Assert.Equal(new[] { "Width", "Height" }, walls.GetAttributeNames());
             Assert.Equal(2, walls.ListRhinoIds().Count);
+        }
+
+        [Fact]
+        public void ImportMergeOfASetSharingAnAttributeAddsTheOthersOnceWithTheFilesValues()
+        {
+            Guid[] ids = BuildWalls();
+            string path = TempFile();
+            Host.Run("AF_DataSetNew Roofs", "Save " + path);
+            Host.NewDocument();
+            Host.Run("AF_DataSetNew Walls", "Box 5,5,0 6,6,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd Type=String Height", "SelNone");
+
+            string output = Host.Run("Import " + path + " \"Merge Data\"");
+            File.Delete(path);
+
+            var walls = IxlaRia.IxlaRiaDoc.GetDataSet("Walls");
+            Assert.DoesNotContain("Failed", output);
+            Assert.Equal(new[] { "Height", "Count" }, walls.GetAttributeNames());
+            Assert.Equal("tall", walls.GetDataTable().Select("ID = '" + ids[0] + "'").Single()["Height"]);
+            Assert.Equal(123456789L, Convert.ToInt64(walls.GetDataTable().Select("ID = '" + ids[1] + "'").Single()["Count"]));
+            Assert.True(IxlaRia.IxlaRiaDoc.ContainsDataSet("Roofs"));
         }
 
         [Fact]

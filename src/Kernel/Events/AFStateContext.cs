@@ -258,6 +258,15 @@ namespace IxlaRia.Kernel.Events
 
         private void OnBeginSaveDocument(object sender, DocumentSaveEventArgs e)
         {
+            try
+            {
+                // The records are written from the snapshot, so it is taken anew for every save.
+                IxlaRia.IxlaRiaDoc.TakeSnapShot();
+            }
+            catch (AFException iex)
+            {
+                IxlaRiaUtilities.DisplayAFException(iex);
+            }
         }
 
         private void OnIdle(object sender, EventArgs e)

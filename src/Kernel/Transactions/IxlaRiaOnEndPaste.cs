@@ -344,8 +344,9 @@ namespace IxlaRia.Kernel.Transactions
             foreach (var atr in pair.Value.AttributeStore)
             {
               atr.Value.IsImport = true;
-              // Add throws if a pasted attribute key already exists in the document store.
-              dataSet.AttributeData.AttributeStore.Add(atr.Key, atr.Value);
+              // An attribute the set already has (same name and type) is kept, not added again.
+              if (!pair.Key.ContainsAttribute(atr.Key))
+                dataSet.AttributeData.AttributeStore.Add(atr.Key, atr.Value);
             }
 
             foreach (var id in pair.Value.ComponentIds)

@@ -98,7 +98,8 @@ namespace IxlaRia.Kernel.Types.Records
       get
       {
         // Once a save dictionary exists its keys win over CopyList and DataSets; Write fills it
-        // from the dataset names, which are looked up here for their ids.
+        // from the dataset names, which are looked up here for their ids, first in the record's own
+        // sets, which it keeps while an undo has taken them out of the document.
         if(SerializedRecordData == null)
         {
           if(CopyList == null)
@@ -110,7 +111,7 @@ namespace IxlaRia.Kernel.Types.Records
           }
         } else
         {
-          return SerializedRecordData.Keys.ToList().ConvertAll(name => IxlaRiaDoc.GetDataSet(name).Id);
+          return SerializedRecordData.Keys.ToList().ConvertAll(name => (DataSets.Keys.FirstOrDefault(d => d.Name == name) ?? IxlaRiaDoc.GetDataSet(name)).Id);
         }
       }
     }
