@@ -211,7 +211,7 @@ namespace IxlaRia.RhinoCommands
 
                 RhinoApp.WriteLine(GetTranslationString(
                     RC_Lang_CommandPrompt.DataSetAddToReturn,
-                    recordPair.Count.ToString(CI), selectedDataSetName));
+                    e.RecordPairs.Count.ToString(CI), selectedDataSetName));
 
                 RegisterUndoEvent();
 

@@ -263,6 +263,28 @@ namespace IxlaRia.RhinoCommands
                                     trackingOToggle    = gs.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.IsTracking),
                                                                             ref toggleValueCurrent);
 
+                                    // The layer follows the new dataset whether it tracks or
+                                    // not, so turning tracking on later offers its own layer.
+                                    for (int i = 0; i < lNames.Count; i++) {
+                                        // The "None" entry is matched case-insensitively,
+                                        // because it was stored with its first letter
+                                        // capitalised.
+                                        if (lNames[i].Equals(
+                                              IxlaRia.GetTranslationString(RC_Lang_CommandOption.None),
+                                              StringComparison.CurrentCultureIgnoreCase)) {
+                                            selectedLayerIndex = 0;
+                                        } else {
+                                            // Each name is resolved back to a document layer to
+                                            // compare indices. Two layers with the same name
+                                            // would resolve to the same one.
+                                            Layer doclayer = doc.Layers.FindName(lNames[i]);
+
+                                            if (selectedDataSet.LayerIndex == doclayer.Index) {
+                                                selectedLayerIndex = i;
+                                            }
+                                        }
+                                    }
+
                                     if (selectedDataSet.IsTracking) {
                                         selectedObjectTypeFilter = ObjTypeAsEnums.IndexOf(
                                           selectedDataSet.Settings.ObjectFilter);
@@ -271,28 +293,6 @@ namespace IxlaRia.RhinoCommands
                                           IxlaRia.GetTranslationString(RC_Lang_CommandOption.RhinoObjectFilter),
                                           ObjTypeAsNames,
                                           selectedObjectTypeFilter);
-
-                                        // if already tracked, make the update in the layer, too.
-                                        for (int i = 0; i < lNames.Count; i++) {
-                                            // The "None" entry is matched case-insensitively,
-                                            // because it was stored with its first letter
-                                            // capitalised.
-                                            if (lNames[i].Equals(
-                                                  IxlaRia.GetTranslationString(RC_Lang_CommandOption.None),
-                                                  StringComparison.CurrentCultureIgnoreCase)) {
-                                                selectedLayerIndex = 0;
-                                            } else {
-                                                // Each name is resolved back to a document layer to
-                                                // compare indices. Two layers with the same name
-                                                // would resolve to the same one.
-                                                Layer doclayer = doc.Layers.FindName(lNames[i]);
-
-                                                if (selectedDataSet.LayerIndex == doclayer.Index) {
-                                                    selectedLayerIndex = i;
-                                                }
-                                            }
-                                        }
-
                                         layerOList = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Layer),
                                                                       lNames,
                                                                       selectedLayerIndex);

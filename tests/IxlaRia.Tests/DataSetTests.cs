@@ -1,4 +1,5 @@
 using System;
+using System.Data;
 using System.Drawing;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -18,6 +19,9 @@ namespace IxlaRia.Tests
         }
 
         private static bool In(string set, Guid id) => IxlaRia.IxlaRiaDoc.GetDataSet(set).TestForExists(id);
+
+        /// <summary>The values of the sequential attribute Nr in the set's table, in order.</summary>
+        private static long[] Nrs(string set) => IxlaRia.IxlaRiaDoc.GetDataSet(set).GetDataTable().Rows.Cast<DataRow>().Select(r => Convert.ToInt64(r["Nr"])).OrderBy(n => n).ToArray();
 
         private static string[] Open() => IxlaRia.IxlaRiaDoc.ListDataSets().Where(d => !d.Settings.IsClosed).Select(d => d.Name).ToArray();
 
@@ -41,6 +45,17 @@ namespace IxlaRia.Tests
             Assert.Contains("2 Component(s) added to IxlaRia DataSet 'Walls'.", output);
             Assert.Equal(2, Host.Count(output, "(AFRecord) [Walls]"));
             Assert.True(ids.All(id => In("Walls", id)) && !ids.Any(id => In("Doors", id)));
+        }
+
+        [Fact]
+        public void AddToOfMembersCountsAndUndoesOnlyTheNewOnes()
+        {
+            Guid[] ids = TwoPointsAndSets();
+            Host.Run("SelId " + ids[0], "AF_DataSetAddTo DataSet=Walls \"\"");
+            string output = Host.Run("SelAll", "AF_DataSetAddTo DataSet=Walls \"\"", "Undo");
+
+            Assert.Contains("1 Component(s) added to IxlaRia DataSet 'Walls'.", output);
+            Assert.True(In("Walls", ids[0]) && !In("Walls", ids[1]));
         }
 
         [Fact]
@@ -128,6 +143,17 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void TrackingOffersTheChosenSetsOwnLayer()
+        {
+            TwoPointsAndSets();
+            string output = Host.Run("Layer L1", "AF_DataSetTracking DataSet=Walls IsTracking=Yes Layer=L1 \"\"",
+                "AF_DataSetTracking DataSet=Walls DataSet=Doors IsTracking=Yes \"\"");
+
+            Assert.Contains("( DataSet=Doors IsTracking=Yes RhinoObjectFilter=None Layer=None ): ", output);
+            Assert.Equal(-1, IxlaRia.IxlaRiaDoc.GetDataSet("Doors").LayerIndex);
+        }
+
+        [Fact]
         public void PopulateUserStringsWritesAndClearsTheSetsKeys()
         {
             TwoPointsAndSets();
@@ -156,6 +182,19 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void UndoOfAMovePutsBackTheSetsAndValuesAndRedoMovesAgain()
+        {
+            Guid[] ids = TwoPointsAndSets();
+            Host.Run("AF_DataSetNew Roofs", "SelAll", "AF_DataSetAddTo DataSet=Walls \"\"", "SelAll", "AF_DataSetAddTo DataSet=Doors \"\"",
+                "AF_AttributeAdd DataSet=Walls Type=Integer IsSequential=Yes Nr", "SelAll", "AF_DataSetCopyTo DataSet=Roofs IsCopy=False \"\"", "Undo");
+            Assert.True(ids.All(id => In("Walls", id) && In("Doors", id) && !In("Roofs", id)));
+            Assert.Equal(new long[] { 1, 2 }, Nrs("Walls"));
+
+            Host.Run("Redo");
+            Assert.True(ids.All(id => !In("Walls", id) && !In("Doors", id) && In("Roofs", id)));
+        }
+
+        [Fact]
         public void RemoveFromTakesTheObjectsOutOfThatSetOnly()
         {
             Guid[] ids = TwoPointsAndSets();
@@ -164,6 +203,19 @@ namespace IxlaRia.Tests
             string output = Host.Run("SelAll", "AF_DataSetRemoveFrom DataSet=Walls \"\" \"\"");
             Assert.Contains("2 Component(s) removed from DataSet 'Walls'.", output);
             Assert.True(ids.All(id => !In("Walls", id) && In("Doors", id)));
+        }
+
+        [Fact]
+        public void UndoOfRemoveFromPutsTheRowsBackIntoThatSetOnly()
+        {
+            Guid[] ids = TwoPointsAndSets();
+            Host.Run("SelAll", "AF_DataSetAddTo DataSet=Walls \"\"", "SelNone", "SelId " + ids[0], "AF_DataSetAddTo DataSet=Doors \"\"",
+                "AF_AttributeAdd DataSet=Walls Type=Integer IsSequential=Yes Nr");
+
+            string output = Host.Run("SelAll", "AF_DataSetRemoveFrom DataSet=Walls \"\" \"\"", "Undo");
+            Assert.DoesNotContain("Failed", output);
+            Assert.True(ids.All(id => In("Walls", id)) && In("Doors", ids[0]) && !In("Doors", ids[1]));
+            Assert.Equal(new long[] { 1, 2 }, Nrs("Walls"));
         }
     }
 }

@@ -116,13 +116,11 @@ namespace IxlaRia.Kernel.Transactions
                             { rhinoGroup.SetUserString(transArgs.DataSet.Name.GetUserStringKey(attributeName), "<null>"); }
                         }
                     }
-                    // Pairs are collected even when AFObjectTryAdd refuses, so Ids include objects
-                    // that were already in the dataset.
-                    correctedRecordPairs.Add(keyValPair.Key, recordToAdd);
-                    // Only newly accepted objects get an INSERT; an object the dataset already
-                    // holds is not inserted a second time.
+                    // Only newly accepted objects are kept and get an INSERT; an object the
+                    // dataset already holds is neither counted nor taken out again by undo.
                     if(transArgs.DataSet.AFObjectTryAdd(keyValPair.Key, recordToAdd, out AFObject vertices))
                     {
+                        correctedRecordPairs.Add(keyValPair.Key, recordToAdd);
                         IxlaRia.IxlaRiaDoc.ModelComponents.ObjectTryAdd(vertices);
                         string tempSqlCommand = $"INSERT INTO [{transArgs.DataSet.Name}] ([{id_cn}]) VALUES ('{keyValPair.Key.Id}')";
                         cSQLCommands.Add(tempSqlCommand);

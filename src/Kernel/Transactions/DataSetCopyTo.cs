@@ -28,6 +28,9 @@ namespace IxlaRia.Kernel.Transactions
     {
         internal DataSetCopyTo(AFDataSetMap dataSetMap, AFTransactionEventArgs transArgs, RhinoDoc doc) : base(dataSetMap, transArgs, doc) { }
 
+        /// <summary>The removal a move made from the objects' sets, which undo puts back.</summary>
+        private AFTransactionEventArgs move;
+
         internal override AFTransactionEventArgs Execute()
         { 
             try
@@ -38,7 +41,7 @@ namespace IxlaRia.Kernel.Transactions
                 {
                     if(!TransArgs.IsCopy)
                     {
-                        var move = new AFTransactionEventArgs { EventType = AFDataEventType.TransactionDataSetRemoveFrom, RecordPairs = TransArgs.RecordPairs.Keys.OfType<RhinoObject>().Where(o => o.Attributes.UserData.Find(typeof(AFRecord)) != null).ToDictionary(o => (ModelComponent)o, o => (AFRecord)o.Attributes.UserData.Find(typeof(AFRecord))) };
+                        move = new AFTransactionEventArgs { EventType = AFDataEventType.TransactionDataSetRemoveFrom, RecordPairs = TransArgs.RecordPairs.Keys.OfType<RhinoObject>().Where(o => o.Attributes.UserData.Find(typeof(AFRecord)) != null).ToDictionary(o => (ModelComponent)o, o => (AFRecord)o.Attributes.UserData.Find(typeof(AFRecord))) };
                         DataSetRemoveFrom.Remove(DataSetMap, ref move);
                     }
                     TransArgs.DataSet = DataSetMap.GetDataSet(TransArgs.DataSetName);
@@ -56,6 +59,8 @@ namespace IxlaRia.Kernel.Transactions
             try
             {
                 DataSetRemoveFrom.Remove(DataSetMap, ref TransArgs);
+                if(move != null)
+                { DataSetRemoveFrom.Add(ref move); }
                 return TransArgs;
             }
             catch(AFException) { throw; }

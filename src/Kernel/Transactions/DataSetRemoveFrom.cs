@@ -348,7 +348,7 @@ namespace IxlaRia.Kernel.Transactions
         }
 
 
-        private static void Add(ref AFTransactionEventArgs transArgs)
+        internal static void Add(ref AFTransactionEventArgs transArgs)
         {
             AFRecord saveRec = new AFRecord();
             try
@@ -367,8 +367,7 @@ namespace IxlaRia.Kernel.Transactions
                         if (refData.Key is RhinoObject rhObj)
                         {
                             // A record still attached to the object is reused, which keeps its
-                            // DataSets list. A new record starts with no data sets, so no rows are
-                            // re-inserted for it.
+                            // DataSets list; otherwise a new record is attached.
                             if (rhObj.Attributes.UserData.Find(typeof(AFRecord)) is AFRecord foundRec)
                             {
                                 // there is an old record, we need to get it and use that!
@@ -430,8 +429,8 @@ namespace IxlaRia.Kernel.Transactions
                         }
 
 
-                        // rebuild AFObjects
-                        foreach (AFDataSet dataSet in rec.DataSets.Keys)
+                        // rebuild AFObjects in the data sets Remove took this component out of
+                        foreach (AFDataSet dataSet in transArgs.DictIds.Where(d => d.Value.Contains(refData.Key.Id)).Select(d => d.Key))
                         {
                             if (dataSet.AFObjectTryAdd(refData.Key, rec, out AFObject obj))
                                 IxlaRiaDoc.ModelComponents.ObjectTryAdd(obj);
