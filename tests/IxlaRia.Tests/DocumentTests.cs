@@ -182,7 +182,7 @@ namespace IxlaRia.Tests
         /// <summary>Saves a file holding a set "Walls" with one box and a string attribute
         /// "Height", then starts a document with another set "Walls" (another id) holding one box and
         /// the attribute given, and imports the file into it, answering the dialogs.</summary>
-        private static string ImportWallsInto(string attribute, params string[] answers)
+        internal static string ImportWallsInto(string attribute, params string[] answers)
         {
             Host.NewDocument();
             Host.Run("IxlaRia", "AF_DataSetNew Walls", "Box 0,0,0 1,1,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd Type=String Height", "SelNone");

@@ -4,10 +4,14 @@ using System.Linq;
 using System.Reflection;
 using IxlaRia.Kernel.Types.Preferences;
 using IxlaRia.RhinoCommands;
+using IxlaRia.UI.Layouts;
 using IxlaRia.UI.Panels;
+using IxlaRia.UI.ViewModels;
+using IxlaRia.UI.Views;
 using Rhino.Commands;
 using Rhino.Runtime;
 using Rhino.UI;
+using Eto.Forms;
 using Xunit;
 
 namespace IxlaRia.Tests
@@ -108,6 +112,60 @@ namespace IxlaRia.Tests
             }
 
             Assert.Contains("Command: _-AF_PropertyRename", output.ToString());
+        }
+
+        /// <summary>An import of a set "Walls" whose attribute "Height" has another type: both
+        /// dialogs list "Walls", each with the texts of its own case.</summary>
+        [Fact]
+        public void ImportMergeDialogsListTheSetAndShowTheirTexts()
+        {
+            var forms = new System.Collections.Generic.List<MergeDataSetsForm>();
+            EventHandler<Eto.WidgetCreatedEventArgs> created = (s, e) => { if (e.Instance is MergeDataSetsForm f) forms.Add(f); };
+            Eto.Platform.Instance.WidgetCreated += created;
+            try
+            {
+                DocumentTests.ImportWallsInto("Type=Integer Height", "\"Merge Data\"", "Abort");
+            }
+            finally
+            {
+                Eto.Platform.Instance.WidgetCreated -= created;
+            }
+
+            Assert.Equal(2, forms.Count);
+            Assert.All(forms, f => Assert.Equal(new[] { "Walls" }, f.Children.OfType<ListBox>().Single().DataStore.Cast<string>()));
+            string[] first = forms[0].Children.OfType<Label>().Select(l => l.Text).ToArray();
+            string[] second = forms[1].Children.OfType<Label>().Select(l => l.Text).ToArray();
+            Assert.Equal("The pasted data contains not synchronized attributes regarding IxlaRia.", first[0]);
+            Assert.Equal("The Attribute type of name 'Height' is different from Attribute type of copied data.", second[0]);
+            Assert.Equal("Do you want to keep the associated Rhino objects?", second[2]);
+        }
+
+        /// <summary>Each import's answer is its own: Escape after an import answered with Merge
+        /// Data merges nothing.</summary>
+        [Fact]
+        public void ImportMergeDialogClosedWithEscapeMergesNothing()
+        {
+            DocumentTests.ImportWallsInto("Type=String Width", "\"Merge Data\"");
+            DocumentTests.ImportWallsInto("Type=String Width", "Escape");
+
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds());
+        }
+
+        /// <summary>PropertyType › Change Type and Export › SQLite stay disabled after their
+        /// command is set.</summary>
+        [Fact]
+        public void DisabledMenuItemsStayDisabled()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia");
+            var vm = new AFPanelViewModel();
+            var items = new AFMenuLayout(vm).Items.Select(i => i.Control).OfType<SegmentedButton>()
+                .SelectMany(b => b.Items.OfType<MenuSegmentedItem>()).SelectMany(m => m.Menu.Items).ToList();
+            items.AddRange(items.OfType<ButtonMenuItem>().SelectMany(i => i.Items).ToList());
+
+            Assert.False(items.Single(i => i.Command == vm.PropertyTypeChangeTypeCommand).Enabled);
+            Assert.False(items.Single(i => i.Command == vm.IxlaRiaExportSQLiteCommand).Enabled);
+            Assert.True(items.Single(i => i.Command == vm.PropertyTypeRenameCommand).Enabled);
         }
     }
 }

@@ -102,9 +102,9 @@ namespace IxlaRia.UI.Layouts
                                     Command = ViewModel.IxlaRiaExportSchemaCommand
                                 },
                                 new ButtonMenuItem {
-                                    Enabled = false,
                                     Text = IxlaRia.GetTranslationString(AF_Lang_Menu.AFMenu_IxlaRia_Export_SQLite),
-                                    Command = ViewModel.IxlaRiaExportSQLiteCommand
+                                    Command = ViewModel.IxlaRiaExportSQLiteCommand,
+                                    Enabled = false
                                 }
                             }
                         },
@@ -428,9 +428,9 @@ namespace IxlaRia.UI.Layouts
                         },
                         new ButtonMenuItem
                         {
-                            Enabled = false,
                             Text = IxlaRia.GetTranslationString(AF_Lang_Menu.AFMenu_PropertyType_ChangeType),
-                            Command = ViewModel.PropertyTypeChangeTypeCommand
+                            Command = ViewModel.PropertyTypeChangeTypeCommand,
+                            Enabled = false
                         },
                         new SeparatorMenuItem(),
                         new ButtonMenuItem

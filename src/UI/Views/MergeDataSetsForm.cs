@@ -1,5 +1,6 @@
 using Eto.Forms;
 using System;
+using System.Linq.Expressions;
 using Translation = IxlaRia.Lang.Enum.AF_Lang_Constant;
 using IxlaRia.UI.ViewModels;
 using IxlaRia.UI.Types;
@@ -49,20 +50,21 @@ namespace IxlaRia.UI.Views
         Orientation = Orientation.Vertical
       };
 
-      root.Items.Add(new StackLayoutItem(new Label(){ Text = ViewModel.Message }, VerticalAlignment.Top, false));
-      root.Items.Add(new StackLayoutItem(new Label(){ Text = ViewModel.ListBoxLabel }, VerticalAlignment.Top, false));
+      root.Items.Add(new StackLayoutItem(Bound(vm => vm.Message), VerticalAlignment.Top, false));
+      root.Items.Add(new StackLayoutItem(Bound(vm => vm.ListBoxLabel), VerticalAlignment.Top, false));
 
       var listBox = new ListBox()
       {
-        DataContext = ViewModel,
-        DataStore = ViewModel.DataSetNames
+        DataContext = ViewModel
       };
+      // Bound, so the names a caller sets after the dialog is built are the ones listed.
+      listBox.BindDataContext(l => l.DataStore, (AFMergeDataSetsViewModel vm) => vm.DataSetNames);
       // Two-way, so picking a row writes the name back to SelectedDataSetName and a preset name
       // shows as selected.
       listBox.SelectedValueBinding.BindDataContext((AFMergeDataSetsViewModel vm) => vm.SelectedDataSetName, DualBindingMode.TwoWay);
       // Only the list stretches; labels and buttons keep their natural height.
       root.Items.Add(new StackLayoutItem(listBox, VerticalAlignment.Stretch, true));
-      root.Items.Add(new StackLayoutItem(new Label(){ Text = ViewModel.Question }, VerticalAlignment.Center, false));
+      root.Items.Add(new StackLayoutItem(Bound(vm => vm.Question), VerticalAlignment.Center, false));
 
       var buttonLayout = new StackLayout()
       {
@@ -89,6 +91,17 @@ namespace IxlaRia.UI.Views
       root.Items.Add(new StackLayoutItem(buttonLayout, VerticalAlignment.Bottom, false));
 
       Content = root;
+    }
+
+    /// <summary>
+    /// A label that shows a text of the view model, also when the text is set after the dialog is
+    /// built.
+    /// </summary>
+    private static Label Bound(Expression<Func<AFMergeDataSetsViewModel, string>> text)
+    {
+      var label = new Label();
+      label.TextBinding.BindDataContext(text);
+      return label;
     }
 
     /// <summary>

@@ -2,7 +2,8 @@
 // (a RealProxy) for any Eto handler interface. It keeps the values set on it (property setters and
 // getters by name) and answers defaults; it draws nothing. File dialogs read the file name from the
 // command line; a modal dialog prints its title and its buttons' texts, clicks the button whose text
-// is typed (Button.PerformClick), or closes on Escape (or at the end of input).
+// is typed (Button.PerformClick), or closes on Escape (or at the end of input); either close raises the
+// window's Closed.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -86,6 +87,7 @@ namespace Rhino.UI.EtoPlatform
                 if (button == null) Console.Out.WriteLine($"No button '{token}'.");
                 else button.PerformClick();
             }
+            if (dialog != null) ((Window.ICallback)((Eto.ICallbackSource)dialog).Callback).OnClosed(dialog, EventArgs.Empty);
         }
 
         private static string Text(Button b) => (b.Text ?? string.Empty).Replace("&", string.Empty);
