@@ -166,13 +166,12 @@ namespace IxlaRia.RhinoCommands
 						ElementIndex = ElementNameList.FindIndex(x => x.StartsWith(SelectedElement, StringComparison.CurrentCulture));
 					}
 
-					// The fallback indexes element 0, which throws ArgumentOutOfRangeException
-					// when the category is empty. Only AFException is caught here.
+					// The fallback is element 0, or none when the category is empty.
 					if (ElementIndex < 0)
 					{
 						ElementIndex = 0;
 
-						SelectedElement = ElementNameList[ElementIndex];
+						SelectedElement = ElementNameList.ElementAtOrDefault(ElementIndex);
 					}
 
 					int CategoryIndexOption = getString.AddOptionList(IxlaRia.GetTranslationString(Lang.Enum.RC_Lang_CommandOption.Category), CategoryNameList, CategoryIndex);
@@ -186,8 +185,8 @@ namespace IxlaRia.RhinoCommands
 					OptionColor elementColour = new OptionColor(System.Drawing.Color.Transparent);
 
 					// The colour option exists only when the element resolves, so
-					// ColourIndexOption stays 0 otherwise.
-					if (category.TryGetElement(ElementNameList[ElementIndex], out AFElement element))
+					// ColourIndexOption stays 0 otherwise, as it does for an empty category.
+					if (category.TryGetElement(ElementNameList.ElementAtOrDefault(ElementIndex), out AFElement element))
 					{
 						elementColour = new OptionColor((System.Drawing.Color)element.Colour);
 						ColourIndexOption = getString.AddOptionColor(IxlaRia.GetTranslationString(Lang.Enum.RC_Lang_CommandOption.Colour), ref elementColour);

@@ -138,6 +138,20 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void ElementChangeColourStartingOnAnEmptyFirstCategory()
+        {
+            // AF_ElementAdd remembers "Beta"; after the rename no category starts with it, so the
+            // command starts on the first category, Alpha, which has no elements.
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_CategoryNew Alpha", "AF_CategoryNew Beta", "AF_ElementAdd Category=Beta Brick", "AF_CategoryRename Category=Beta Clay");
+
+            string output = Host.Run("AF_ElementChangeColour Category=Clay Element=Brick Colour=1,2,3");
+
+            Assert.Contains("Colour changed for element 'Brick'.", output);
+            Assert.Equal("255_1_2_3", Element("Clay", "Brick").Colour.ToString());
+        }
+
+        [Fact]
         public void ElementCopyCopiesTheElementWithItsProperties()
         {
             WallsWithThickness();
@@ -198,6 +212,19 @@ namespace IxlaRia.Tests
             Assert.Contains("PropertyType 'Layers' deleted.", deleted);
             Assert.True(IxlaRia.IxlaRiaDoc.ContainsPropertyType("Thickness"));
             Assert.False(IxlaRia.IxlaRiaDoc.ContainsPropertyType("Layers"));
+        }
+
+        [Fact]
+        public void PropertyTypeDeleteUndoBringsTheTypeBackUnderItsId()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_PropertyTypeNew BaseType=Integer Layers");
+            Guid id = IxlaRia.IxlaRiaDoc.GetPropertyType("Layers").Id;
+
+            string output = Host.Run("AF_PropertyTypeDelete PropertyType=Layers \"\"", "Undo");
+
+            Assert.Contains("Undo AF_PropertyTypeDelete", output);
+            Assert.Equal(id, IxlaRia.IxlaRiaDoc.GetPropertyType("Layers").Id);
         }
 
         [Fact]

@@ -65,9 +65,9 @@ namespace IxlaRia.Kernel.Commands
                 {
                     var pt = IxlaRia.IxlaRiaDoc.GetPropertyType(cmdArgs.String1);
                     IxlaRia.IxlaRiaDoc.DeletePropertyType(pt.Id);
-                    // The base type is saved so a later recreate has the same kind; the id stays
-                    // in Guid1 only if an earlier New set it.
+                    // The base type and the id are saved so a later recreate has the same kind and id.
                     cmdArgs.BasePropertyType = pt.BaseType;
+                    cmdArgs.Guid1 = pt.Id;
                     var eventArgs = new AFTransactionEventArgs
                     {
                         DataSetName = pt.Name,
