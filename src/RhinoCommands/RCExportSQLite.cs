@@ -96,10 +96,6 @@ namespace IxlaRia.RhinoCommands
                                 {
                                     return Result.Cancel;
                                 }
-
-                                // The options are not cleared first, so this adds a second Browse
-                                // option and the stored index then points to the new one.
-                                optionBrowse = gs.AddOption(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Browse));
                             }
 
                         }

@@ -68,6 +68,32 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void DataSetImportCSVTakesBooleanAndDateTimeAndUndoPutsTheOldValuesBack()
+        {
+            Walls();
+            Host.Run("AF_AttributeAdd DataSet=Walls Type=DateTime Built", "AF_AttributeAdd DataSet=Walls Type=Boolean Default=True Active");
+            string file = TempFile("walls.csv");
+            Host.Run($"AF_DataSetExportCSV DataSet=Walls Browse {file} \"\"");
+            string[] lines = File.ReadAllLines(file);
+            string id = lines[1].Split(';')[0], other = lines[2].Split(';')[0];
+            File.WriteAllLines(file, new[] { lines[0], id + ";Brick;2.5;2024-05-01;0;", other + ";;;;;" });
+            DataRow Row(string rowId) => DataSet("Walls").GetDataTable().Rows.Cast<DataRow>().Single(r => r["ID"].ToString() == rowId);
+
+            Assert.Contains("successfully imported", Host.Run($"AF_DataSetImportCSV DataSet=Walls Browse {file} \"\""));
+            Assert.Equal(new DateTime(2024, 5, 1), Convert.ToDateTime(Row(id)["Built"]));
+            Assert.Equal(0L, Convert.ToInt64(Row(id)["Active"]));
+            Assert.Equal(DBNull.Value, Row(other)["Active"]);
+
+            Host.Run("Undo");
+            Assert.Equal(DBNull.Value, Row(id)["Name"]);
+            Assert.Equal(DBNull.Value, Row(id)["Built"]);
+            Assert.Equal(1L, Convert.ToInt64(Row(other)["Active"]));
+
+            Host.Run("Redo");
+            Assert.Equal("Brick", Row(id)["Name"]);
+        }
+
+        [Fact]
         public void CategoriesExportedAndImportedIntoANewDocumentComeBack()
         {
             Host.NewDocument();
@@ -94,6 +120,33 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void CategoriesImportIntoAnExistingCategoryUsesTheSameNamedTypeAndUndoRemovesWhatItAdded()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_CategoryNew Walls", "AF_ElementAdd Category=Walls Concrete",
+                "AF_PropertyTypeNew BaseType=Double Thickness", "AF_PropertyTypeNew BaseType=Integer Layers",
+                "AF_PropertyAdd Category=Walls Element=Concrete PropertyType=Thickness Thickness",
+                "AF_PropertyAdd Category=Walls Element=Concrete PropertyType=Layers Layers");
+            string file = TempFile("cats");
+            Host.Run($"AF_CategoriesExport Browse {file} \"\"");
+
+            // Thickness is here under another id than in the file.
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_CategoryNew Walls", "AF_ElementAdd Category=Walls Brick", "AF_PropertyTypeNew BaseType=Double Thickness");
+            string output = Host.Run($"AF_CategoriesImport {file}.afc");
+
+            Assert.Contains($"Categories successfully imported from file '{file}.afc'.", output);
+            AFCategory walls = IxlaRia.IxlaRiaDoc.GetCategory("Walls");
+            Assert.True(walls.TryGetElement("Concrete", out AFElement concrete));
+            Assert.Same(IxlaRia.IxlaRiaDoc.GetPropertyType("Thickness"), concrete.GetProperty("Thickness").PropertyType);
+
+            Host.Run("Undo");
+            Assert.Equal(new List<string> { "Brick" }, walls.GetElementNames());
+            Assert.False(IxlaRia.IxlaRiaDoc.ContainsPropertyType("Layers"));
+            Assert.True(IxlaRia.IxlaRiaDoc.ContainsPropertyType("Thickness"));
+        }
+
+        [Fact]
         public void SchemaExportedAndImportedIntoANewDocumentGivesTheSetsWithoutRows()
         {
             Walls();
@@ -108,6 +161,24 @@ namespace IxlaRia.Tests
             Assert.Equal(AFAttributeType.String, walls.GetAttribute("Name").AttributeType);
             Assert.Equal(AFAttributeType.Double, walls.GetAttribute("Width").AttributeType);
             Assert.Equal(0, walls.GetDataTable().Rows.Count);
+        }
+
+        [Fact]
+        public void UndoOfImportSchemaRemovesASetWithASequentialAttributeAndTheElementsAdded()
+        {
+            Walls();
+            Host.Run("AF_AttributeAdd DataSet=Walls Type=Integer IsSequential=Yes Nr", "AF_CategoryNew Floors", "AF_ElementAdd Category=Floors Tile");
+            string file = TempFile("schema.af");
+            Host.Run($"AF_ExportSchema Browse {file} \"\"");
+
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_CategoryNew Floors", $"AF_ImportSchema {file}");
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetCategory("Floors").Elements);
+            string output = Host.Run("Undo");
+
+            Assert.DoesNotContain("Failed", output);
+            Assert.False(IxlaRia.IxlaRiaDoc.ContainsDataSet("Walls"));
+            Assert.Empty(IxlaRia.IxlaRiaDoc.GetCategory("Floors").Elements);
         }
 
         [Fact]
@@ -131,6 +202,18 @@ namespace IxlaRia.Tests
                     while (reader.Read()) ids.Add(reader.GetString(0));
                 Assert.Equal(DataSet("Walls").GetDataTable().Rows.Cast<DataRow>().Select(r => r["ID"].ToString()).OrderBy(i => i), ids.OrderBy(i => i));
             }
+        }
+
+        [Fact]
+        public void ExportSQLiteWritesTheFileBrowsedLast()
+        {
+            Walls();
+            string first = TempFile("first"), last = TempFile("last");
+            string output = Host.Run($"AF_ExportSQLite Browse {first} Browse {last} \"\"");
+
+            Assert.Contains($"exported to '{last}.sqlite3'.", output);
+            Assert.True(File.Exists(last + ".sqlite3"));
+            Assert.False(File.Exists(first + ".sqlite3"));
         }
 
         [Fact]

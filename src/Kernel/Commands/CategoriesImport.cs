@@ -44,8 +44,7 @@ namespace IxlaRia.Kernel.Commands
         }
 
         /// <summary>
-        /// Removes only the entries flagged as new (Item2 false), either whole categories or single
-        /// elements of a category that already existed.
+        /// Removes only the entries flagged as new (Item2 false).
         /// </summary>
         internal override AFTransactionEventArgs UnExecute()
         {
@@ -55,19 +54,7 @@ namespace IxlaRia.Kernel.Commands
                 {
                     if (!i.Item2)
                     {
-                        if (i.Item1 is AFCategory)
-                        {
-                            AFCategory c = i.Item1 as AFCategory;
-                            IxlaRia.IxlaRiaDoc.DeleteCategory(c.Id);
-                        }
-                        // The type test checks for a tuple of category and key-value pair, but the
-                        // cast below is to a tuple of category and Guid.
-                        if (i.Item1 is Tuple<AFCategory, KeyValuePair<Guid, string>>)
-                        {
-                            Tuple<AFCategory, Guid> t = i.Item1 as Tuple<AFCategory, Guid>;
-                            AFCategory c = t.Item1;
-                            c.ElementRemove(t.Item2);
-                        }
+                        Remove(i.Item1);
                     }
                 }
                 AFTransactionEventArgs transArgs = new AFTransactionEventArgs
@@ -79,6 +66,31 @@ namespace IxlaRia.Kernel.Commands
             }
             catch (AFException) { throw; }
             catch (Exception ex) { throw new AFException(ex); }
+        }
+
+        /// <summary>
+        /// Removes one entry an import made: a whole category, an element of a category (category
+        /// and element id), a property of an element (element and property id) or a property type.
+        /// Shared with ImportSchema's undo.
+        /// </summary>
+        internal static void Remove(object item)
+        {
+            if (item is AFCategory category)
+            {
+                IxlaRia.IxlaRiaDoc.DeleteCategory(category.Id);
+            }
+            if (item is Tuple<AFCategory, Guid> element)
+            {
+                element.Item1.ElementRemove(element.Item2);
+            }
+            if (item is Tuple<AFElement, Guid> property)
+            {
+                property.Item1.ProperyRemove(property.Item2);
+            }
+            if (item is AFPropertyType propertyType)
+            {
+                IxlaRia.IxlaRiaDoc.DeletePropertyType(propertyType.Id);
+            }
         }
 
         /// <summary>
@@ -111,7 +123,7 @@ namespace IxlaRia.Kernel.Commands
                     {
                         // first read the property types
                         case "PROPERTY_TYPES":
-                            IxlaRiaXML.ReadPropertyTypes(xe);
+                            IxlaRiaXML.ReadPropertyTypes(xe, ref transArgs);
                             break;
                         case "CATEGORIES":
                             IxlaRiaXML.ReadCategories(xe, ref transArgs);

@@ -33,7 +33,9 @@ namespace IxlaRia.Kernel.Commands
                 // Import data from CSV file
                 dataSet = DataSetMap.GetDataSet(CmdArgs.DataSetName);
                 // CmdArgs.String1 is the source CSV path; the import writes straight into the
-                // existing DataSet rather than creating a new one.
+                // existing DataSet rather than creating a new one. The rows as they were are kept
+                // for undo.
+                CmdArgs.OldData = dataSet.GetDataTable();
                 dataSet.ImportCSV(CmdArgs.String1);
 
                 //The event arguments that are returned
@@ -59,14 +61,17 @@ namespace IxlaRia.Kernel.Commands
         {
             try
             {
+                // The rows kept before the import are written back.
+                AFDataSet dataSet = DataSetMap.GetDataSet(CmdArgs.DataSetName);
+                dataSet.UpdateValues(CmdArgs.OldData as System.Data.DataTable);
+
                 //The event arguments that are returned
                 AFTransactionEventArgs e = new AFTransactionEventArgs()
                 {
-                    EventType = AFDataEventType.None,
+                    DataSet = dataSet,
+                    EventType = AFDataEventType.DataSetUpdate
                 };
 
-                // Undo restores no rows: the imported data stays in the DataSet and only an event
-                // with type None is reported.
                 return e;
             }
             catch (AFException) { throw; }

@@ -44,8 +44,7 @@ namespace IxlaRia.Kernel.Commands
                 this.ReadXml(transArgs);
                 this.CmdArgs.ImportElements = transArgs.ImportElements;
                 // Reversed after CmdArgs takes the reference, so the undo list is reversed too and
-                // runs newest first, removing attributes and elements before their data sets and
-                // categories.
+                // runs newest first.
                 transArgs.ImportElements.Reverse();
 
                 return transArgs;
@@ -80,15 +79,7 @@ namespace IxlaRia.Kernel.Commands
                     }
                     else
                     {
-                        if (tuple.Item1 is AFCategory category)
-                        {
-                            IxlaRia.IxlaRiaDoc.DeleteCategory(category.Id);
-                        }
-
-                        if (tuple.Item1 is Tuple<AFCategory, KeyValuePair<Guid, string>> elementFlow)
-                        {
-                            elementFlow.Item1.ElementRemove(elementFlow.Item2.Key);
-                        }
+                        CategoriesImport.Remove(tuple.Item1);
 
                         if (tuple.Item1 is AFDataSet dataSetToRemove)
                         {
@@ -99,7 +90,9 @@ namespace IxlaRia.Kernel.Commands
                             dataSetsToRemove.Add(dataSetToRemove);
                         }
 
-                        if (tuple.Item1 is Tuple<AFDataSet, AFAttribute> attTuple)
+                        // An attribute of a data set that is deleted here goes with the set's table.
+                        if (tuple.Item1 is Tuple<AFDataSet, AFAttribute> attTuple
+                            && !this.CmdArgs.ImportElements.Contains(new Tuple<object, bool>(attTuple.Item1, false)))
                         {
                             attTuple.Item1.AttributeRemove(attTuple.Item2.Name);
                         }
@@ -149,7 +142,7 @@ namespace IxlaRia.Kernel.Commands
                         switch (rootNode.Name)
                         {
                             case "PROPERTY_TYPES":
-                                IxlaRiaXML.ReadPropertyTypes(rootNode);
+                                IxlaRiaXML.ReadPropertyTypes(rootNode, ref transArgs);
                                 break;
                             case "CATEGORIES":
                                 IxlaRiaXML.ReadCategories(rootNode, ref transArgs);

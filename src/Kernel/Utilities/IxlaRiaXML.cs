@@ -71,9 +71,9 @@ namespace IxlaRia.Kernel.Utilities
 
         /// <summary>
         /// Matching is by NAME only: an existing type with the same name is kept even when its ID
-        /// or base type differ from the file.
+        /// or base type differ from the file. The types created are listed in transArgs.
         /// </summary>
-        internal static void ReadPropertyTypes(XmlNode node)
+        internal static void ReadPropertyTypes(XmlNode node, ref AFTransactionEventArgs transArgs)
         {
             try
             {
@@ -89,7 +89,7 @@ namespace IxlaRia.Kernel.Utilities
                         // Base type names are parsed ignoring case, so "colour" and "Colour" both
                         // match.
                         AFPropertyBaseType baseType = (AFPropertyBaseType)Enum.Parse(typeof(AFPropertyBaseType), element.GetAttribute("BASETYPE"), true);
-                        IxlaRia.IxlaRiaDoc.NewPropertyType(name, id, baseType);
+                        transArgs.ImportElements.Add(new Tuple<object, bool>(IxlaRia.IxlaRiaDoc.NewPropertyType(name, id, baseType), false));
                     }
                     index++;
                 }
@@ -348,9 +348,11 @@ namespace IxlaRia.Kernel.Utilities
                         string value = propNode.GetAttribute("VALUE");
 
                         Guid typeId = Guid.Parse(propNode.GetAttribute("PROPERTY_TYPE_ID"));
-                        // The property type is looked up by ID, so it has to exist in the document
-                        // already, either before import or from ReadPropertyTypes.
-                        AFPropertyType type = IxlaRia.IxlaRiaDoc.GetPropertyType(typeId);
+                        // The file's type of that ID gives the name, and the document's type of
+                        // that name is used, as ReadPropertyTypes matches types by name. A type the
+                        // file does not list is looked up by ID.
+                        XmlElement typeNode = (XmlElement)propNode.OwnerDocument.SelectSingleNode("//PROPERTY_TYPES/*[@ID='" + typeId + "']");
+                        AFPropertyType type = typeNode == null ? IxlaRia.IxlaRiaDoc.GetPropertyType(typeId) : IxlaRia.IxlaRiaDoc.GetPropertyType(typeNode.GetAttribute("NAME"));
 
                         // An unparsable value does not fail the import; ParseValue returns null
                         // and the property is added with a null value.

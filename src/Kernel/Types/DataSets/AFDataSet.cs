@@ -1137,10 +1137,21 @@ namespace IxlaRia.Kernel.Types.DataSets
                             case AFAttributeType.String:
                                 updateStatement += "'" + row.ItemArray[i].ToString().Replace("'", "''") + "',";
                                 break;
+                            case AFAttributeType.Boolean:
+                                if (int.TryParse(row.ItemArray[i].ToString(), out var boolVal))
+                                {
+                                    updateStatement += (boolVal != 0 ? "1" : "0") + ",";
+                                }
+                                else if (string.IsNullOrEmpty(row.ItemArray[i].ToString()))
+                                {
+                                    updateStatement += "NULL,";
+                                }
+
+                                break;
                             case AFAttributeType.DateTime:
                                 if (DateTime.TryParse(row.ItemArray[i].ToString(), out var dateTime))
                                 {
-                                    updateStatement += dateTime + ",";
+                                    updateStatement += "'" + SQL.DateTimeToString(dateTime) + "',";
                                 }
                                 else if (string.IsNullOrEmpty(row.ItemArray[i].ToString()))
                                 {
