@@ -103,11 +103,11 @@ namespace IxlaRia.API
 
                     Records = DataSet.GetAPIRecords(ClientId);
                 
-                    // The rollback list and dictionary are new containers holding the same
-                    // attribute and record objects, so later edits made on those objects also show
-                    // up in the snapshot.
+                    // The rollback list is a new container holding the same attribute objects;
+                    // the records are copied, so later updates of their values leave the snapshot
+                    // as it was.
                     RollBackAttributes = new List<APIAttribute>(Attributes);
-                    RollBackRecords = new Dictionary<Guid, APIRecord>(Records);
+                    RollBackRecords = Copy(Records);
                 }
                 
             }
@@ -165,7 +165,7 @@ namespace IxlaRia.API
                     DataSetDataTable = IxlaRiaUtilities.GetDataTable(this);
                     RollbackDataSetDataTable = IxlaRiaUtilities.GetDataTable(this);
                     RollBackAttributes = new List<APIAttribute>(this.Attributes);
-                    RollBackRecords = new Dictionary<Guid, APIRecord>(Records);
+                    RollBackRecords = Copy(Records);
                 }
 
                 var args = new APIInternalEventArgs
@@ -214,6 +214,15 @@ namespace IxlaRia.API
             {
                 throw new APIException(ex);
             }
+        }
+
+        /// <summary>
+        /// Copies each record with its own dictionary of values, so that updating the values of
+        /// one set of records leaves the other as it was.
+        /// </summary>
+        private static Dictionary<Guid, APIRecord> Copy(Dictionary<Guid, APIRecord> records)
+        {
+            return records.ToDictionary(r => r.Key, r => new APIRecord(r.Value.ComponentId, new Dictionary<APIAttribute, object>(r.Value.Values)) { DataState = r.Value.DataState });
         }
 
         #endregion
@@ -266,7 +275,7 @@ namespace IxlaRia.API
 
                     DataSetRollback = true;
                     UpdateAttributes(RollBackAttributes);
-                    UpdateRecords(RollBackRecords);
+                    UpdateRecords(Copy(RollBackRecords));
                     DataSetRollback = false;
 
                 }

@@ -67,9 +67,12 @@ namespace IxlaRia.API
                 // colour.
                 Guid id = Guid.NewGuid();
                 RegisteredClients.Add(id, new AFClient(id, name, colour.ToAFColour()));
-                // Called on every new registration, not only the first, so RegisterEvents is
-                // invoked once per client added.
-                API_Context.RegisterEvents();
+                // Only the first client subscribes the shared context, so every event reaches the
+                // API once while any client is registered; the last one to leave unsubscribes it.
+                if (RegisteredClients.Count == 1)
+                {
+                    API_Context.RegisterEvents();
+                }
                 return id;
             }
             catch(ArgumentNullException ex)
@@ -352,7 +355,9 @@ namespace IxlaRia.API
                 category.CheckIn();
                 Dictionary<Guid, AFElement> AFElements = new Dictionary<Guid, AFElement>();
 
-                foreach (APIElement element in category.Elements.Values)
+                // Elements marked Delete by UpdateElements are left out, so the document keeps
+                // exactly the client's elements.
+                foreach (APIElement element in category.Elements.Values.Where(e => e.DataState != ContextDataState.Delete))
                 {
                     // Duplicate element ids would make Add throw ArgumentException, which is not
                     // caught here and escapes unwrapped.
@@ -605,8 +610,10 @@ namespace IxlaRia.API
             try
             {
                 IsRegistered(clientId);
+                // The open panel of the document, as for the data set tabs.
+                AFCPanel panel = Panels.GetPanel<AFCPanel>(IxlaRia.IxlaRiaDoc.RhinoDocument);
 
-                return AFCPanel.Instance.TrySelectTreeviewItem(name);
+                return panel.TrySelectTreeviewItem(name);
 
             }
             catch (AFException ex)

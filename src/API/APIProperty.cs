@@ -40,7 +40,7 @@ namespace IxlaRia.API
         }
 
         /// <summary>
-        /// Properties built this way have no AF_Property, so calling ChangeValue on them fails.
+        /// Properties built this way have no AF_Property, so ChangeValue changes only their Value.
         /// </summary>
         internal APIProperty(Guid clientId, string name, APIPropertyType type, object value)
         {
@@ -55,7 +55,8 @@ namespace IxlaRia.API
 
         public void ChangeValue(object newValue)
         {
-            AF_Property.ChangeValue(newValue);
+            AF_Property?.ChangeValue(newValue);
+            Value = newValue;
         }
     }
 }

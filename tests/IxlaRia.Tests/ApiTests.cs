@@ -49,15 +49,39 @@ namespace IxlaRia.Tests
             return schema;
         }
 
+        /// <summary>Merges a record "Box 2" for the object into "Boxes".</summary>
+        private static void Merge(Guid client, Guid objectId, bool invokeHistory)
+        {
+            APIDataSet boxes = IxlaRiaAPI.DataSetGet(client, "Boxes", true);
+            APIAttribute name = boxes.GetAttributes().First(a => a.Name == "Name");
+            boxes.UpdateRecords(new Dictionary<Guid, APIRecord>
+            {
+                { objectId, IxlaRiaAPI.RecordNew(objectId, new Dictionary<APIAttribute, object> { { name, "Box 2" } }) },
+            }, true);
+            APISchema merge = IxlaRiaAPI.SchemaNew(client, true);
+            merge.DataSetAdd(boxes);
+            merge.Commit(invokeHistory);
+        }
+
         [Fact]
         public void X1_RegisterColourUnregister()
         {
             Host.NewDocument();
             Guid client = IxlaRiaAPI.PluginRegister("X1", IxlaRiaAPI.New(255, 1, 2, 3));
             Assert.Equal(client, IxlaRiaAPI.PluginRegister("X1", IxlaRiaAPI.New(255, 9, 9, 9)));
+            Guid other = IxlaRiaAPI.PluginRegister("X1 other");
+            int added = 0;
+            APIEvent.APIEventHandler handler = (s, e) => added += e.EventType == APIEventType.CategoryNew ? 1 : 0;
+            IxlaRiaAPI.DataEventHandler += handler;
+            Host.Run("IxlaRia", "AF_CategoryNew Walls");
+            Assert.Equal(1, added); // once, however many clients are registered
             Assert.True(IxlaRiaAPI.ClientColourChange(client, IxlaRiaAPI.New(System.Drawing.Color.Red)));
             Assert.Equal(System.Drawing.Color.Red.ToArgb(), ((System.Drawing.Color)IxlaRia.IxlaRiaDoc.APIManager.GetIxlaRiaClient(client).Colour).ToArgb());
             Assert.True(IxlaRiaAPI.PluginUnRegister(client));
+            Assert.True(IxlaRiaAPI.PluginUnRegister(other));
+            Host.Run("AF_CategoryNew Floors");
+            IxlaRiaAPI.DataEventHandler -= handler;
+            Assert.Equal(1, added); // none after the last client left
 
             var unknown = Assert.Throws<APIException>(() => IxlaRiaAPI.PluginUnRegister(client));
             Assert.Equal("Client is not registered.", unknown.Message);
@@ -72,27 +96,22 @@ namespace IxlaRia.Tests
             Host.NewDocument();
             Guid box = Box();
             Guid client = IxlaRiaAPI.PluginRegister("X2");
-            var events = new List<APIEventType>();
-            APIEvent.APIEventHandler handler = (s, e) => events.Add(e.EventType);
-            IxlaRiaAPI.DataEventHandler += handler;
-            var state = IxlaRia.IxlaRiaDoc.RhinoAppState.GetState();
-            try
-            {
-                IxlaRiaAPI.IxlaRiaEventsDisable();
-                Assert.Equal(Kernel.Events.AFEventState.SUSPEND, IxlaRia.IxlaRiaDoc.RhinoAppState.GetState());
-                IxlaRiaAPI.IxlaRiaEventsEnable();
-                Assert.Equal(Kernel.Events.AFEventState.LISTEN, IxlaRia.IxlaRiaDoc.RhinoAppState.GetState());
+            Schema(client, box).Commit(false);
+            var boxes = IxlaRia.IxlaRiaDoc.GetDataSet("Boxes");
 
-                Schema(client, box).Commit(false);
-                Assert.Contains(APIEventType.SchemaLoad, events);
-            }
-            finally
-            {
-                IxlaRiaAPI.DataEventHandler -= handler;
-                // back to the state found; a second Enable would subscribe the host events twice
-                if (IxlaRia.IxlaRiaDoc.RhinoAppState.GetState() != state) IxlaRia.IxlaRiaDoc.RhinoAppState.SetState(state);
-                IxlaRiaAPI.PluginUnRegister(client);
-            }
+            // the plug-in listens already: Enable changes nothing, a copy is followed once
+            IxlaRiaAPI.IxlaRiaEventsEnable();
+            Assert.DoesNotContain("Failed", Host.Run("SelId " + box, "Copy", "SelNone"));
+            Guid copy = boxes.ListRhinoIds().Single(id => id != box);
+
+            // Disable stops the following until Enable
+            IxlaRiaAPI.IxlaRiaEventsDisable();
+            Host.Run("SelId " + box, "Delete");
+            Assert.Contains(box, boxes.ListRhinoIds());
+            IxlaRiaAPI.IxlaRiaEventsEnable();
+            Host.Run("SelId " + copy, "Delete");
+            Assert.DoesNotContain(copy, boxes.ListRhinoIds());
+            IxlaRiaAPI.PluginUnRegister(client);
         }
 
         [Fact]
@@ -114,15 +133,18 @@ namespace IxlaRia.Tests
             Assert.True(IxlaRia.IxlaRiaDoc.GetDataSet("Boxes").IsLocked);
             APIRecord record = boxes.GetRecords()[box];
             APIAttribute name = record.Values.Keys.First(k => k.Name == "Name");
-            boxes.UpdateRecords(new Dictionary<Guid, APIRecord>
+            Action change = () => boxes.UpdateRecords(new Dictionary<Guid, APIRecord>
             {
                 { box, IxlaRiaAPI.RecordNew(box, new Dictionary<APIAttribute, object> { { name, "Changed" } }) },
             });
+            change();
             Assert.Equal("Changed", boxes.GetRecords()[box].Values[name]);
             boxes.Rollback();
-            Assert.Same(record, boxes.GetRecords()[box]);
+            Assert.Equal("Box 1", boxes.GetRecords()[box].Values[name]);
 
+            change();
             IxlaRiaAPI.DataSetCheckIn(boxes);
+            Assert.Equal("Box 1", boxes.GetRecords()[box].Values[name]);
             Assert.False(IxlaRia.IxlaRiaDoc.GetDataSet("Boxes").IsLocked);
             IxlaRiaAPI.PluginUnRegister(client);
         }
@@ -135,16 +157,27 @@ namespace IxlaRia.Tests
             APIAttribute price = IxlaRiaAPI.AttributeNew(client, "Price", typeof(double));
             APIAttribute area = IxlaRiaAPI.AttributeNew(client, "Area", APIGeometricAttributeType.Area);
             APIPropertyType text = IxlaRiaAPI.PropertyTypeNew(client, "Text", APIPropertyBaseType.String);
-            APIElement element = IxlaRiaAPI.ElementNew(client, "E", new List<APIProperty> { IxlaRiaAPI.PropertyNew(client, "P", text, "v") }, IxlaRiaAPI.New(255, 1, 1, 1));
+            APIProperty property = IxlaRiaAPI.PropertyNew(client, "P", text, "v");
+            APIElement element = IxlaRiaAPI.ElementNew(client, "E", new List<APIProperty> { property }, IxlaRiaAPI.New(255, 1, 1, 1));
             APIRecord record = IxlaRiaAPI.RecordNew(Guid.NewGuid(), new Dictionary<APIAttribute, object> { { price, 1.5 } });
             record.UpdateValues(new Dictionary<APIAttribute, object> { { price, 2.5 } });
 
             Assert.Equal(APIAttributeType.Double, price.AttributeType);
             Assert.Equal(APIAttributeType.Geometric, area.AttributeType);
             Assert.Equal("v", element.Properties.Values.Single().Value);
+            property.ChangeValue("w");
+            Assert.Equal("w", property.Value);
             Assert.Equal(2.5, record.Values[price]);
             Assert.Empty(IxlaRiaAPI.DataSetGetNames(client, false));
             Assert.Empty(IxlaRiaAPI.PropertyTypeGetNames(client, false));
+
+            // a property read from the document changes there too
+            Host.Run("IxlaRia", "AF_CategoryNew Walls", "AF_ElementAdd Category=Walls Brick", "AF_PropertyTypeNew BaseType=Double Thickness",
+                "AF_PropertyAdd Category=Walls Element=Brick PropertyType=Thickness Thickness");
+            APIProperty thickness = IxlaRiaAPI.CategoryGet(client, "Walls", false).GetElements().Single().Properties.Values.Single();
+            thickness.ChangeValue(0.25);
+            Assert.Equal(0.25, thickness.Value);
+            Assert.Equal(0.25, IxlaRia.IxlaRiaDoc.GetCategory("Walls").Elements.Values.Single().Properties.Values.Single().Value);
             IxlaRiaAPI.PluginUnRegister(client);
         }
 
@@ -163,9 +196,10 @@ namespace IxlaRia.Tests
             walls.Delete();
 
             APICategory stored = IxlaRiaAPI.CategoryGet(client, "Walls", true);
-            stored.UpdateElements(stored.GetElements().Concat(new[] { IxlaRiaAPI.ElementNew(client, "Stone", new List<APIProperty>(), IxlaRiaAPI.New(255, 2, 2, 2)) }).ToList());
+            // Brick left out, Stone added: the document keeps exactly the client's elements
+            stored.UpdateElements(new List<APIElement> { IxlaRiaAPI.ElementNew(client, "Stone", new List<APIProperty>(), IxlaRiaAPI.New(255, 2, 2, 2)) });
             IxlaRiaAPI.CategoryCommit(stored, false);
-            Assert.Equal(new[] { "Brick", "Stone" }, IxlaRia.IxlaRiaDoc.GetCategory("Walls").Elements.Values.Select(e => e.Name).OrderBy(n => n));
+            Assert.Equal(new[] { "Stone" }, IxlaRia.IxlaRiaDoc.GetCategory("Walls").Elements.Values.Select(e => e.Name));
             IxlaRiaAPI.PluginUnRegister(client);
         }
 
@@ -205,6 +239,27 @@ namespace IxlaRia.Tests
 
             var missing = Assert.Throws<APIException>(() => Schema(client, Guid.NewGuid(), "Missing").Commit(false));
             Assert.Contains("could not be added", missing.Message);
+
+            // a merge adds its records and leaves the set unlocked
+            Guid second = Box();
+            Merge(client, second, false);
+            Assert.Contains(second, IxlaRia.IxlaRiaDoc.GetDataSet("Boxes").ListRhinoIds());
+            Assert.False(IxlaRia.IxlaRiaDoc.GetDataSet("Boxes").IsLocked);
+
+            // a Category attribute stores the cell form of the command line's categorize
+            APICategory parts = IxlaRiaAPI.CategoryNew(client, "Parts", IxlaRiaAPI.New(255, 1, 2, 3));
+            APIElement wall = IxlaRiaAPI.ElementNew(client, "Wall", new List<APIProperty>(), IxlaRiaAPI.New(255, 4, 5, 6));
+            parts.UpdateElements(new List<APIElement> { wall });
+            APIAttribute part = IxlaRiaAPI.AttributeNew(client, "Part", parts);
+            APIDataSet walls = IxlaRiaAPI.DataSetNew(client, "Walls");
+            walls.UpdateAttributes(new List<APIAttribute> { part });
+            walls.UpdateRecords(new Dictionary<Guid, APIRecord> { { box, IxlaRiaAPI.RecordNew(box, new Dictionary<APIAttribute, object> { { part, wall } }) } });
+            APISchema categorized = IxlaRiaAPI.SchemaNew(client);
+            categorized.CategoryAdd(parts);
+            categorized.DataSetAdd(walls);
+            categorized.Commit(false);
+            var category = IxlaRia.IxlaRiaDoc.GetCategory("Parts");
+            Assert.Equal($"{category.Id}_{category.Elements.Values.Single().Id}_Wall", IxlaRiaAPI.QueryExecute(client, "SELECT [Part] FROM [Walls]").Rows[0][0]);
             IxlaRiaAPI.PluginUnRegister(client);
         }
 
@@ -213,8 +268,9 @@ namespace IxlaRia.Tests
         {
             Host.NewDocument();
             Guid client = IxlaRiaAPI.PluginRegister("X8");
-            // no panel is open on this host: the tab lookup finds none
+            // no panel is open on this host: both look for the open panel and find none
             Assert.Throws<NullReferenceException>(() => IxlaRiaAPI.DataSetTrySelectTabItem(client, "Boxes"));
+            Assert.Throws<NullReferenceException>(() => IxlaRiaAPI.CategoryTrySelect(client, "Walls"));
             IxlaRiaAPI.PluginUnRegister(client);
         }
 
@@ -249,9 +305,29 @@ namespace IxlaRia.Tests
             Host.NewDocument();
             Guid box = Box();
             Guid client = IxlaRiaAPI.PluginRegister("H1");
-            string output = Printed(() => Schema(client, box).Commit(true));
+            APISchema schema = Schema(client, box);
+            schema.PropertyTypesAdd(IxlaRiaAPI.PropertyTypeNew(client, "Kind", APIPropertyBaseType.String));
+            schema.CategoryAdd(IxlaRiaAPI.CategoryNew(client, "Parts", IxlaRiaAPI.New(255, 1, 2, 3)));
+            string output = Printed(() => schema.Commit(true));
             Assert.Contains("IxlaRia Bake", output);
             Assert.True(IxlaRia.IxlaRiaDoc.ContainsDataSet("Boxes"));
+
+            // Undo takes back what the bake made, Redo bakes it again
+            Host.Run("Undo");
+            Assert.False(IxlaRia.IxlaRiaDoc.ContainsDataSet("Boxes"));
+            Assert.False(IxlaRia.IxlaRiaDoc.ContainsCategory("Parts"));
+            Assert.False(IxlaRia.IxlaRiaDoc.ContainsPropertyType("Kind"));
+            Assert.True(IxlaRiaAPI.TryGetRhinoObject(box, out var boxObject));
+            Assert.Empty(((Kernel.Types.Records.AFRecord)boxObject.Attributes.UserData.Find(typeof(Kernel.Types.Records.AFRecord))).DataSets);
+            Host.Run("Redo");
+            Assert.Equal("Box 1", IxlaRiaAPI.QueryExecute(client, "SELECT [Name] FROM [Boxes]").Rows[0][0]);
+            Assert.True(IxlaRia.IxlaRiaDoc.ContainsCategory("Parts") && IxlaRia.IxlaRiaDoc.ContainsPropertyType("Kind"));
+
+            // Undo of a merge takes back only the records it added
+            Merge(client, Box(), true);
+            Host.Run("Undo");
+            Assert.Equal(new[] { box }, IxlaRia.IxlaRiaDoc.GetDataSet("Boxes").ListRhinoIds());
+            Assert.Equal(1, IxlaRiaAPI.QueryExecute(client, "SELECT * FROM [Boxes]").Rows.Count);
             IxlaRiaAPI.PluginUnRegister(client);
 
             RCIxlaRiaBake.TransArgs = null;

@@ -22,6 +22,13 @@ namespace IxlaRia.Kernel.Transactions {
 		internal LoadAPISchema(AFDataSetMap AFDataSetMap, AFTransactionEventArgs CmdArgs, RhinoDoc doc)
 			: base(AFDataSetMap, CmdArgs, doc) { }
 
+		// what the last Execute made, which UnExecute takes back: the property types, categories and
+		// data sets it created, and each object it added to a data set, with its record
+		private List<AFPropertyType> newPropertyTypes;
+		private List<AFCategory> newCategories;
+		private List<AFDataSet> createdDataSets;
+		private List<Tuple<AFDataSet, ModelComponent, AFRecord>> addedObjects;
+
 		internal override AFTransactionEventArgs Execute() {
 			TransArgs.Schema = new AFSchema(TransArgs.APISchema.PropertyTypes.Select(item => item.Value.Name).ToList(),
 				TransArgs.APISchema.Categories.Select(item => item.Value.Name).ToList(),
@@ -32,7 +39,7 @@ namespace IxlaRia.Kernel.Transactions {
 
 			#region create Propertytypes and Categories or verify that they exist
 			// check and create imported propertyTypes
-			var newPropertyTypes = new List<AFPropertyType>();
+			newPropertyTypes = new List<AFPropertyType>();
 			var updatePropertyTypes = new List<AFPropertyType>();
 			// there is no categoryId i.e. the propertyType is not part of a category
 			foreach (var item in TransArgs.APISchema.PropertyTypes) {
@@ -44,7 +51,7 @@ namespace IxlaRia.Kernel.Transactions {
 			}
 
 			// check and create imported categories
-			var newCategories = new List<AFCategory>();
+			newCategories = new List<AFCategory>();
 			var updateCategories = new List<AFCategory>();
 
 			if (!dataSetFailed) {
@@ -62,6 +69,8 @@ namespace IxlaRia.Kernel.Transactions {
 			var newDataSets = new List<AFDataSet>();
 			// a list for all new virtual DataSets
 			var newVirtualDataSets = new List<AFDataSet>();
+			createdDataSets = new List<AFDataSet>();
+			addedObjects = new List<Tuple<AFDataSet, ModelComponent, AFRecord>>();
 
 			if (!dataSetFailed) {
 				// a list for all new data rows for the DataSets(Tables)
@@ -78,6 +87,8 @@ namespace IxlaRia.Kernel.Transactions {
 							if (existingAFDataSet.Compare(item.Value)) {
 								var dataSet = existingAFDataSet;
 								newAFDataSet = dataSet;
+								// the set the client checked out to merge into is unlocked again, as below
+								newAFDataSet.UnLock();
 							}
 							else {
 								throw new AFException(AFExceptionCode.Failed, IxlaRia.GetTranslationString(AF_Lang_Exception.DataSetDoesNotExist, item.Value.Name));
@@ -91,7 +102,6 @@ namespace IxlaRia.Kernel.Transactions {
 
 								// unlock if the records have been deleted in this file and are set to locked, in 
 								// order to add records
-								// this needs do be done since merge is false
 								newAFDataSet.UnLock();
 							}
 							else {
@@ -151,6 +161,7 @@ namespace IxlaRia.Kernel.Transactions {
 							// add it to the data base so that it gets save as a collection
 							if (newAFDataSet.AFObjectTryAdd(rhObj, newAFRecord, out AFObject newAFObject)) {
 								IxlaRia.IxlaRiaDoc.ModelComponents.ObjectTryAdd(newAFObject);
+								addedObjects.Add(Tuple.Create(newAFDataSet, (ModelComponent)rhObj, newAFRecord));
 
 								// add the data to the database 
 									argRowsToCreate.Add(SQL.FromArchivableDictionary(newAFDataSet, dict, item3.Key, ref recordDbId));
@@ -184,6 +195,7 @@ namespace IxlaRia.Kernel.Transactions {
 							// add it to the data base so that it gets save as a collection
 							if (newAFDataSet.AFObjectTryAdd(group, newAFRecord, out AFObject newAFObject)) {
 								IxlaRia.IxlaRiaDoc.ModelComponents.ObjectTryAdd(newAFObject);
+								addedObjects.Add(Tuple.Create(newAFDataSet, (ModelComponent)group, newAFRecord));
 
 								// add the data to the database 
 								argRowsToCreate.Add(SQL.FromArchivableDictionary(newAFDataSet, dict, item3.Key, ref recordDbId));
@@ -204,6 +216,7 @@ namespace IxlaRia.Kernel.Transactions {
 					// if the source is another open dataset it is already added
 					if (!DataSetMap.Contains(item.Value.Name)) {
 						DataSetMap.AddDataSet(newAFDataSet);
+						createdDataSets.Add(newAFDataSet);
 					}
 				}
 
@@ -222,9 +235,41 @@ namespace IxlaRia.Kernel.Transactions {
 			return TransArgs;
 		}
 
+		/// <summary>
+		/// Takes back what Execute made: the objects leave the data sets it added them to (their rows
+		/// with them), the data sets, categories and property types it created are deleted.
+		/// </summary>
 		internal override AFTransactionEventArgs UnExecute() {
 			try {
-				return TransArgs;
+				var rowsToDelete = new List<Tuple<string, SQLiteParameter[]>>();
+				foreach (var added in addedObjects) {
+					added.Item3.TryRemoveDataSet(added.Item1);
+					added.Item1.RemoveIxlaRiaObject(added.Item2.Id);
+					if (added.Item3.DataSets.Count == 0) {
+						IxlaRia.IxlaRiaDoc.ModelComponents.RemoveComponent(added.Item2);
+					}
+					// a data set Execute created goes with its whole table below
+					if (!createdDataSets.Contains(added.Item1)) {
+						rowsToDelete.Add(Tuple.Create($"DELETE FROM [{added.Item1.Name.Replace("]", "]]")}] WHERE ID=@id;", new[] { new SQLiteParameter("@id", added.Item2.Id.ToString()) }));
+					}
+				}
+				AFDataConnection.Instance.Insert(rowsToDelete);
+
+				foreach (var dataSet in createdDataSets) {
+					DataSetMap.RemoveDataSet(dataSet);
+					dataSet.Delete();
+				}
+				newCategories.ForEach(c => IxlaRia.IxlaRiaDoc.DeleteCategory(c.Id));
+				newPropertyTypes.ForEach(p => IxlaRia.IxlaRiaDoc.DeletePropertyType(p.Id));
+
+				// on undo the panel takes off the data sets that are not to be updated
+				var dataSets = TransArgs.DataSets.Concat(TransArgs.DataSetsToUpdate).ToList();
+				return new AFTransactionEventArgs() {
+					EventType = AFDataEventType.SchemaAPI,
+					IsUndo = true,
+					DataSets = dataSets,
+					DataSetsToUpdate = dataSets.Except(createdDataSets).ToList()
+				};
 			}
 			catch (Exception) {
 

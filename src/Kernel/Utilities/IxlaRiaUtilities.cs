@@ -455,6 +455,13 @@ namespace IxlaRia.Kernel.Utilities
                                 dict.Set(key, text);
                             }
                             break;
+                        // The same cell as the command line's categorize: categoryId_elementId_name.
+                        case APIAttributeType.Category:
+                            if (kvp.Value is APIElement element)
+                            {
+                                dict.Set(key, kvp.Key.Category.Id + "_" + element.Id + "_" + element.Name);
+                            }
+                            break;
                     }
                 }
             }

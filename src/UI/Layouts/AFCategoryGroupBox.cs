@@ -345,18 +345,18 @@ namespace IxlaRia.UI.Layouts
             // controls after the rebuild.
             UpdateBindings(BindingUpdateMode.Source);
         }
-        internal void UpdateSelection(AFUICEPItem item)
+        internal bool UpdateSelection(string name)
         {
             // Only the rows in the WPF grid's items are searched, matched by name with a
-            // case-insensitive comparison in the current culture. Nothing happens for a null item
-            // or when the control is not an EtoDataGrid.
-            if (item != null && CategoryTreeGridView.ControlObject is EtoDataGrid view)
+            // case-insensitive comparison in the current culture. Nothing is selected, and false
+            // returned, when no row matches or the control is not an EtoDataGrid.
+            if (CategoryTreeGridView.ControlObject is EtoDataGrid view)
             {
                 int i = 0;
                 foreach (TreeGridItem gridItem in view.Items)
                 {
                     Tuple<string, int> itemSummaryValue = ((object[])gridItem.Values)[0] as Tuple<string, int>;
-                    if (itemSummaryValue != null && itemSummaryValue.Item1.Equals(item.Name, StringComparison.CurrentCultureIgnoreCase))
+                    if (itemSummaryValue != null && itemSummaryValue.Item1.Equals(name, StringComparison.CurrentCultureIgnoreCase))
                     {
                         // The handler is detached around the programmatic select so the selection
                         // is not processed twice; the state update is then run directly once, and
@@ -365,11 +365,12 @@ namespace IxlaRia.UI.Layouts
                         CategoryTreeGridView.SelectRow(i);
                         UpdateCategoryTreeGridViewSelectedRow();
                         CategoryTreeGridView.SelectedRowsChanged += OnCategoryTreeGridViewSelectedRowsChanged;
-                        break;
+                        return true;
                     }
                     i++;
                 }
             }
+            return false;
         }
         #endregion
 

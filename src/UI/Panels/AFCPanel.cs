@@ -174,7 +174,7 @@ namespace IxlaRia.UI.Panels
 
                 if (newSelectedCategory != null)
                 {
-                    CategoryLayout.CategoryGroupBox.UpdateSelection(newSelectedCategory);
+                    CategoryLayout.CategoryGroupBox.UpdateSelection(newSelectedCategory.Name);
                 }
                 if (newSelectedPropertyType != null)
                 {
@@ -323,7 +323,7 @@ namespace IxlaRia.UI.Panels
 
                     if (newSelectedCategory != null)
                     {
-                        CategoryLayout.CategoryGroupBox.UpdateSelection(newSelectedCategory);
+                        CategoryLayout.CategoryGroupBox.UpdateSelection(newSelectedCategory.Name);
                     }
                     else
                     {
@@ -356,9 +356,12 @@ namespace IxlaRia.UI.Panels
             }
         }
 
+        /// <summary>
+        /// Selects the category of that name in the tree and returns whether it found it.
+        /// </summary>
         internal bool TrySelectTreeviewItem(string name)
         {
-            return false;
+            return CategoryLayout.CategoryGroupBox.UpdateSelection(name);
         }
 
         #region Global Styles Update ===================================================

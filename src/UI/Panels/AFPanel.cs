@@ -126,21 +126,23 @@ namespace IxlaRia.UI.Panels
 
         #region Internal Methods
         /// <summary>
-        /// Returns true whether or not a page matched the name. Page IDs are compared with an
-        /// exact, case-sensitive match, and a page is selected only when it is an AFUIDataSet.
+        /// Returns true only when a page matched the name and was selected. Page IDs are compared
+        /// with an exact, case-sensitive match, and a page is selected only when it is an AFUIDataSet.
         /// </summary>
         internal bool DataSetTrySelectTabByName(string name)
         {
-            bool ret;
+            bool ret = false;
             try
             {
                 if (TabControl.Pages.Any(p => p.ID.Equals(name)))
                 {
                     object t = TabControl.Pages.FirstOrDefault(p => p.ID.Equals(name));
-                    if (t is AFUIDataSet page) TabControl.SelectedPage = page;
+                    if (t is AFUIDataSet page)
+                    {
+                        TabControl.SelectedPage = page;
+                        ret = true;
+                    }
                 }
-
-                ret = true;
             }
             catch (ArgumentNullException e)
             {
