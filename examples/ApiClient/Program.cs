@@ -65,7 +65,8 @@ namespace ApiClient
             Console.WriteLine($"Property type {propertyType.Name}: {propertyType.BaseType}");
             Print(IxlaRiaAPI.QueryExecute(client, "SELECT * FROM Boxes"));
 
-            // Check the data set out, change the record's name and check it in.
+            // Check the data set out, change the record's name and check it in: check-in rolls the
+            // records back to the values of the check-out.
             IxlaRiaAPI.DataSetCheckOut(read);
             APIRecord changed = read.GetRecords()[boxId];
             var values = changed.Values.ToDictionary(v => v.Key, v => v.Value);
@@ -74,7 +75,7 @@ namespace ApiClient
             read.UpdateRecords(new Dictionary<Guid, APIRecord> { { boxId, changed } });
             IxlaRiaAPI.DataSetCheckIn(read);
             Console.WriteLine("After check-in:");
-            Print(read);
+            Print(IxlaRiaAPI.DataSetGet(client, "Boxes", false));
 
             IxlaRiaAPI.PluginUnRegister(client);
             try
@@ -93,7 +94,7 @@ namespace ApiClient
             Console.WriteLine($"Data set {dataSet.Name}: " + string.Join(", ", dataSet.GetAttributes().Select(a => $"{a.Name} ({a.AttributeType})")));
             foreach (APIRecord r in dataSet.GetRecords().Values)
             {
-                Console.WriteLine($"  Record {r.ComponentId}: " + string.Join(", ", r.Values.Select(v => $"{v.Key.Name}={v.Value}")));
+                Console.WriteLine($"  Record {r.ComponentId}: " + string.Join(", ", r.Values.Select(v => $"{v.Key.Name}={(v.Value as APIElement)?.Name ?? v.Value}")));
             }
         }
 
