@@ -250,7 +250,7 @@ namespace IxlaRia.Kernel.Transactions {
 					}
 					// a data set Execute created goes with its whole table below
 					if (!createdDataSets.Contains(added.Item1)) {
-						rowsToDelete.Add(Tuple.Create($"DELETE FROM [{added.Item1.Name.Replace("]", "]]")}] WHERE ID=@id;", new[] { new SQLiteParameter("@id", added.Item2.Id.ToString()) }));
+						rowsToDelete.Add(Tuple.Create($"DELETE FROM [{added.Item1.Name}] WHERE [{IxlaRia.GetTranslationString(AF_Lang_Constant.ID)}]=@id;", new[] { new SQLiteParameter("@id", added.Item2.Id.ToString()) }));
 					}
 				}
 				AFDataConnection.Instance.Insert(rowsToDelete);
