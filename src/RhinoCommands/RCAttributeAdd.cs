@@ -303,7 +303,7 @@ namespace IxlaRia.RhinoCommands
                                         break;
                                 }
                             }
-                            else if (getString.OptionIndex() == DefaultListIndex)
+                            else if (AtterType == AFAttributeType.Boolean && getString.OptionIndex() == DefaultListIndex)
                             {
                                 DefaultAttrTypeIndex = selectedOption.CurrentListOptionIndex;
                             }

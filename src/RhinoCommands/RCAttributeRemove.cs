@@ -49,10 +49,11 @@ namespace IxlaRia.RhinoCommands
                     int indexDS = 0;
                     int indexAtt = 0;
                     // Status flips each time the shared selection is taken over, so it is not read
-                    // again on every run while Status is false.
+                    // again on every run while Status is false. With none chosen yet, the first
+                    // data set is used.
                     if (selectedDataSet == null || Status)
                     {
-                        selectedDataSet = SelectedDataSetName;
+                        selectedDataSet = SelectedDataSetName ?? _dataSetNames[0];
                         Status = !Status;
                     }
                     // A prefix match; when the remembered name no longer exists, the first data

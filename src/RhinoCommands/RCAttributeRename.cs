@@ -44,10 +44,10 @@ namespace IxlaRia.RhinoCommands
             int indexDS = 0;
             int indexAtt = 0;
             // Same alternating Status handshake as in attribute removal, pulling in the shared
-            // data set selection.
+            // data set selection; with none chosen yet, the first data set.
             if (selectedDataSet == null || Status)
             {
-                selectedDataSet = SelectedDataSetName;
+                selectedDataSet = SelectedDataSetName ?? _dataSetNames[0];
                 Status = !Status;
             }
             indexDS = _dataSetNames.FindIndex(x => x.StartsWith(selectedDataSet, StringComparison.CurrentCulture));

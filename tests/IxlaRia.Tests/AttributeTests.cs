@@ -18,10 +18,10 @@ namespace IxlaRia.Tests
         private static Guid[] NewDataSetWithShapes()
         {
             Host.NewDocument();
+            // As in a new session: no data set or attribute has been chosen yet.
+            RCAbstract.SelectedDataSetName = null;
             RCAbstract.SelectedAttributeName = null;
             string output = Host.Run("IxlaRia", "Box 0,0,0 2,3,4", "Line 0,0,0 3,4,0", "Point 1,2,3", "AF_DataSetNew Walls", "SelAll", "AF_DataSetAddTo \"\"");
-            // The panel selects the new data set's tab, which sets the selected data set name.
-            RCAbstract.SelectedDataSetName = "Walls";
             Assert.Contains("DataSet 'Walls' added to IxlaRia.", output);
             return Regex.Matches(output, @"Added \w+ ([0-9a-f-]{36})").Cast<Match>().Select(m => Guid.Parse(m.Groups[1].Value)).ToArray();
         }
@@ -51,11 +51,11 @@ namespace IxlaRia.Tests
             string output = Host.Run(
                 "AF_AttributeAdd Type=String Name",
                 "AF_AttributeAdd Type=ObjectProperty Len",
+                "AF_AttributeAdd Type=Boolean Default=True Ok",
                 "AF_AttributeAdd Type=ObjectProperty GeometricType=Volume Vol",
                 "AF_AttributeAdd Type=ObjectProperty GeometricType=Area Ar",
                 "AF_AttributeAdd Type=ObjectProperty GeometricType=NORMX GeometricType=ZValue Z",
                 "AF_AttributeAdd Type=Integer IsSequential=Yes Nr",
-                "AF_AttributeAdd Type=Boolean Default=True Ok",
                 "AF_AttributeAdd Type=DateTime Built",
                 "AF_AttributeAdd Type=String name");
 
@@ -88,21 +88,20 @@ namespace IxlaRia.Tests
         public void AttributeMoveMovesToTheOtherDataSetAndUndoMovesBack()
         {
             Guid[] ids = NewDataSetWithShapes();
-            Host.Run("AF_DataSetNew Doors", "SelAll", "AF_DataSetAddTo DataSet=Doors \"\"",
-                "AF_AttributeAdd DataSet=Walls Type=String Name", "AF_AttributeAdd DataSet=Walls Type=Double Width");
-            UpdateValues("Walls", "Width", new Dictionary<Guid, object> { { ids[0], 0.25 } });
+            Host.Run("AF_DataSetNew Doors", "SelNone", "SelId " + ids[0], "AF_DataSetAddTo DataSet=Doors \"\"",
+                "AF_AttributeAdd DataSet=Walls Type=String Name", "AF_AttributeAdd DataSet=Walls Type=Boolean Default=True Flag");
 
-            string output = Host.Run("AF_AttributeMove FromDataSet=Walls Attribute=Width ToDataSet=Walls \"\"",
-                "AF_AttributeMove FromDataSet=Walls Attribute=Width ToDataSet=Doors \"\"");
+            string output = Host.Run("AF_AttributeMove FromDataSet=Walls Attribute=Flag ToDataSet=Walls \"\"",
+                "AF_AttributeMove FromDataSet=Walls Attribute=Flag ToDataSet=Doors \"\"");
 
             Assert.Contains("Nothing got moved - same IxlaRia DataSet", output);
-            Assert.Contains("Attribute 'Width' moved from IxlaRia DataSet 'Walls' to 'Doors'.", output);
+            Assert.Contains("Attribute 'Flag' moved from IxlaRia DataSet 'Walls' to 'Doors'.", output);
             Assert.Equal(new[] { "Name" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
-            Assert.Equal(new[] { "Width" }, IxlaRia.IxlaRiaDoc.GetDataSet("Doors").GetAttributeNames());
-            Assert.Equal(0.25, Value("Doors", ids[0], "Width"));
+            Assert.Equal(new[] { "Flag" }, IxlaRia.IxlaRiaDoc.GetDataSet("Doors").GetAttributeNames());
+            Assert.Equal(1L, Value("Doors", ids[0], "Flag"));
             Host.Run("Undo");
-            Assert.Equal(new[] { "Name", "Width" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
-            Assert.Equal(0.25, Value("Walls", ids[0], "Width"));
+            Assert.Equal(new[] { "Name", "Flag" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
+            Assert.Equal(new object[] { 1L, 1L, 1L }, ids.Select(id => Value("Walls", id, "Flag")));
             Assert.Empty(IxlaRia.IxlaRiaDoc.GetDataSet("Doors").GetAttributeNames());
         }
 
@@ -110,13 +109,21 @@ namespace IxlaRia.Tests
         public void AttributeRemoveDropsTheColumnAndUndoRestoresItsValues()
         {
             Guid[] ids = NewDataSetWithShapes();
-            Host.Run("AF_AttributeAdd Type=ObjectProperty GeometricType=XValue X", "AF_AttributeAdd Type=String Name");
+            Host.Run("AF_AttributeAdd Type=ObjectProperty GeometricType=XValue X", "AF_AttributeAdd Type=Integer IsSequential=Yes Seq",
+                "AF_AttributeAdd Type=String Name");
+            object seq = Value("Walls", ids[1], "Seq");
 
-            string output = Host.Run("AF_AttributeRemove Attribute=X \"\"");
+            string output = Host.Run("AF_AttributeRemove Attribute=X \"\"", "AF_AttributeRemove Attribute=Seq \"\"");
 
             Assert.Contains("Attribute 'X' removed from IxlaRia DataSet 'Walls'", output);
-            Assert.Equal(new[] { "Name" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
-            Host.Run("Undo");
+            Assert.Contains("Attribute 'Seq' removed from IxlaRia DataSet 'Walls'", output);
+            var dataSet = IxlaRia.IxlaRiaDoc.GetDataSet("Walls");
+            Assert.Equal(new[] { "Name" }, dataSet.GetAttributeNames());
+            Assert.Equal(new[] { "ID", "Name" }, dataSet.GetDataTable().Columns.Cast<DataColumn>().Select(c => c.ColumnName));
+            Assert.Equal("ID", dataSet.GetDataTable().PrimaryKey.Single().ColumnName);
+            Host.Run("Undo", "Undo");
+            Assert.Equal(seq, Value("Walls", ids[1], "Seq"));
+            Assert.True(dataSet.HasSequentialAttribute);
             Assert.Equal(1.0, Convert.ToDouble(Value("Walls", ids[2], "X")), 6);
         }
 
@@ -131,11 +138,22 @@ namespace IxlaRia.Tests
             Host.Run("Undo");
             Assert.Equal(DBNull.Value, Value("Walls", ids[0], "Name"));
 
+            Rhino.DocObjects.Tables.ObjectTable objects = IxlaRia.IxlaRiaDoc.RhinoDocument.Objects;
+            Rhino.DocObjects.RhinoObject original = objects.FindId(ids[2]);
             UpdateValues("Walls", "Y", new Dictionary<Guid, object> { { ids[2], 7.0 } });
 
             Assert.Equal(7.0, Convert.ToDouble(Value("Walls", ids[2], "Y")), 6);
-            var point = (Rhino.Geometry.Point)IxlaRia.IxlaRiaDoc.RhinoDocument.Objects.FindId(ids[2]).Geometry;
-            Assert.Equal(new Rhino.Geometry.Point3d(1, 7, 3), point.Location);
+            Assert.Equal(new Rhino.Geometry.Point3d(1, 7, 3), ((Rhino.Geometry.Point)objects.FindId(ids[2]).Geometry).Location);
+
+            // The host moves the point back and forth from its own undo record; the value follows.
+            Host.Run("Undo");
+            Assert.Same(original, objects.FindId(ids[2]));
+            Assert.Equal(1, Host.Count(Host.Run("What"), ids[2].ToString()));
+            Assert.Equal(2.0, Convert.ToDouble(Value("Walls", ids[2], "Y")), 6);
+            Host.Run("Redo");
+            Assert.Equal(1, Host.Count(Host.Run("What"), ids[2].ToString()));
+            Assert.Equal(new Rhino.Geometry.Point3d(1, 7, 3), ((Rhino.Geometry.Point)objects.FindId(ids[2]).Geometry).Location);
+            Assert.Equal(7.0, Convert.ToDouble(Value("Walls", ids[2], "Y")), 6);
         }
 
         [Fact]
@@ -163,6 +181,24 @@ namespace IxlaRia.Tests
             };
             var refusal = Assert.Throws<AFException>(() => IxlaRia.IxlaRiaDoc.ExecuteCommand(kernelArgs));
             Assert.Contains("IxlaRia Attributes 'Width' of wrong type.", refusal.Message);
+        }
+
+        [Fact]
+        public void AttributeCategorizeUndoKeepsTheCategoryThatWasThere()
+        {
+            Guid[] ids = NewDataSetWithShapes();
+            Host.Run("AF_CategoryNew Material", "AF_ElementAdd Category=Material Oak", "AF_AttributeAdd Type=String Material");
+            UpdateValues("Walls", "Material", new Dictionary<Guid, object> { { ids[0], "Oak" }, { ids[1], "Pine" } });
+            Host.Run("AF_AttributeCategorize Attribute=Material \"\"");
+            var category = IxlaRia.IxlaRiaDoc.GetCategory("Material");
+            Assert.Equal(new[] { "Oak", "Pine" }, category.Elements.Values.Select(e => e.Name).OrderBy(n => n));
+
+            string output = Host.Run("Undo");
+
+            Assert.DoesNotContain("Exception", output);
+            Assert.Equal(new[] { "Material" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
+            Assert.Same(category, IxlaRia.IxlaRiaDoc.GetCategory("Material"));
+            Assert.Equal(new[] { "Oak" }, category.Elements.Values.Select(e => e.Name));
         }
 
         [Fact]

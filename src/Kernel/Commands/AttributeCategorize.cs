@@ -133,15 +133,13 @@ namespace IxlaRia.Kernel.Commands
               // if the category already contains an element with the value of the respective cell as its name, don't add a new one
               if ( category.ContainsElement( name ) && category.TryGetElement( name, out element ) )
               {
-                // the element already exists but should be part of the CmdArgs
-                CmdArgs.Elements.Add( element );
+                // the element already exists, so undo keeps it
               }
               else
               {
                 // add new category element based on existing cell value
                 element = category.ElementAdd( name, AFColourExtensions.GetRandom() );
-                // When an element with this name already exists it is reused rather than
-                // duplicated, and it is still recorded so undo can remove it.
+                // Only an element added here is recorded, so undo removes it.
                 CmdArgs.Elements.Add( element );
               }
 
@@ -208,7 +206,8 @@ namespace IxlaRia.Kernel.Commands
     {
       // The reverse of Execute. Without OptionToggle the converted column, which now has the
       // original name, is dropped and the string column is rebuilt from OldData. With OptionToggle
-      // only the added column and the created category are dropped.
+      // only the added column is dropped. Either way a category this command created is deleted;
+      // from one that was there before, only the elements it added are removed.
       try
       {
         // does dataset name exist?
@@ -220,6 +219,10 @@ namespace IxlaRia.Kernel.Commands
         // get dataset
         AFDataSet dataSet = DataSetMap.GetDataSet( CmdArgs.DataSetName );
 
+        // The category attribute this command added (the converted one, or String1 beside the
+        // original); its category is cleaned up below in both cases.
+        AFAttribute convertedAttribute = null;
+
         // is insert controls is active, only remove attribute and category, don't restore
         if ( CmdArgs.OptionToggle == false )
         {
@@ -230,36 +233,13 @@ namespace IxlaRia.Kernel.Commands
             throw new AFException( AFExceptionCode.Failed, IxlaRia.GetTranslationString( AF_Lang_Information.AttributeDoesNotExistInDataSet, CmdArgs.AttributeName, dataSet.Name ) );
           }
 
-          AFAttribute convertedAttribute = dataSet.GetAttribute( CmdArgs.AttributeName );
+          convertedAttribute = dataSet.GetAttribute( CmdArgs.AttributeName );
           // The index is read before removal so the restored string column returns to the same
           // position.
           int index = dataSet.GetAttributeIndex( convertedAttribute.Name );
 
           // remove attribute from dataset
           dataSet.AttributeRemove( convertedAttribute.Name );
-
-          // remove category from document if not colliding with existing category
-          if ( ( CmdArgs.RollbackCategory != null ) && CmdArgs.RollbackCategory.Id == convertedAttribute.CategoryId )
-          {
-            // The category is deleted as a whole only when this command created it, which the
-            // matching ids show.
-            IxlaRia.IxlaRiaDoc.DeleteCategory( convertedAttribute.CategoryId );
-          }
-          // remove all elements pointed to by attribute from category
-          else if ( CmdArgs.Elements != null )
-          {
-            // An existing category is kept, and only the elements listed for this command are
-            // removed from it.
-            AFCategory category = IxlaRia.IxlaRiaDoc.GetCategory( convertedAttribute.CategoryId );
-            foreach ( AFElement element in CmdArgs.Elements )
-            {
-              if ( category.ContainsElement( element.Id ) )
-              {
-                // let the category remove the element - it will take care of any reference removal in the dataset itself
-                category.ElementRemove( element.Id );
-              }
-            }
-          }
 
           // restore attribute data from stored cmd argument
           if ( CmdArgs.OldData is DataTable d )
@@ -290,21 +270,40 @@ namespace IxlaRia.Kernel.Commands
           // remove the dataset attribute from the dataset if it was added as a result of performing the category operation
           if ( !String.IsNullOrEmpty( CmdArgs.String1 ) && dataSet.ContainsAttribute( CmdArgs.String1 ) )
           {
+            convertedAttribute = dataSet.GetAttribute( CmdArgs.String1 );
             dataSet.AttributeRemove( CmdArgs.String1 );
           }
+        }
 
-          // remove the category from the document if it was added as a result of performing the category operation
-          if ( CmdArgs.RollbackCategory != null && IxlaRia.IxlaRiaDoc.ContainsCategory( CmdArgs.RollbackCategory.Name ) )
+        // remove category from document if not colliding with existing category
+        if ( ( CmdArgs.RollbackCategory != null ) && CmdArgs.RollbackCategory.Id == convertedAttribute?.CategoryId )
+        {
+          // The category is deleted as a whole only when this command created it, which the
+          // matching ids show.
+          IxlaRia.IxlaRiaDoc.DeleteCategory( convertedAttribute.CategoryId );
+        }
+        // remove all elements pointed to by attribute from category
+        else if ( CmdArgs.Elements != null && convertedAttribute != null )
+        {
+          // An existing category is kept, and only the elements listed for this command are
+          // removed from it.
+          AFCategory category = IxlaRia.IxlaRiaDoc.GetCategory( convertedAttribute.CategoryId );
+          foreach ( AFElement element in CmdArgs.Elements )
           {
-            IxlaRia.IxlaRiaDoc.DeleteCategory( CmdArgs.RollbackCategory.Id );
+            if ( category.ContainsElement( element.Id ) )
+            {
+              // let the category remove the element - it will take care of any reference removal in the dataset itself
+              category.ElementRemove( element.Id );
+            }
           }
         }
+
         // prepare transaction event
         AFTransactionEventArgs result = new AFTransactionEventArgs
         {
           EventType = AFDataEventType.AttributeCategorize,
           DataSet = dataSet,
-          Id1 = CmdArgs.RollbackCategory.Id
+          Id1 = convertedAttribute?.CategoryId ?? Guid.Empty
         };
 
         return result;

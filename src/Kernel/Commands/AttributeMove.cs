@@ -4,6 +4,8 @@ using IxlaRia.Kernel.Types.Exceptions;
 
 using Rhino;
 
+using System.Data;
+
 namespace IxlaRia.Kernel.Commands
 {
   /// <summary>
@@ -27,6 +29,8 @@ namespace IxlaRia.Kernel.Commands
         // create command data
         AFDataSet dataSet = DataSetMap.GetDataSet( CmdArgs.DataSetName );
         AFDataSet dataSetTarget = DataSetMap.GetDataSet( CmdArgs.String1 );
+        // The source column is kept for undo: the target has no rows for the source's other members.
+        CmdArgs.OldData = dataSet.GetAttributeData( CmdArgs.String2 );
 
         // move attribute to target dataset
         dataSet.AttributeMove( dataSetTarget, CmdArgs.String2 );
@@ -55,8 +59,10 @@ namespace IxlaRia.Kernel.Commands
       {
         // create command data
         AFDataSet dataSet = DataSetMap.GetDataSet( CmdArgs.DataSetName );
-        // Undo moves attribute String2 back from the target dataset String1.
+        // Undo moves attribute String2 back from the target dataset String1 and restores the source
+        // column as it was.
         DataSetMap.GetDataSet( CmdArgs.String1 ).AttributeMove( dataSet, CmdArgs.String2 );
+        dataSet.RestoreData( ( DataTable ) CmdArgs.OldData, dataSet.GetAttribute( CmdArgs.String2 ) );
 
         // create command to post document changes
         AFTransactionEventArgs result = new AFTransactionEventArgs

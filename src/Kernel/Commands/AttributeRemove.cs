@@ -49,6 +49,7 @@ namespace IxlaRia.Kernel.Commands
         CmdArgs.Id = attribute.Id;
         CmdArgs.AttributeType = attribute.AttributeType;
         CmdArgs.CategoryId = attribute.CategoryId;
+        CmdArgs.IsSequential = attribute.IsAutoIncrement;
         // These fields are copied before removal, because the attribute object is no longer in the
         // dataset afterwards.
         CmdArgs.ObjectPropertyType = attribute.ObjectProperty.ObjectPropertyType;

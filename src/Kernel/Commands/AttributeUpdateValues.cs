@@ -78,7 +78,8 @@ namespace IxlaRia.Kernel.Commands
             }
           }
 
-          if ( attribute.AttributeType == AFAttributeType.ObjectProperty )
+          // On redo the host moves the points itself.
+          if ( attribute.AttributeType == AFAttributeType.ObjectProperty && !IxlaRia.IxlaRiaDoc.RedoActive )
           {
             foreach ( var entry in CmdArgs.DictNew )
             {
@@ -156,49 +157,8 @@ namespace IxlaRia.Kernel.Commands
         AFDataSet dataSet = DataSetMap.GetDataSet( CmdArgs.DataSetName );
         var attribute = dataSet.GetAttribute( CmdArgs.AttributeName );
 
-        if ( attribute.AttributeType == AFAttributeType.ObjectProperty )
-        {
-          foreach ( var entry in CmdArgs.DictOld )
-          {
-            if ( IxlaRia.IxlaRiaDoc.ModelComponents.ContainsComponentId( entry.Key ) )
-            {
-              RhinoObject item = IxlaRia.IxlaRiaDoc.RhinoDocument.Objects.FindId( entry.Key );
-
-              switch ( item.ObjectType )
-              {
-                case ObjectType.Point:
-                  // Move is the old value minus the new one, the exact negative of Execute's move.
-                  // Unlike Execute there is no null or DBNull check, so an empty old value throws
-                  // here.
-                  double deltax = Convert.ToDouble( entry.Value, IxlaRia.CI ) - Convert.ToDouble( CmdArgs.DictNew[ entry.Key ], IxlaRia.CI );
-                  Vector3d vec = new Vector3d( );
-                  switch ( attribute.ObjectProperty.ObjectPropertyType )
-                  {
-                    case AFObjectPropertyType.XValue:
-                      vec = new Vector3d( deltax, 0, 0 );
-                      break;
-                    case AFObjectPropertyType.YValue:
-                      vec = new Vector3d( 0, deltax, 0 );
-                      break;
-                    case AFObjectPropertyType.ZValue:
-                      vec = new Vector3d( 0, 0, deltax );
-                      break;
-                  }
-
-                  var xform = Transform.Translation( vec );
-                  var newObjectId = IxlaRia.IxlaRiaDoc.RhinoDocument.Objects.Transform( item.Id, xform, true );
-                  if ( newObjectId != Guid.Empty )
-                  {
-                    IxlaRia.IxlaRiaDoc.RhinoDocument.Views.Redraw();
-                  }
-
-                  break;
-              }
-            }
-          }
-        }
-
-        // The old values are written back, including those of ids that have no linked object.
+        // The host moves a point back itself from its own undo record, so only the old values are
+        // written back, including those of ids that have no linked object.
         dataSet.UpdateAttributeValues( CmdArgs.DictOld, attribute );
 
         // return result as transaction event

@@ -50,21 +50,8 @@ namespace IxlaRia.Kernel.Events
                     throw (new ArgumentNullException(nameof(duplicates), IxlaRia.GetTranslationString(AF_Lang_Exception.ArgumentNullException)));
                 }
 
-                // While undo or redo of one of the plugin's own commands is running, the whole
-                // batch is skipped and undo or redo is forwarded instead, so no new transaction is
-                // recorded on top of the history step.
-                if (IxlaRia.IxlaRiaDoc.UndoActive && AFCommandIds.Get().Contains(IxlaRia.IxlaRiaDoc.CurrentCommandId))
-                {
-                    IxlaRia.IxlaRiaDoc.Undo();
-                    return;
-                }
-
-                if (IxlaRia.IxlaRiaDoc.RedoActive && AFCommandIds.Get().Contains(IxlaRia.IxlaRiaDoc.CurrentCommandId))
-                {
-                    IxlaRia.IxlaRiaDoc.Redo();
-                    return;
-                }
-
+                // The host's undo or redo of one of the plugin's own commands has already stepped
+                // the plugin's history in its undo handler; replaced objects are only followed here.
                 //Setting Application State
                 IxlaRia.IxlaRiaDoc.RhinoAppState.SetState(AFEventState.SUSPEND);
 

@@ -1415,6 +1415,9 @@ namespace IxlaRia.Kernel.Types.DataSets
                 }
 
                 var atter = GetAttribute(name);
+                // The column goes first, so a failure to drop it leaves the attribute in place.
+                dataTable = AFDataConnection.Instance.GetDataTable(Name, name);
+                AFDataConnection.Instance.DropColumn(Name, name);
                 if (atter.AttributeType == AFAttributeType.Category)
                 {
                     IxlaRia.IxlaRiaDoc.CategoryRemoveDataSetKey(atter.CategoryId, this);
@@ -1422,9 +1425,6 @@ namespace IxlaRia.Kernel.Types.DataSets
 
                 if (AttributeData.AttributeStore.Remove(name))
                 {
-                    dataTable = AFDataConnection.Instance.GetDataTable(Name, name);
-                    AFDataConnection.Instance.DropColumn(Name, name);
-                    
                     if (atter.AttributeType == AFAttributeType.Integer && atter.IsAutoIncrement)
                     {
                         HasSequentialAttribute = false;

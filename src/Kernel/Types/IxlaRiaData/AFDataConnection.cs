@@ -769,8 +769,35 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                 try
                 {
                     // DROP COLUMN needs SQLite support for it. It fails on a primary key or an
-                    // indexed column.
+                    // indexed column, so a primary key (a sequential attribute) is dropped by
+                    // rebuilding the table without it as CreateColumn does, the ID column keeping
+                    // its key.
                     string cmdString = "ALTER TABLE [" + tableName + "] DROP COLUMN [" + columnName + "];";
+                    var currentColumns = GetColumnNames(tableName);
+                    string defaultId = IxlaRia.GetTranslationString(AF_Lang_Constant.ID);
+                    string columns = "";
+                    string columnNames = "";
+                    bool isKey = false;
+                    foreach (DataRow column in currentColumns.Rows)
+                    {
+                        string colName = column["name"].ToString();
+                        if (colName == columnName)
+                        {
+                            isKey = Convert.ToInt64(column["pk"]) > 0;
+                            continue;
+                        }
+                        columns += "[" + colName + "] " + (colName.Equals(defaultId, StringComparison.CurrentCultureIgnoreCase) ? "TEXT primary key" : column["type"].ToString()) + ",";
+                        columnNames += "[" + colName + "],";
+                    }
+                    columnNames = columnNames.TrimEnd(',');
+                    if (isKey)
+                    {
+                        var copyTableName = tableName + "_" + Guid.NewGuid().ToString();
+                        cmdString = "CREATE TABLE [" + copyTableName + "] (" + columns.TrimEnd(',') + ");"
+                            + "INSERT INTO [" + copyTableName + "] (" + columnNames + ") SELECT " + columnNames + " FROM [" + tableName + "];"
+                            + "DROP TABLE [" + tableName + "];"
+                            + "ALTER TABLE [" + copyTableName + "] RENAME TO [" + tableName + "];";
+                    }
                     cmd = GetCommand(cmdString, transaction);
                     cmd.ExecuteNonQuery();
                     transaction.Commit();

@@ -430,8 +430,8 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
         {
           // The ID is embedded as a quoted string literal, so embedded single quotes are doubled.
           string id = row["ID"].ToString().Replace("'", "''");
-          // Types that set no value, such as DateTime, a non-bool Boolean cell, or an unlisted
-          // object property, leave this empty and produce the statement "SET col= WHERE".
+          // Types that set no value, such as DateTime or an unlisted object property, leave this
+          // empty and produce the statement "SET col= WHERE".
           string value = "";
 
           switch (attribute.AttributeType)
@@ -448,6 +448,11 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                   {
                     value = "0";
                   }
+                }
+                else
+                {
+                  // A Boolean column is stored as INTEGER, so its cells read back as numbers or NULL.
+                  value = NumericLiteral(row[attribute.Name]);
                 }
 
                 break;

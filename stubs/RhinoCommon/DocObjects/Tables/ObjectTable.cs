@@ -105,6 +105,8 @@ namespace Rhino.DocObjects.Tables
 
         private void Swap(RhinoObject current, RhinoObject replacement)
         {
+            // An id can be live only once: another live object with it stays.
+            if (FindId(replacement.Id) is RhinoObject live && live != current) return;
             RhinoDoc.RaiseReplaceRhinoObject(doc, current, replacement);
             current.IsSelected = false;
             current.IsDeleted = true;
