@@ -333,5 +333,34 @@ namespace IxlaRia.Tests
             RCIxlaRiaBake.TransArgs = null;
             Assert.Contains("No transaction arguments have be set. This Backe operation was pointless.", Host.Run("AF_Bake"));
         }
+
+        [Fact]
+        public void H1_UndoOfABakeThatReplacedADataSetBringsItBack()
+        {
+            Host.NewDocument();
+            Guid b1 = Box(), b2 = Box(), l1 = Box();
+            Guid client = IxlaRiaAPI.PluginRegister("H1 replace");
+            void Bake(Dictionary<Guid, Dictionary<APIAttribute, object>> records)
+            {
+                APIDataSet baked = IxlaRiaAPI.DataSetNew(client, "Baked");
+                baked.UpdateAttributes(records.Values.First().Keys.ToList());
+                baked.UpdateRecords(records.ToDictionary(r => r.Key, r => IxlaRiaAPI.RecordNew(r.Key, r.Value)));
+                APISchema schema = IxlaRiaAPI.SchemaNew(client);
+                schema.DataSetAdd(baked);
+                schema.Commit(true);
+            }
+            APIAttribute name = IxlaRiaAPI.AttributeNew(client, "Name", APIAttributeType.String), price = IxlaRiaAPI.AttributeNew(client, "Price", APIAttributeType.Double);
+            Bake(new Dictionary<Guid, Dictionary<APIAttribute, object>> { { b1, new Dictionary<APIAttribute, object> { { name, "B1" }, { price, 1.5 } } }, { b2, new Dictionary<APIAttribute, object> { { name, "B2" }, { price, 2.5 } } } });
+            Bake(new Dictionary<Guid, Dictionary<APIAttribute, object>> { { l1, new Dictionary<APIAttribute, object> { { IxlaRiaAPI.AttributeNew(client, "Label", APIAttributeType.String), "L1" } } } });
+            string Rows() => string.Join(";", IxlaRiaAPI.QueryExecute(client, "SELECT * FROM [Baked]").Rows.Cast<System.Data.DataRow>().Select(r => string.Join(",", r.ItemArray.Skip(1))));
+
+            string save = "Save " + System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".3dm");
+            Assert.DoesNotContain("Warning", Host.Run("Undo", save));
+            Assert.Equal("B1,1.5;B2,2.5", Rows());
+            Assert.Equal(new[] { b1, b2 }, IxlaRia.IxlaRiaDoc.GetDataSet("Baked").ListRhinoIds().OrderBy(id => Array.IndexOf(new[] { b1, b2 }, id)));
+            Assert.DoesNotContain("Warning", Host.Run("Redo", save));
+            Assert.Equal("L1", Rows());
+            IxlaRiaAPI.PluginUnRegister(client);
+        }
     }
 }

@@ -110,10 +110,11 @@ namespace IxlaRia.Tests
         {
             Guid[] ids = NewDataSetWithShapes();
             Host.Run("AF_AttributeAdd Type=ObjectProperty GeometricType=XValue X", "AF_AttributeAdd Type=Integer IsSequential=Yes Seq",
-                "AF_AttributeAdd Type=String Name");
+                "AF_AttributeAdd Type=DateTime Day", "AF_AttributeAdd Type=String Name");
             object seq = Value("Walls", ids[1], "Seq");
+            UpdateValues("Walls", "Day", new Dictionary<Guid, object> { { ids[0], new DateTime(2024, 5, 1) } });
 
-            string output = Host.Run("AF_AttributeRemove Attribute=X \"\"", "AF_AttributeRemove Attribute=Seq \"\"");
+            string output = Host.Run("AF_AttributeRemove Attribute=X \"\"", "AF_AttributeRemove Attribute=Seq \"\"", "AF_AttributeRemove Attribute=Day \"\"");
 
             Assert.Contains("Attribute 'X' removed from IxlaRia DataSet 'Walls'", output);
             Assert.Contains("Attribute 'Seq' removed from IxlaRia DataSet 'Walls'", output);
@@ -121,7 +122,9 @@ namespace IxlaRia.Tests
             Assert.Equal(new[] { "Name" }, dataSet.GetAttributeNames());
             Assert.Equal(new[] { "ID", "Name" }, dataSet.GetDataTable().Columns.Cast<DataColumn>().Select(c => c.ColumnName));
             Assert.Equal("ID", dataSet.GetDataTable().PrimaryKey.Single().ColumnName);
-            Host.Run("Undo", "Undo");
+            Assert.DoesNotContain("Failed", Host.Run("Undo", "Undo", "Undo"));
+            Assert.Equal(new DateTime(2024, 5, 1), Convert.ToDateTime(Value("Walls", ids[0], "Day")));
+            Assert.Equal(DBNull.Value, Value("Walls", ids[1], "Day"));
             Assert.Equal(seq, Value("Walls", ids[1], "Seq"));
             Assert.True(dataSet.HasSequentialAttribute);
             Assert.Equal(1.0, Convert.ToDouble(Value("Walls", ids[2], "X")), 6);

@@ -94,6 +94,29 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void DataSetImportCSVWritesCategoryCellsAsExportedAndUndoPutsThemBack()
+        {
+            Walls();
+            string file = TempFile("walls.csv");
+            Host.Run($"AF_DataSetExportCSV DataSet=Walls Browse {file} \"\"");
+            string[] lines = File.ReadAllLines(file);
+            File.WriteAllLines(file, new[] { lines[0], lines[1].Split(';')[0] + ";Red;1;", lines[2].Split(';')[0] + ";Blue;2;" });
+            Host.Run($"AF_DataSetImportCSV DataSet=Walls Browse {file} \"\"", "AF_AttributeCategorize DataSet=Walls Attribute=Name CreateNew=No \"\"",
+                $"AF_DataSetExportCSV DataSet=Walls Browse {file} \"\"");
+            lines = File.ReadAllLines(file);
+            string[] a = lines[1].Split(';'), b = lines[2].Split(';');
+            File.WriteAllLines(file, new[] { lines[0], $"{a[0]};{b[1]};5;", $"{b[0]};{a[1]};6;" });
+            object Cell(string column) => DataSet("Walls").GetDataTable().Rows.Cast<DataRow>().Single(r => r["ID"].ToString() == a[0])[column];
+
+            Assert.Contains("successfully imported", Host.Run($"AF_DataSetImportCSV DataSet=Walls Browse {file} \"\""));
+            Assert.Equal(b[1], Cell("Name"));
+            Assert.Equal(5.0, Convert.ToDouble(Cell("Width")));
+            Host.Run("Undo");
+            Assert.Equal(a[1], Cell("Name"));
+            Assert.Equal(a[2], Cell("Width").ToString());
+        }
+
+        [Fact]
         public void CategoriesExportedAndImportedIntoANewDocumentComeBack()
         {
             Host.NewDocument();

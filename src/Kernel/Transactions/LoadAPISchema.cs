@@ -23,11 +23,13 @@ namespace IxlaRia.Kernel.Transactions {
 			: base(AFDataSetMap, CmdArgs, doc) { }
 
 		// what the last Execute made, which UnExecute takes back: the property types, categories and
-		// data sets it created, and each object it added to a data set, with its record
+		// data sets it created, each object it added to a data set, with its record, and each data
+		// set it replaced, with its rows
 		private List<AFPropertyType> newPropertyTypes;
 		private List<AFCategory> newCategories;
 		private List<AFDataSet> createdDataSets;
 		private List<Tuple<AFDataSet, ModelComponent, AFRecord>> addedObjects;
+		private List<Tuple<AFDataSet, System.Data.DataTable>> replacedDataSets;
 
 		internal override AFTransactionEventArgs Execute() {
 			TransArgs.Schema = new AFSchema(TransArgs.APISchema.PropertyTypes.Select(item => item.Value.Name).ToList(),
@@ -71,6 +73,7 @@ namespace IxlaRia.Kernel.Transactions {
 			var newVirtualDataSets = new List<AFDataSet>();
 			createdDataSets = new List<AFDataSet>();
 			addedObjects = new List<Tuple<AFDataSet, ModelComponent, AFRecord>>();
+			replacedDataSets = new List<Tuple<AFDataSet, System.Data.DataTable>>();
 
 			if (!dataSetFailed) {
 				// a list for all new data rows for the DataSets(Tables)
@@ -106,6 +109,7 @@ namespace IxlaRia.Kernel.Transactions {
 							}
 							else {
 								// reset AFDataSet before update or restart
+								replacedDataSets.Add(Tuple.Create(existingAFDataSet, existingAFDataSet.GetDataTable()));
 								existingAFDataSet.RemoveActiveRecords();
 								existingAFDataSet.Delete();
 								DataSetMap.RemoveDataSet(existingAFDataSet);
@@ -258,6 +262,20 @@ namespace IxlaRia.Kernel.Transactions {
 				foreach (var dataSet in createdDataSets) {
 					DataSetMap.RemoveDataSet(dataSet);
 					dataSet.Delete();
+				}
+				// a replaced data set comes back as DataSetDelete's undo brings a deleted one back
+				foreach (var replaced in replacedDataSets) {
+					var dataSet = new AFDataSet(new Commands.AFCommandArguments { DataSet = replaced.Item1 });
+					dataSet.UpdateValues(replaced.Item2);
+					foreach (var afObject in dataSet.Records.Values) {
+						var userData = afObject.Component is RhinoObject rhinoObject ? rhinoObject.Attributes.UserData : afObject.Component.UserData;
+						(userData.Find(typeof(AFRecord)) as AFRecord)?.AddDataSet(dataSet);
+						IxlaRia.IxlaRiaDoc.ModelComponents.ObjectTryAdd(afObject);
+					}
+					DataSetMap.AddDataSet(dataSet);
+					foreach (var attribute in dataSet.AttributeData.AttributeStore.Values.Where(a => a.AttributeType == Types.Attributes.AFAttributeType.Category)) {
+						IxlaRia.IxlaRiaDoc.CategoryAddDataSetKey(attribute.CategoryId, dataSet);
+					}
 				}
 				newCategories.ForEach(c => IxlaRia.IxlaRiaDoc.DeleteCategory(c.Id));
 				newPropertyTypes.ForEach(p => IxlaRia.IxlaRiaDoc.DeletePropertyType(p.Id));

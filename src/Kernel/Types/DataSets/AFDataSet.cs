@@ -696,7 +696,9 @@ namespace IxlaRia.Kernel.Types.DataSets
             {
                 foreach (var aFObject in Records)
                 {
-                    if (aFObject.Value.Component.UserData.Find(typeof(AFRecord)) is AFRecord record)
+                    // an object's record is kept in its attributes' user data, a group's in its own
+                    var component = aFObject.Value.Component;
+                    if ((component is Rhino.DocObjects.RhinoObject rhinoObject ? rhinoObject.Attributes.UserData : component.UserData).Find(typeof(AFRecord)) is AFRecord record)
                     {
                         record.TryRemoveDataSet(this);
                     }
@@ -1135,6 +1137,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                         switch (attribute.AttributeType)
                         {
                             case AFAttributeType.String:
+                            case AFAttributeType.Category:
                                 updateStatement += "'" + row.ItemArray[i].ToString().Replace("'", "''") + "',";
                                 break;
                             case AFAttributeType.Boolean:
@@ -1212,8 +1215,6 @@ namespace IxlaRia.Kernel.Types.DataSets
                                         break;
                                 }
 
-                                break;
-                            case AFAttributeType.Category:
                                 break;
                         }
                     }

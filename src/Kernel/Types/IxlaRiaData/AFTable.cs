@@ -430,8 +430,8 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
         {
           // The ID is embedded as a quoted string literal, so embedded single quotes are doubled.
           string id = row["ID"].ToString().Replace("'", "''");
-          // Types that set no value, such as DateTime or an unlisted object property, leave this
-          // empty and produce the statement "SET col= WHERE".
+          // Types that set no value, such as an unlisted object property, leave this empty and
+          // produce the statement "SET col= WHERE".
           string value = "";
 
           switch (attribute.AttributeType)
@@ -467,6 +467,8 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
 
             case AFAttributeType.DateTime:
               {
+                object cell = row[attribute.Name];
+                value = cell == DBNull.Value || string.IsNullOrEmpty(cell.ToString()) ? "NULL" : "'" + SQL.DateTimeToString(Convert.ToDateTime(cell, IxlaRia.CI)) + "'";
                 break;
               }
 
