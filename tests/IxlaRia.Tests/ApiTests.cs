@@ -355,8 +355,14 @@ namespace IxlaRia.Tests
             string Rows() => string.Join(";", IxlaRiaAPI.QueryExecute(client, "SELECT * FROM [Baked]").Rows.Cast<System.Data.DataRow>().Select(r => string.Join(",", r.ItemArray.Skip(1))));
 
             string save = "Save " + System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid() + ".3dm");
-            Assert.DoesNotContain("Warning", Host.Run("Undo", save));
+            Kernel.Events.AFTransactionEventArgs undo = null;
+            Kernel.Events.AFEvent.DataEventHandler handler = (s, e) => undo = e.IsUndo ? e : undo;
+            IxlaRia.IxlaRiaDoc.RhinoAppState.Context.IxlaRiaDataEvent += handler;
+            try { Assert.DoesNotContain("Warning", Host.Run("Undo", save)); }
+            finally { IxlaRia.IxlaRiaDoc.RhinoAppState.Context.IxlaRiaDataEvent -= handler; }
             Assert.Equal("B1,1.5;B2,2.5", Rows());
+            // the panel lists again the set that Undo brought back
+            Assert.Contains(IxlaRia.IxlaRiaDoc.GetDataSet("Baked").Id, undo.DataSetsToUpdate.Select(d => d.Id));
             Assert.Equal(new[] { b1, b2 }, IxlaRia.IxlaRiaDoc.GetDataSet("Baked").ListRhinoIds().OrderBy(id => Array.IndexOf(new[] { b1, b2 }, id)));
             Assert.DoesNotContain("Warning", Host.Run("Redo", save));
             Assert.Equal("L1", Rows());

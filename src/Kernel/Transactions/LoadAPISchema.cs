@@ -264,8 +264,10 @@ namespace IxlaRia.Kernel.Transactions {
 					dataSet.Delete();
 				}
 				// a replaced data set comes back as DataSetDelete's undo brings a deleted one back
+				var restoredDataSets = new List<AFDataSet>();
 				foreach (var replaced in replacedDataSets) {
 					var dataSet = new AFDataSet(new Commands.AFCommandArguments { DataSet = replaced.Item1 });
+					restoredDataSets.Add(dataSet);
 					dataSet.UpdateValues(replaced.Item2);
 					foreach (var afObject in dataSet.Records.Values) {
 						var userData = afObject.Component is RhinoObject rhinoObject ? rhinoObject.Attributes.UserData : afObject.Component.UserData;
@@ -280,13 +282,13 @@ namespace IxlaRia.Kernel.Transactions {
 				newCategories.ForEach(c => IxlaRia.IxlaRiaDoc.DeleteCategory(c.Id));
 				newPropertyTypes.ForEach(p => IxlaRia.IxlaRiaDoc.DeletePropertyType(p.Id));
 
-				// on undo the panel takes off the data sets that are not to be updated
+				// on undo the panel takes off the data sets that are not to be updated and lists the restored ones
 				var dataSets = TransArgs.DataSets.Concat(TransArgs.DataSetsToUpdate).ToList();
 				return new AFTransactionEventArgs() {
 					EventType = AFDataEventType.SchemaAPI,
 					IsUndo = true,
 					DataSets = dataSets,
-					DataSetsToUpdate = dataSets.Except(createdDataSets).ToList()
+					DataSetsToUpdate = dataSets.Except(createdDataSets).Concat(restoredDataSets).ToList()
 				};
 			}
 			catch (Exception) {
