@@ -433,7 +433,8 @@ namespace IxlaRia.API
                             }
                             else
                             {
-                                Attributes.FirstOrDefault(a => a.Name == name).DataState = ContextDataState.Update;
+                                attrNN.DataState = ContextDataState.Update;
+                                Attributes[Attributes.FindIndex(a => a.Name == name)] = attrNN;
                             }
                         }
 
