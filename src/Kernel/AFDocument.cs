@@ -338,8 +338,8 @@ namespace IxlaRia.Kernel
 
         /// <summary>
         /// Pops from undo, runs UnExecute with UndoActive set, then pushes the same operation onto
-        /// redo. If UnExecute throws, the operation is lost from both stacks and UndoActive stays
-        /// true.
+        /// redo. If UnExecute throws, the operation is dropped, as the host's undo step is,
+        /// UndoActive is cleared and the event state is restored to LISTEN.
         /// </summary>
         internal void Undo()   
         {
@@ -356,7 +356,17 @@ namespace IxlaRia.Kernel
                     // UndoActive has to be set before UnExecute so that any history-invoking
                     // execute it triggers is routed through the undo branch.
                     this.UndoActive = true;
-                    AFTransactionEventArgs DE = commandToUndo.UnExecute();
+                    AFTransactionEventArgs DE;
+                    try
+                    {
+                        DE = commandToUndo.UnExecute();
+                    }
+                    catch
+                    {
+                        this.UndoActive = false;
+                        this.RhinoAppState.SetState(AFEventState.LISTEN);
+                        throw;
+                    }
                     this.RhinoAppState.SetState(AFEventState.LISTEN);
                     DE.IsUIUpdate = false; //Stops the Treeview being updated after we have finished undo/redo instead it just highlights or dims objects
                     this.RhinoAppState.Context.DataEvent(this, DE);
@@ -381,7 +391,7 @@ namespace IxlaRia.Kernel
 
         /// <summary>
         /// Mirrors Undo, but only InvalidOperationException is wrapped here. Other exceptions from
-        /// Execute propagate unwrapped and leave RedoActive true.
+        /// Execute propagate unwrapped, after RedoActive is cleared and the event state is restored.
         /// </summary>
         internal void Redo()
         {
@@ -398,7 +408,17 @@ namespace IxlaRia.Kernel
                     // RedoActive has to be set before Execute for the same routing reason as
                     // UndoActive in Undo.
                     this.RedoActive = true;
-                    AFTransactionEventArgs DE = commandToRedo.Execute();
+                    AFTransactionEventArgs DE;
+                    try
+                    {
+                        DE = commandToRedo.Execute();
+                    }
+                    catch
+                    {
+                        this.RedoActive = false;
+                        this.RhinoAppState.SetState(AFEventState.LISTEN);
+                        throw;
+                    }
                     this.RhinoAppState.SetState(AFEventState.LISTEN);
                     DE.IsUIUpdate = false; //Stops the Treeview being updated after we have finished undo/redo instead it just highlights or dims objects
                     this.RhinoAppState.Context.DataEvent(this, DE);
