@@ -43,8 +43,8 @@ namespace IxlaRia.Kernel.Commands
         {
             try
             {
-                // The file name becomes the root element name, so it must also be a legal XML
-                // element name or CreateElement throws.
+                // The file name becomes the root element name, encoded where it is not a legal
+                // XML element name.
                 string file = Path.GetFileName(CmdArgs.String1);
                 // Only the drive root of the path is tested for existence, not the folder that
                 // will hold the file.
@@ -62,7 +62,7 @@ namespace IxlaRia.Kernel.Commands
                 xd.AppendChild(xdc);
                 // create first and root node
                 // appen to document
-                XmlNode xnr = xd.CreateElement(file);
+                XmlNode xnr = xd.CreateElement(XmlConvert.EncodeLocalName(file));
                 // The property types are written before the categories, and the import reads the
                 // sections in document order.
                 xd.AppendChild(xnr);

@@ -70,9 +70,9 @@ namespace IxlaRia.Kernel.Commands
                 XmlDocument xmlFile = new XmlDocument() { XmlResolver = null };
                 XmlNode docNode = xmlFile.CreateXmlDeclaration("1.0", "UTF-8", null);
                 xmlFile.AppendChild(docNode);
-                // The root element takes the file name, extension included, so a name that is not
-                // a valid XML name makes CreateElement throw.
-                XmlNode rootNode = xmlFile.CreateElement(filename);
+                // The root element takes the file name, extension included, encoded where it is not
+                // a legal XML element name.
+                XmlNode rootNode = xmlFile.CreateElement(XmlConvert.EncodeLocalName(filename));
                 xmlFile.AppendChild(rootNode);
                 rootNode.AppendChild(IxlaRiaXML.WritePropertyTypes(xmlFile));
                 rootNode.AppendChild(IxlaRiaXML.WriteCategories(xmlFile));
