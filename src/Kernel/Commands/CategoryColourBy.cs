@@ -269,8 +269,7 @@ namespace IxlaRia.Kernel.Commands
                 {
                     foreach (ModelComponent c in ds.GetModelComponents())
                     {
-                        // Every component is cast to RhinoObject here, so groups in the data set
-                        // would throw an InvalidCastException.
+                        // Rows are keyed by the Id of the object or of the group.
                         DataRow row = dt.Rows.Find(c.Id);
                         string val = row.Field<string>(CmdArgs.AttributeName);
                         if (val != null)
@@ -281,9 +280,16 @@ namespace IxlaRia.Kernel.Commands
                             string[] value = val.Split(new char[] { '_' });
                             Guid g = Guid.Parse(value[1]);
                             var elem = elems[g];
-                            ((RhinoObject)c).Attributes.ObjectColor = elem.Colour.ToDrawingColor();
-                            ((RhinoObject)c).Attributes.ColorSource = Rhino.DocObjects.ObjectColorSource.ColorFromObject;
-                            ((RhinoObject)c).CommitChanges();
+                            System.Drawing.Color col = elem.Colour.ToDrawingColor();
+                            RhinoObject r = c as RhinoObject;
+                            Group grp = c as Group;
+                            if (r != null)
+                                SetObjectColour(r, col, Rhino.DocObjects.ObjectColorSource.ColorFromObject);
+                            else if (grp != null)
+                            {
+                                foreach (RhinoObject o in IxlaRia.IxlaRiaDoc.RhinoDocument.Objects.FindByGroup(grp.Index))
+                                    SetObjectColour(o, col, Rhino.DocObjects.ObjectColorSource.ColorFromObject);
+                            }
                         }
                     }
                 }
@@ -291,16 +297,52 @@ namespace IxlaRia.Kernel.Commands
                 {
                     foreach (ModelComponent c in ds.GetModelComponents())
                     {
-                        Rhino.DocObjects.Layer l = IxlaRia.IxlaRiaDoc.RhinoDocument.Layers[((RhinoObject)c).Attributes.LayerIndex];
-                        ((RhinoObject)c).Attributes.ObjectColor = l.Color;
-                        ((RhinoObject)c).Attributes.ColorSource = Rhino.DocObjects.ObjectColorSource.ColorFromLayer;
-                        ((RhinoObject)c).CommitChanges();
+                        RhinoObject r = c as RhinoObject;
+                        if (r != null)
+                        {
+                            Rhino.DocObjects.Layer l = IxlaRia.IxlaRiaDoc.RhinoDocument.Layers[r.Attributes.LayerIndex];
+                            SetObjectColour(r, l.Color, Rhino.DocObjects.ObjectColorSource.ColorFromLayer);
+                        }
+                        else
+                        {
+                            Group g = c as Group;
+                            if (g != null)
+                            {
+                                foreach (RhinoObject o in IxlaRia.IxlaRiaDoc.RhinoDocument.Objects.FindByGroup(g.Index))
+                                {
+                                    Rhino.DocObjects.Layer l = IxlaRia.IxlaRiaDoc.RhinoDocument.Layers[o.Attributes.LayerIndex];
+                                    o.Attributes.ObjectColor = l.Color;
+                                    o.Attributes.ColorSource = Rhino.DocObjects.ObjectColorSource.ColorFromLayer;
+                                    o.CommitChanges();
+                                }
+                            }
+                        }
                     }
                 }
                 IxlaRia.IxlaRiaDoc.RhinoDocument.Views.Redraw();
                 return new AFTransactionEventArgs() { EventType = AFDataEventType.CategoryColourBy, DataSet = ds, DataSetName = CmdArgs.AttributeName, Toggle = !CmdArgs.OptionToggle, IsRedo = IxlaRia.IxlaRiaDoc.RedoActive, IsUndo = IxlaRia.IxlaRiaDoc.UndoActive };
             }
             catch (AFException) { throw; }
+        }
+
+        private static void SetObjectColour(RhinoObject r, System.Drawing.Color col, Rhino.DocObjects.ObjectColorSource src)
+        {
+            InstanceObject inst = r as InstanceObject;
+            if (inst != null)
+            {
+                foreach (RhinoObject o in inst.InstanceDefinition.GetObjects())
+                {
+                    o.Attributes.ObjectColor = col;
+                    o.Attributes.ColorSource = src;
+                    o.CommitChanges();
+                }
+            }
+            else
+            {
+                r.Attributes.ObjectColor = col;
+                r.Attributes.ColorSource = src;
+                r.CommitChanges();
+            }
         }
     }
 }
