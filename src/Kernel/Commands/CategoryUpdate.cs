@@ -121,7 +121,7 @@ namespace IxlaRia.Kernel.Commands
 
         /// <summary>
         /// Undo deletes the recreated category and every property type its elements use. It then
-        /// re-adds those rollback copies whose Id matches.
+        /// re-adds the rollback copies of the property types that existed before Execute.
         /// </summary>
         internal override AFTransactionEventArgs UnExecute()
         {
@@ -146,14 +146,18 @@ namespace IxlaRia.Kernel.Commands
                     // 2)
                     foreach (var propType in newCategory.Elements.Select(e => e.Value.Properties.Select(p => p.Value.PropertyType)).SelectMany(x => x))
                     {
-                        // Types added fresh in Execute stay deleted. Types replaced by name come
-                        // back only if their old Id equals the new one, because the match below is
-                        // on Id.
+                        // Types added fresh in Execute stay deleted. Types updated in place come
+                        // back here by Id; types replaced by name are restored after this loop.
                         IxlaRia.IxlaRiaDoc.DeletePropertyType(propType.Id);
                         if (this.CmdArgs.RollbackPropertyTypes.Any(p => p.Id == propType.Id))
                         {
                             IxlaRia.IxlaRiaDoc.NewPropertyType(this.CmdArgs.RollbackPropertyTypes.FirstOrDefault(p => p.Id == propType.Id));
                         }
+                    }
+
+                    foreach (var rollbackType in this.CmdArgs.RollbackPropertyTypes.Where(p => !IxlaRia.IxlaRiaDoc.ContainsPropertyType(p.Id)))
+                    {
+                        IxlaRia.IxlaRiaDoc.NewPropertyType(rollbackType);
                     }
 
                     // 5)
