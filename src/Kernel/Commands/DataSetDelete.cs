@@ -194,6 +194,10 @@ namespace IxlaRia.Kernel.Commands
 
                 if (this.CmdArgs.OptionToggle)
                 {
+                    // A new instance is built because the old one was deleted. It is then filled
+                    // from the table saved in Execute.
+                    dataSet = new AFDataSet(CmdArgs);
+
                     // get original dict
                     var newDict = new Dictionary<Guid, DataTable>();
                     foreach (var pair in this.CmdArgs.TmpTableDict)
@@ -278,9 +282,6 @@ namespace IxlaRia.Kernel.Commands
                         set.UpdateValues(this.CmdArgs.TmpTableDict[set.Id]);
                     }
 
-                    // A new instance is built because the old one was deleted. It is then filled
-                    // from the table saved in Execute.
-                    dataSet = new AFDataSet(CmdArgs);
                     dataSet.UpdateValues(this.CmdArgs.OldData as DataTable);
 
 
