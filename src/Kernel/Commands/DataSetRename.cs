@@ -75,14 +75,13 @@ namespace IxlaRia.Kernel.Commands
                         DataSet = dataSet
                     };
                 }
-                else if (string.Compare(dataSet.Name, CmdArgs.String1, StringComparison.CurrentCulture) != 0)
+                else if (string.Compare(CmdArgs.DataSetName, CmdArgs.String1, StringComparison.CurrentCultureIgnoreCase) == 0)
                 {
                     // Create a temporary name for dataset, first rename it using Id (which will always be unique)
                     dataSet.Rename(dataSet.Name + "_" + dataSet.Id.ToString());
                     
-                    // This renames to String1, the same name that was used to find the DataSet
-                    // above.
-                    dataSet.Rename(CmdArgs.String1);
+                    // This renames back to the original name held in DataSetName.
+                    dataSet.Rename(CmdArgs.DataSetName);
                     return new AFTransactionEventArgs()
                     {
                         EventType = AFDataEventType.DataSetRename,
