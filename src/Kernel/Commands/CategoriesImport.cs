@@ -117,8 +117,13 @@ namespace IxlaRia.Kernel.Commands
                 xreader.Load(xr);
                 fs.Close();
                 // run through tha document
-                foreach (XmlElement xe in xreader.DocumentElement)
+                foreach (XmlNode childNode in xreader.DocumentElement)
                 {
+                    if (!(childNode is XmlElement xe))
+                    {
+                        continue;
+                    }
+
                     switch (xe.Name)
                     {
                         // first read the property types

@@ -137,8 +137,13 @@ namespace IxlaRia.Kernel.Commands
 
                     // Only the three known top-level sections are read, in file order; any other
                     // element is ignored.
-                    foreach (XmlElement rootNode in xmlFile.DocumentElement)
+                    foreach (XmlNode childNode in xmlFile.DocumentElement)
                     {
+                        if (!(childNode is XmlElement rootNode))
+                        {
+                            continue;
+                        }
+
                         switch (rootNode.Name)
                         {
                             case "PROPERTY_TYPES":
