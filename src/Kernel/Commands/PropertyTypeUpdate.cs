@@ -12,6 +12,8 @@ namespace IxlaRia.Kernel.Commands
     internal class PropertyTypeUpdate : IxlaRiaAbstractCommand
     {
 
+        private System.Action _restore;
+
         #region Constructors
 
         internal PropertyTypeUpdate(AFDataSetMap map, IAFCommandArguments args, Rhino.RhinoDoc doc) : base(map, args, doc)
@@ -28,6 +30,16 @@ namespace IxlaRia.Kernel.Commands
                 if (CmdArgs.Guid1 != System.Guid.Empty)
                 {
                     var pt = IxlaRia.IxlaRiaDoc.GetPropertyType(CmdArgs.Guid1);
+                    var oldName = pt.Name;
+                    var oldBase = pt.BaseType;
+                    _restore = () =>
+                    {
+                        pt.Rename(oldName);
+                        if (oldBase != pt.BaseType)
+                        {
+                            pt.ChangeType(oldBase);
+                        }
+                    };
                     pt.Rename(CmdArgs.String1);
                     // ChangeType is called only on a real difference, so an unchanged base type is
                     // left untouched.
@@ -51,9 +63,15 @@ namespace IxlaRia.Kernel.Commands
         {
             try
             {
-                // Undo deletes the type by the name in String1 rather than restoring its old name
-                // and base type.
-                return PropertyTypeDelete.Delete(CmdArgs);
+                // Undo restores the old name and base type captured in Execute.
+                if (_restore != null)
+                {
+                    _restore();
+                }
+                return new AFTransactionEventArgs
+                {
+                    EventType = AFDataEventType.PropertyTypeUpdate
+                };
             }
             catch (AFException)
             {
