@@ -373,7 +373,7 @@ namespace IxlaRia.Kernel.Events
     {
       try
       {
-        if (e.Selected)
+        if (!e.Selected)
         {
           IxlaRiaContext.AddRhObjsToDeSelect(e.RhinoObjects);
         }
