@@ -28,6 +28,7 @@ namespace IxlaRia.Kernel.Events
         /// </summary>
         public static void ModelComponentEvents(ref Dictionary<ModelComponent, ModelComponent> replaces, ref Dictionary<Guid, ModelComponent> deletes, ref Dictionary<ModelComponent, AFRecord> undeletes, ref Dictionary<ModelComponent, AFRecord> duplicates)
         {
+            var suspended = false;
             try
             {
                 if (replaces == null)
@@ -54,6 +55,7 @@ namespace IxlaRia.Kernel.Events
                 // the plugin's history in its undo handler; replaced objects are only followed here.
                 //Setting Application State
                 IxlaRia.IxlaRiaDoc.RhinoAppState.SetState(AFEventState.SUSPEND);
+                suspended = true;
 
                 //Storage for dependend DataSets
                 var dependendDataSets = new Dictionary<AFDataSet, List<ModelComponent>>();
@@ -158,9 +160,10 @@ namespace IxlaRia.Kernel.Events
                 };
 
                 // Listening is turned back on before the update runs, so state is LISTEN again
-                // when ExecuteUpdateGeometricAttribute fires; an exception before this line leaves
-                // the state SUSPEND.
+                // when ExecuteUpdateGeometricAttribute fires; an exception before this line has
+                // the state set back to LISTEN in the finally block.
                 IxlaRia.IxlaRiaDoc.RhinoAppState.SetState(AFEventState.LISTEN);
+                suspended = false;
                 //Updating dependend Data Sets
                 IxlaRia.IxlaRiaDoc.ExecuteUpdateGeometricAttribute(args);
 
@@ -172,6 +175,13 @@ namespace IxlaRia.Kernel.Events
             catch (Exception e)
             {
                 throw new AFException(e);
+            }
+            finally
+            {
+                if (suspended)
+                {
+                    IxlaRia.IxlaRiaDoc.RhinoAppState.SetState(AFEventState.LISTEN);
+                }
             }
         }
 
