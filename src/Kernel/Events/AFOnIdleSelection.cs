@@ -47,6 +47,7 @@ namespace IxlaRia.Kernel.Events
                                     var group = IxlaRia.IxlaRiaDoc.RhinoDocument.Groups.FindIndex(groups[g]);
                                     if (group.UserData.Find(typeof(AFRecord)) is AFRecord groupRecord)
                                     {
+                                        groupRecord.ComponentId = group.Id;
                                         recordPair.TryAdd(group, groupRecord);
                                     }
                                 }
