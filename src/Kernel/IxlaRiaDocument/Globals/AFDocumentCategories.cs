@@ -383,11 +383,10 @@ namespace IxlaRia.Kernel.IxlaRiaDocument.Globals
                     }
                     else
                     {
-                        // The loaded instance itself is stored under its own Id. MergeElements
-                        // then runs with the same object as source and target. Since every element
-                        // matches itself by Id and name, each existing property is skipped as
-                        // identical.
-                        AFCategory category = pair.Value;
+                        // A new category is built under the loaded Id. MergeElements then rebuilds
+                        // each loaded element into it, so every property is rebound to a local
+                        // property type.
+                        AFCategory category = new AFCategory(pair.Value.Name, pair.Value.Id, pair.Value.Colour) { CreatedByDataSet = pair.Value.CreatedByDataSet };
                         if (category.CreatedByDataSet == null)
                         {
                             category.CreatedByDataSet = new List<Guid>();
@@ -397,6 +396,7 @@ namespace IxlaRia.Kernel.IxlaRiaDocument.Globals
                         {
                             if (!category.CreatedByDataSet.Contains(dataSetId))
                                 category.CreatedByDataSet.Add(dataSetId);
+                            category.DataSetMapper.Add(dataSetId, pair.Value.DataSetMapper[dataSetId]);
                         }
                         category = MergeElements(pair.Value, category);
                         Categories.Add(category.Id, category);
