@@ -218,7 +218,8 @@ namespace IxlaRia.Kernel.Transactions
                         AFAttribute autoIncrementAttribute = setOfAttributes.FirstOrDefault(a => a.IsAutoIncrement);
                         foreach(DataRow row in dt.Rows)
                         {
-                            long autoVal = Convert.ToInt64(row[autoIncrementAttribute.Name]);//Convert works better than cast, because it can handle nulls and convert them to numeric value 0
+                            object autoCell = row[autoIncrementAttribute.Name];
+                            long autoVal = autoCell == DBNull.Value ? 0 : Convert.ToInt64(autoCell);//Convert works better than cast; empty cells count as numeric value 0
                             if(autoVal > maxAutoValue)
                             { maxAutoValue = autoVal; }
                         }
