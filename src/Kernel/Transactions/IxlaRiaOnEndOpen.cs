@@ -79,15 +79,15 @@ namespace IxlaRia.Kernel.Transactions
           // Removes the trailing comma left after the last column; a schema with no attributes
           // still yields a valid table with only ID.
           sqliteCreateStatement = sqliteCreateStatement.TrimEnd(',') + ");";
-          listSqliteCmds.Add(sqliteCreateStatement);
+          if (!IxlaRiaDoc.ContainsDataSet(writeDataSet.Name)) listSqliteCmds.Add(sqliteCreateStatement);
           dictAtrStore.Add(writeDataSet.Name, tempAtrStore);
 
           var tempDict = new Dictionary<RhinoObject, AFRecord>();
           foreach (var id in writeDataSet.ComponentIds)
           {
-            // FindId returns null for an id no longer in the document, and the next line then
-            // dereferences it.
+            // FindId returns null for an id no longer in the document; such ids are skipped.
             RhinoObject rhObj = IxlaRiaDoc.RhinoDocument.Objects.FindId(id);
+            if (rhObj == null) continue;
             AFRecord record = rhObj.Attributes.UserData.Find(typeof(AFRecord)) as AFRecord;
 
             if (record != null)
