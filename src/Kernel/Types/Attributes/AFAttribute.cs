@@ -22,7 +22,7 @@ namespace IxlaRia.Kernel.Types.Attributes
     {
         /// <summary>
         /// Excluded from serialization; after deserialization it is null and SystemType falls back
-        /// to the mapping from SQLiteType.
+        /// to a mapping from AttributeType and SQLiteType.
         /// </summary>
         [NonSerialized()] 
         private Type systemType;
@@ -36,8 +36,8 @@ namespace IxlaRia.Kernel.Types.Attributes
         internal SQLiteType SQLiteType { get; set; } //used for return type
         /// <summary>
         /// Returns the explicitly set type when there is one, otherwise a type derived from
-        /// SQLiteType. A Boolean attribute stored as INTEGER reports int after deserialization, not
-        /// bool, and an unmapped SQLiteType yields null.
+        /// AttributeType and SQLiteType. Boolean, Float and Category keep their runtime type after
+        /// deserialization, and an unmapped SQLiteType yields null.
         /// </summary>
         internal Type SystemType
         {
@@ -45,6 +45,15 @@ namespace IxlaRia.Kernel.Types.Attributes
             {
                 if (systemType == null)
                 {
+                    switch (AttributeType)
+                    {
+                        case AFAttributeType.Boolean:
+                            return typeof(bool);
+                        case AFAttributeType.Float:
+                            return typeof(float);
+                        case AFAttributeType.Category:
+                            return typeof(AFCategory);
+                    }
                     switch (SQLiteType)
                     {
                         case SQLiteType.TEXT:
