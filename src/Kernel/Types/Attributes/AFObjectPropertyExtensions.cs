@@ -149,7 +149,7 @@ namespace IxlaRia.Kernel.Types.Attributes.AFObjectPropertyExtensions
                 {
                     if ((obj.Geometry as Curve).IsClosed)
                     {
-                        return AreaMassProperties.Compute(obj.Geometry as Curve, tol).Area;
+                        return AreaMassProperties.Compute(obj.Geometry as Curve, tol)?.Area;
                     }
                 }
 
@@ -382,13 +382,13 @@ namespace IxlaRia.Kernel.Types.Attributes.AFObjectPropertyExtensions
                 switch (type)
                 {
                     case AFObjectPropertyType.XValue:
-                        return AreaMassProperties.Compute(obj).Centroid.X;
+                        return AreaMassProperties.Compute(obj)?.Centroid.X;
 
                     case AFObjectPropertyType.YValue:
-                        return AreaMassProperties.Compute(obj).Centroid.Y;
+                        return AreaMassProperties.Compute(obj)?.Centroid.Y;
 
                     case AFObjectPropertyType.ZValue:
-                        return AreaMassProperties.Compute(obj).Centroid.Z;
+                        return AreaMassProperties.Compute(obj)?.Centroid.Z;
 
                     default:
                         return null;
