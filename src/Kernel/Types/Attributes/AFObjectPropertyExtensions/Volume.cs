@@ -82,14 +82,14 @@ namespace IxlaRia.Kernel.Types.Attributes.AFObjectPropertyExtensions
 
                         var surface = obj.Geometry as Surface;
 
-                        // Closed in the U direction (0) or V direction (1) is treated as enclosing
-                        // a volume.
-                        if (surface.IsClosed(0))
+                        // Closed in the U direction (0) or V direction (1), with a solid brep form,
+                        // is treated as enclosing a volume.
+                        if (surface.IsClosed(0) && surface.ToBrep().IsSolid)
                         {
                             return VolumeMassProperties.Compute(surface.ToBrep()).Volume;
                         }
 
-                        else if (surface.IsClosed(1))
+                        else if (surface.IsClosed(1) && surface.ToBrep().IsSolid)
                         {
                             return VolumeMassProperties.Compute(surface.ToBrep()).Volume;
 
