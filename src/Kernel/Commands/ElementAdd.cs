@@ -77,16 +77,17 @@ namespace IxlaRia.Kernel.Commands
                             // ColourObjects compares against, so the name must be the one the
                             // element had when removed.
                             string elementValue = category.Id.ToString() + "_" + cmdArgs.Guid1.ToString() + "_" + cmdArgs.String1;
-                            // First throws if no attribute of this data set points at the
-                            // category; the surrounding catch turns that into an AFException.
-                            string attributeName = dataSet.AttributeData.AttributeStore.First(a => a.Value.CategoryId == category.Id).Key;
-
-                            foreach (Guid id in kvp.Value)
+                            // Every attribute column pointing at the category is restored, each only
+                            // where Remove left it empty.
+                            foreach (string attributeName in dataSet.AttributeData.AttributeStore.Where(a => a.Value.CategoryId == category.Id).Select(a => a.Key))
                             {
-                                // Single quotes in the value are doubled for SQL; the table and
-                                // column names are bracketed but not escaped.
-                                string commandString = "UPDATE [" + dataSet.Name + "] SET [" + attributeName + "]='" + elementValue.Replace("'", "''") + "' WHERE [ID]='" + id.ToString() + "';";
-                                commandList.Add(commandString);
+                                foreach (Guid id in kvp.Value)
+                                {
+                                    // Single quotes in the value are doubled for SQL; the table and
+                                    // column names are bracketed but not escaped.
+                                    string commandString = "UPDATE [" + dataSet.Name + "] SET [" + attributeName + "]='" + elementValue.Replace("'", "''") + "' WHERE [ID]='" + id.ToString() + "' AND [" + attributeName + "]='';";
+                                    commandList.Add(commandString);
+                                }
                             }
 
                             // One transaction per data set, so a failure rolls back only that data

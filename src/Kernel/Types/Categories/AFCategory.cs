@@ -203,8 +203,9 @@ namespace IxlaRia.Kernel.Types.Categories
             this.Name = category.Name;
             this.Elements = new Dictionary<Guid, AFElement>();
 
-            // DataSetMapper is not created here, so a category converted from the API type has no
-            // data set links until one is assigned.
+            // DataSetMapper starts empty, so a category converted from the API type has no
+            // data set links until one is added.
+            this.DataSetMapper = new Dictionary<Guid, int>();
             foreach (KeyValuePair<Guid, APIElement> pair in category.Elements)
             {
                 this.Elements.Add(pair.Key, new AFElement(pair.Value));
@@ -367,27 +368,28 @@ namespace IxlaRia.Kernel.Types.Categories
                         string entry = Id.ToString() + "_" + elementId + "_" + element.Name;
                         string newEntry = "";
 
-                        // The first attribute column pointing at this category is used; if a data
-                        // set maps the category to several columns, only that one is cleared.
-                        // First throws if none exists.
-                        string column = dataSet.AttributeData.AttributeStore.First(a => a.Value.CategoryId == this.Id).Key;
-
-                        //first select before delete
-                        string sqlSelect = "SELECT [ID] FROM [" + dataSet.Name.Replace("]", "]]") + "] WHERE [" + column.Replace("]", "]]") + "]='" + entry.Replace("'", "''") + "';";
-                        dt = AFDataConnection.Instance.DataTableFromQuery(sqlSelect);
-
+                        // Every attribute column pointing at this category is cleared.
                         List<Guid> affectedItems = new List<Guid>();
-                        foreach (DataRow row in dt.Rows)
+                        foreach (string column in dataSet.AttributeData.AttributeStore.Where(a => a.Value.CategoryId == this.Id).Select(a => a.Key).ToList())
                         {
-                            affectedItems.Add(Guid.Parse(row.ItemArray.ElementAt(0).ToString()));
+                            //first select before delete
+                            string sqlSelect = "SELECT [ID] FROM [" + dataSet.Name.Replace("]", "]]") + "] WHERE [" + column.Replace("]", "]]") + "]='" + entry.Replace("'", "''") + "';";
+                            dt = AFDataConnection.Instance.DataTableFromQuery(sqlSelect);
+
+                            foreach (DataRow row in dt.Rows)
+                            {
+                                Guid itemId = Guid.Parse(row.ItemArray.ElementAt(0).ToString());
+                                if (!affectedItems.Contains(itemId))
+                                    affectedItems.Add(itemId);
+                            }
+
+                            //then, update affected fields in store
+                            string sqlUpdate = "UPDATE [" + dataSet.Name.Replace("]", "]]") + "] SET [" + column.Replace("]", "]]") + "]='" + newEntry + "' WHERE [" + column.Replace("]", "]]") + "]='" + entry.Replace("'", "''") + "';";
+                            AFDataConnection.Instance.ExecuteSQLStatement(sqlUpdate);
                         }
                         // Add throws if the same data set id came up twice, but DataSetMapper keys
                         // are unique so each data set appears once.
                         dataSetItemIdMapper.Add(dataSet.Id, affectedItems);
-
-                        //then, update affected fields in store
-                        string sqlUpdate = "UPDATE [" + dataSet.Name.Replace("]", "]]") + "] SET [" + column.Replace("]", "]]") + "]='" + newEntry + "' WHERE [" + column.Replace("]", "]]") + "]='" + entry.Replace("'", "''") + "';";
-                        AFDataConnection.Instance.ExecuteSQLStatement(sqlUpdate);
                     }
 
                     return dataSetItemIdMapper;
@@ -434,6 +436,11 @@ namespace IxlaRia.Kernel.Types.Categories
                     throw new AFException(AFExceptionCode.Warning, message);
                 }
 
+                if (Elements.Values.Any(o => o != element && string.Compare(o.Name, newName, StringComparison.CurrentCulture) == 0))
+                {
+                    throw new AFException(AFExceptionCode.Failed, IxlaRia.GetTranslationString(AF_Lang_Exception.ElementWithNameAlreadyInCategory, newName, Name));
+                }
+
                 // The in-memory rename happens first; if a store update then fails, the element
                 // already carries the new name.
                 element.Rename(newName);
@@ -446,11 +453,12 @@ namespace IxlaRia.Kernel.Types.Categories
                     string newEntry = Id.ToString() + "_" + element.Id.ToString() + "_" + newName;
                     AFDataSet dataSet = IxlaRia.IxlaRiaDoc.GetDataSet(pair.Key);
 
-                    string column = dataSet.AttributeData.AttributeStore.First(a => a.Value.CategoryId == this.Id).Key;
-
-                    //update in storage
-                    string sql = "UPDATE [" + dataSet.Name.Replace("]", "]]") + "] SET [" + column.Replace("]", "]]") + "]='" + newEntry.Replace("'", "''") + "' WHERE [" + column.Replace("]", "]]") + "]='" + entry.Replace("'", "''") + "';";
-                    AFDataConnection.Instance.ExecuteSQLStatement(sql);
+                    foreach (string column in dataSet.AttributeData.AttributeStore.Where(a => a.Value.CategoryId == this.Id).Select(a => a.Key).ToList())
+                    {
+                        //update in storage
+                        string sql = "UPDATE [" + dataSet.Name.Replace("]", "]]") + "] SET [" + column.Replace("]", "]]") + "]='" + newEntry.Replace("'", "''") + "' WHERE [" + column.Replace("]", "]]") + "]='" + entry.Replace("'", "''") + "';";
+                        AFDataConnection.Instance.ExecuteSQLStatement(sql);
+                    }
                 }
 
                 return element;
