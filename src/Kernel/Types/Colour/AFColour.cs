@@ -106,11 +106,11 @@ namespace IxlaRia.Kernel.Types.Colour
         }
 
         /// <summary>
-        /// Mark a colour as transparent completely.
+        /// Mark a colour as fully opaque.
         /// </summary>
         public AFColour RemoveTransparency()
         {
-            this.A = ((byte)1);
+            this.A = ((byte)255);
             return this;
         }
 
