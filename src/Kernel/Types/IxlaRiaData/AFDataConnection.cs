@@ -513,9 +513,9 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
             SQLiteCommand cmd = new SQLiteCommand();
             try
             {
-                // This overload selects a literal [ID] column, not the translated ID name, so it
-                // only works on tables whose key column is called ID.
-                cmd = GetCommand("SELECT " + "[ID]," + "[" + columnName + "] FROM [" + tableName + "];");
+                // This overload selects the translated ID column together with the requested
+                // column.
+                cmd = GetCommand("SELECT " + "[" + IxlaRia.GetTranslationString(AF_Lang_Constant.ID) + "]," + "[" + columnName + "] FROM [" + tableName + "];");
                 SQLiteDataReader reader = cmd.ExecuteReader();
                 if (reader != null)
                 {
@@ -553,9 +553,9 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                 string columnNames = "";
                 for (int i = 0; i < columns.Rows.Count; i++)
                 {
-                    // Here the ID column is found by the fixed text "ID" in any case, not by the
-                    // translated name, and its name is written without brackets.
-                    if (columns.Rows[i]["name"].ToString().ToUpperInvariant() == "ID")
+                    // Here the ID column is found by the translated name in any case, and its
+                    // name is written without brackets.
+                    if (columns.Rows[i]["name"].ToString().Equals(IxlaRia.GetTranslationString(AF_Lang_Constant.ID), StringComparison.CurrentCultureIgnoreCase))
                     {
                         cmdString += columns.Rows[i]["name"].ToString() + " TEXT primary key,";
                         columnNames += "[" + columns.Rows[i]["name"].ToString() + "],";
