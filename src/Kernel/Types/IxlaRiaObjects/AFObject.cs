@@ -82,7 +82,7 @@ namespace IxlaRia.Kernel.Types.IxlaRiaObjects
 
                 // Replacement happens only when the old component's Id matches the stored one; a
                 // mismatch leaves the object unchanged and returns false.
-                if (Component.Id == oldComponent.Id)
+                if (Component?.Id == oldComponent.Id)
                 {
                     // Null new component is rejected only after the Id match, so a mismatched call
                     // with a null replacement still returns false.
