@@ -91,18 +91,34 @@ namespace IxlaRia.Kernel.Utilities
         internal ConcurrentQueue<T> ToQueue()
         {
             ConcurrentQueue<T> q = new ConcurrentQueue<T>();
-            // Neither this nor ToList takes the lock, so a concurrent Add or Remove can make the
-            // enumeration throw. Parallel insertion also means the queue order is arbitrary.
-            System.Threading.Tasks.Parallel.ForEach(_hashSet, item =>
+            // Both this and ToList hold the read lock while enumerating, so concurrent writers wait.
+            // Parallel insertion also means the queue order is arbitrary.
+            try
             {
-                q.Enqueue(item);
-            });
+                _lock.EnterReadLock();
+                System.Threading.Tasks.Parallel.ForEach(_hashSet, item =>
+                {
+                    q.Enqueue(item);
+                });
+            }
+            finally
+            {
+                if (_lock.IsReadLockHeld) _lock.ExitReadLock();
+            }
             return q;
         }
 
         internal List<T> ToList()
         {
-            return new List<T>(_hashSet);
+            try
+            {
+                _lock.EnterReadLock();
+                return new List<T>(_hashSet);
+            }
+            finally
+            {
+                if (_lock.IsReadLockHeld) _lock.ExitReadLock();
+            }
         }
 
         public void Dispose()
