@@ -84,10 +84,9 @@ namespace IxlaRia.Kernel.Utilities
                     case AFAttributeType.Integer:
                     case AFAttributeType.Double:
                     case AFAttributeType.Float:
-                        // The value's own ToString is used, so the decimal separator follows the
-                        // current culture; a culture with a decimal comma gives text like "1,5",
-                        // which SQL reads as two values.
-                        return value.ToString()!;
+                        // Formatted with the invariant culture so the decimal separator is always
+                        // a point, whatever the current culture.
+                        return Convert.ToString(value, CultureInfo.InvariantCulture)!;
 
 
                     case AFAttributeType.ObjectProperty:
@@ -104,8 +103,7 @@ namespace IxlaRia.Kernel.Utilities
                                 // result means no measurement and becomes NULL.
                                 var val = attribute.ObjectProperty.Update(rhObj, IxlaRiaDoc.RhinoDocument.ModelAbsoluteTolerance);
                                 if (val == null) return "NULL";
-                                // Formatted with IxlaRia.CI, unlike the plain number branch above.
-                                return val.Value.ToString(IxlaRia.CI);
+                                return val.Value.ToString(CultureInfo.InvariantCulture);
                             default:
                                 return "NULL";
                         }
@@ -562,10 +560,9 @@ namespace IxlaRia.Kernel.Utilities
         {
             try
             {
-                // Sized by the number of values in the record. When the attribute list is longer
-                // than that, parameters[i + 1] can go past the end of the array; slots for skipped
-                // attributes stay null.
-                SQLiteParameter[] parameters = new SQLiteParameter[record.Values.Count + 1];
+                // Sized by the number of attributes so parameters[i + 1] always fits; slots for
+                // skipped attributes stay null and are removed before returning.
+                SQLiteParameter[] parameters = new SQLiteParameter[attributes.Count + 1];
 
 
                 // The name is given without "@" while the SQL uses "@param0"; the binding relies
@@ -739,6 +736,8 @@ namespace IxlaRia.Kernel.Utilities
                 //brackets because of sql table names with spaces #test
                 string sql = "INSERT OR REPLACE INTO [" + name + "] (" + headline + ") VALUES (" +
                              values + ");";
+
+                parameters = parameters.Where(p => p != null).ToArray();
 
                 return new Tuple<string, SQLiteParameter[]>(sql, parameters);
             }

@@ -1180,7 +1180,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                             case AFAttributeType.Double:
                                 if (double.TryParse(row.ItemArray[i].ToString(), out var doubleVal))
                                 {
-                                    updateStatement += doubleVal + ",";
+                                    updateStatement += doubleVal.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                                 }
                                 else if (string.IsNullOrEmpty(row.ItemArray[i].ToString()))
                                 {
@@ -1203,7 +1203,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                                         if (double.TryParse(row.ItemArray[i].ToString(),
                                                 out var geoVal))
                                         {
-                                            updateStatement += geoVal + ",";
+                                            updateStatement += geoVal.ToString(System.Globalization.CultureInfo.InvariantCulture) + ",";
                                         }
                                         else if (string.IsNullOrEmpty(row.ItemArray[i].ToString()))
                                         {
@@ -1280,7 +1280,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                         else
                         {
                             updateStatement += "UPDATE [" + Name + "] SET " + "[" + geoAtter.Key +
-                                               "]=" + geoValue + " WHERE " + "ID='" + rhinoObject.Id + "'";
+                                               "]=" + geoValue.Value.ToString(System.Globalization.CultureInfo.InvariantCulture) + " WHERE " + "ID='" + rhinoObject.Id + "'";
                         }
 
                         updateStatements.Add(updateStatement);

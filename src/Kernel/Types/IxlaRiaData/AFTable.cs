@@ -821,7 +821,7 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
       }
 
       // "R" round-trips the double, so restoring a value does not lose precision.
-      return Convert.ToDouble(value, IxlaRia.CI).ToString("R", IxlaRia.CI);
+      return Convert.ToDouble(value, IxlaRia.CI).ToString("R", System.Globalization.CultureInfo.InvariantCulture);
     }
   }
 }
