@@ -64,9 +64,9 @@ namespace IxlaRia.RhinoCommands
                     int selectedDataSetIndex = -1;
                     int selectedAttributeIndex = -1;
 
-                    // If both the external and the remembered names exist, the external one wins;
+                    // If the external name exists, it wins over the remembered one;
                     // if only the external one is empty, the first data set is used.
-                    if (!(String.IsNullOrEmpty(SelectedDataSetName) || string.IsNullOrEmpty(this.selectedDataSet)))
+                    if (!String.IsNullOrEmpty(SelectedDataSetName))
                     {
                         if (!SelectedDataSetName.Equals(this.selectedDataSet))
                         {
@@ -82,7 +82,7 @@ namespace IxlaRia.RhinoCommands
                     // -1 and falls back to the first data set.
                     if (OrderedDataSetNames.Contains(selectedDataSet))
                     {
-                        selectedDataSetIndex = OrderedDataSetNames.FindIndex(x => x.StartsWith(selectedDataSet, StringComparison.CurrentCulture));
+                        selectedDataSetIndex = OrderedDataSetNames.FindIndex(x => x.Equals(selectedDataSet, StringComparison.CurrentCulture));
                     }
                     
                     if (selectedDataSetIndex < 0)
@@ -111,7 +111,7 @@ namespace IxlaRia.RhinoCommands
                         // first String attribute.
                         if (OrderedAttributeNames.Contains(selectedAttribute))
                         {
-                            selectedAttributeIndex = OrderedAttributeNames.FindIndex(x => x.StartsWith(selectedAttribute, StringComparison.CurrentCulture));
+                            selectedAttributeIndex = OrderedAttributeNames.FindIndex(x => x.Equals(selectedAttribute, StringComparison.CurrentCulture));
                         }
                         else
                         {
@@ -205,6 +205,7 @@ namespace IxlaRia.RhinoCommands
                                 else
                                 {
                                     getString.SetCommandPrompt(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.AttributesNoneInDataSet, new String[] { selectedDataSet }));
+                                    listOption = 0;
                                 }
                                 
                                 fieldOption = getString.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.CreateNew), ref field);
