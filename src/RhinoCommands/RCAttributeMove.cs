@@ -115,10 +115,14 @@ namespace IxlaRia.RhinoCommands
                     {
                         GetResult result = goGetCommand.Get();
 
-                        // _attributes is indexed here without a count check, so accepting while
-                        // the source data set has no attributes throws.
+                        // Accepting while the source data set has no attributes cancels, since
+                        // there is nothing to move.
                         if (result == GetResult.Nothing)
                         {
+                            if (_attributes == null || _attributes.Count == 0)
+                            {
+                                return Result.Cancel;
+                            }
                             _selectedDataSetFrom = _dataSetNames[indexFrom];
                             _selectedAttribute = _attributes[indexAtt];
                             _selectedDataSetTo = _dataSetNames[indexTo];
