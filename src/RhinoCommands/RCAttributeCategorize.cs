@@ -179,11 +179,11 @@ namespace IxlaRia.RhinoCommands
                                 if(OrderedAttributeNames.Count > 0 )
                                 {
                                     // After a data set change an external attribute name takes
-                                    // priority; a prefix match that fails falls back to index 0.
+                                    // priority; a name not listed falls back to index 0.
                                     if (SelectedAttributeName != null)
                                     {
                                         this.selectedAttribute = SelectedAttributeName;
-                                        selectedAttributeIndex = OrderedAttributeNames.FindIndex(x => x.StartsWith(selectedAttribute, StringComparison.CurrentCulture));
+                                        selectedAttributeIndex = OrderedAttributeNames.IndexOf(selectedAttribute);
                                         if (selectedAttributeIndex < 0)
                                         {
                                             selectedAttributeIndex = 0;

@@ -60,13 +60,12 @@ namespace IxlaRia.RhinoCommands
                 {
                     _selectedDataSetFrom = SelectedDataSetName;
                     _selectedDataSetTo = SelectedDataSetName;
-                    // Matching is by prefix, so the first name that starts with the selection
-                    // wins; if none matches, FindIndex returns -1 and indexing with it throws
-                    // ArgumentOutOfRangeException, caught below as ArgumentException.
-                    indexFrom = _dataSetNames.FindIndex(x => x.StartsWith(_selectedDataSetFrom, StringComparison.CurrentCulture));
+                    // Matching is by exact name; if none matches, IndexOf returns -1 and indexing
+                    // with it throws ArgumentOutOfRangeException, caught below as ArgumentException.
+                    indexFrom = _dataSetNames.IndexOf(_selectedDataSetFrom);
                     // Target is seeded from the source selection too, so both lists open on the
                     // same data set.
-                    indexTo = _dataSetNames.FindIndex(x => x.StartsWith(_selectedDataSetFrom, StringComparison.CurrentCulture));
+                    indexTo = _dataSetNames.IndexOf(_selectedDataSetFrom);
                 }
                 else
                 {
@@ -89,7 +88,7 @@ namespace IxlaRia.RhinoCommands
                         if (SelectedAttributeName != null)
                         {
                             _selectedAttribute = SelectedAttributeName;
-                            indexAtt = _attributes.FindIndex(x => x.StartsWith(_selectedAttribute, StringComparison.CurrentCulture));
+                            indexAtt = _attributes.IndexOf(_selectedAttribute);
                         }
                         else
                         {

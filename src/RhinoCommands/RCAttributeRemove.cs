@@ -56,9 +56,9 @@ namespace IxlaRia.RhinoCommands
                         selectedDataSet = SelectedDataSetName ?? _dataSetNames[0];
                         Status = !Status;
                     }
-                    // A prefix match; when the remembered name no longer exists, the first data
+                    // An exact match; when the remembered name no longer exists, the first data
                     // set is used instead.
-                    indexDS = _dataSetNames.FindIndex(x => x.StartsWith(selectedDataSet, StringComparison.CurrentCulture));
+                    indexDS = _dataSetNames.IndexOf(selectedDataSet);
                     if (indexDS < 0)
                     {
                         indexDS = 0;
@@ -75,7 +75,7 @@ namespace IxlaRia.RhinoCommands
                         if (SelectedAttributeName != null && _attributeNames.Contains(SelectedAttributeName))
                         {
                             selectedAttribute = SelectedAttributeName;
-                            indexAtt = _attributeNames.FindIndex(x => x.StartsWith(selectedAttribute, StringComparison.CurrentCulture));
+                            indexAtt = _attributeNames.IndexOf(selectedAttribute);
                         }
                         else
                         { 
@@ -135,7 +135,7 @@ namespace IxlaRia.RhinoCommands
                                     if (SelectedAttributeName != null && _attributeNames.Contains(SelectedAttributeName))
                                     {
                                         selectedAttribute = SelectedAttributeName;
-                                        indexAtt = _attributeNames.FindIndex(x => x.StartsWith(selectedAttribute, StringComparison.CurrentCulture));
+                                        indexAtt = _attributeNames.IndexOf(selectedAttribute);
                                     }
                                     else
                                     {

@@ -50,7 +50,7 @@ namespace IxlaRia.RhinoCommands
                 selectedDataSet = SelectedDataSetName ?? _dataSetNames[0];
                 Status = !Status;
             }
-            indexDS = _dataSetNames.FindIndex(x => x.StartsWith(selectedDataSet, StringComparison.CurrentCulture));
+            indexDS = _dataSetNames.IndexOf(selectedDataSet);
             if (indexDS < 0)
             {
                 indexDS = 0;
@@ -112,7 +112,7 @@ namespace IxlaRia.RhinoCommands
                                 if (SelectedAttributeName != null && _attributeNames.Contains(SelectedAttributeName))
                                 {
                                     selectedAttribute = SelectedAttributeName;
-                                    indexAtt = _attributeNames.FindIndex(x => x.StartsWith(selectedAttribute, StringComparison.CurrentCulture));
+                                    indexAtt = _attributeNames.IndexOf(selectedAttribute);
                                 }
                                 else
                                 {

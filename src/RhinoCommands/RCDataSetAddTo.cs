@@ -63,9 +63,7 @@ namespace IxlaRia.RhinoCommands
                 int index = 0;
                 if ((SelectedDataSetName != null) && (!String.IsNullOrEmpty(SelectedDataSetName)))
                 {
-                    // Prefix match, so a remembered name that is a prefix of several datasets
-                    // picks the first of them in list order.
-                    index = dataSetNamesAF.FindIndex(x => x.StartsWith(SelectedDataSetName, StringComparison.CurrentCulture));
+                    index = dataSetNamesAF.IndexOf(SelectedDataSetName);
                     if (index > -1)
                     {
                         selectedDataSetName = SelectedDataSetName;

@@ -69,7 +69,7 @@ namespace IxlaRia.RhinoCommands
                 // prompting, so DataSetName is never null when the arguments are built.
                 if (RCAbstract.SelectedDataSetName != null)
                 {
-                    selectedIndex = dataSetnames.FindIndex(x => x.StartsWith(RCAbstract.SelectedDataSetName, StringComparison.CurrentCulture));
+                    selectedIndex = dataSetnames.IndexOf(RCAbstract.SelectedDataSetName);
                     if (selectedIndex < 0)
                     {
                         selectedIndex = 0;
