@@ -68,8 +68,7 @@ namespace IxlaRia.RhinoCommands
                     if (SelectedAttributeName != null && _attributeNames.Contains(SelectedAttributeName))
                     {
                         selectedAttribute = SelectedAttributeName;
-                        indexAtt = _attributeNames.FindIndex(x =>
-                                                              x.StartsWith(selectedAttribute, StringComparison.CurrentCulture));
+                        indexAtt = _attributeNames.IndexOf(selectedAttribute);
                     }
                     else
                     {
