@@ -104,11 +104,14 @@ namespace IxlaRia.RhinoCommands
                 // Accepting an empty entry lets the user press Enter to go ahead with the export.
                 gs.AcceptNothing(true);
                 var excelPicker = gs.AddOption(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Browse));
-                // Choosing an option re-prompts only while gridData is false. Any other result
-                // from Get ends the loop and the export continues.
+                // Choosing an option re-prompts only while gridData is false. Cancel ends the
+                // command; any other result from Get ends the loop and the export continues.
                 while (true)
                 {
                     var result = gs.Get();
+
+                    if (result == Rhino.Input.GetResult.Cancel)
+                        return Result.Cancel;
 
                     if (result == Rhino.Input.GetResult.Option)
                     {
