@@ -115,6 +115,15 @@ namespace IxlaRia.RhinoCommands
 						{
 							break;
 						}
+						else if (res == GetResult.String)
+						{
+							int si = categories.FindIndex(x => x.Equals(gs.StringResult(), StringComparison.CurrentCulture));
+							if (si >= 0)
+							{
+								ci = si;
+								break;
+							}
+						}
 						else
 						{
 							break;
