@@ -107,6 +107,7 @@ namespace IxlaRia.RhinoCommands
 
                     else if (res == GetResult.String)
                     {
+                        path = grs.StringResult();
                         break;
                     }
 
