@@ -104,10 +104,19 @@ namespace IxlaRia.RhinoCommands
                             dataSetIndex = option.CurrentListOptionIndex;
                             SelectedDataSetName = dataSetNames[dataSetIndex];
                         }
+                        else if (grs.OptionIndex() == optionBrowse)
+                        {
+                            Rhino.UI.OpenFileDialog fileDialog = new Rhino.UI.OpenFileDialog { Filter = "CSV files (*.csv)|*.csv" };
+                            if (fileDialog.ShowOpenDialog())
+                            {
+                                path = fileDialog.FileName;
+                            }
+                        }
                     }
 
                     else if (res == GetResult.String)
                     {
+                        path = grs.StringResult();
                         break;
                     }
 
