@@ -82,9 +82,9 @@ namespace IxlaRia.RhinoCommands
                         int selectedDataSetIndex = 0;
                         if (SelectedDataSetName != null && !string.IsNullOrEmpty(SelectedDataSetName))
                         {
-                            // Matches by prefix, not equality, so a remembered name that is a
-                            // prefix of several data sets selects the first of them in list order.
-                            selectedDataSetIndex = dataSets.FindIndex(x => x.StartsWith(SelectedDataSetName, StringComparison.CurrentCulture));
+                            // Matches by equality, so only a data set with exactly the remembered
+                            // name is selected.
+                            selectedDataSetIndex = dataSets.FindIndex(x => x.Equals(SelectedDataSetName, StringComparison.CurrentCulture));
                             if (selectedDataSetIndex > -1)
                             {
                                 this.selectedDataSetName = SelectedDataSetName;
