@@ -101,12 +101,20 @@ namespace IxlaRia.RhinoCommands
 
                         if (res == GetResult.Nothing)
                         {
+                            if (string.IsNullOrWhiteSpace(Path.GetFileName(path)))
+                                continue;
                             SelectedDataSetName = dataSets[chosenIndex];
                             break;
                         }
                         else if (res == GetResult.Cancel)
                         {
                             return Result.Cancel;
+                        }
+                        else if (res == GetResult.String)
+                        {
+                            path = export.StringResult().Trim();
+                            SelectedDataSetName = dataSets[chosenIndex];
+                            break;
                         }
                         else if (export.OptionIndex() == cmdBrowser)
                         {
@@ -129,8 +137,8 @@ namespace IxlaRia.RhinoCommands
                             {
                                 case DialogResult.Ok:
                                 case DialogResult.Yes:
-                                    // Without a browse the export target stays the initial
-                                    // directory value.
+                                    // Until a file is browsed the path holds the initial
+                                    // directory value and is not exported to.
                                     path = sfDialog.FileName;
                                     break;
 
