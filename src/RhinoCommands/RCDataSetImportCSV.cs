@@ -59,7 +59,7 @@ namespace IxlaRia.RhinoCommands
         private readonly string path = "C:\\";
         /// <summary>
         /// Static, so the last chosen file is shared across all instances and remembered between
-        /// runs; if the user never browses, the value from an earlier run, or null, is imported.
+        /// runs; if the user never browses, the value from an earlier run is imported.
         /// </summary>
         private static string fileName;
 
@@ -105,6 +105,10 @@ namespace IxlaRia.RhinoCommands
 
                         if (res == GetResult.Nothing)
                         {
+                            if (string.IsNullOrEmpty(fileName))
+                            {
+                                return Result.Cancel;
+                            }
                             SelectedDataSetName = dataSets[chosenIndex];
                             break;
                         }
@@ -152,6 +156,7 @@ namespace IxlaRia.RhinoCommands
                         }
                         else if (res == GetResult.String)
                         {
+                            fileName = import.StringResult().Trim();
                             break;
                         }
                         else
