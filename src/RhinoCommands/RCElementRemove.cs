@@ -93,9 +93,13 @@ namespace IxlaRia.RhinoCommands
                     var selectedElementIndex = 0;
                     if (!string.IsNullOrEmpty(RCAbstract.SelectedElementName))
                     {
-                        // A missing prefix match leaves -1 here, and only the category index gets
-                        // the fallback to 0.
+                        // A missing prefix match leaves -1 here, which falls back to 0 below as
+                        // the category index does.
                         selectedElementIndex = elements.FindIndex(x => x.StartsWith(RCAbstract.SelectedElementName, StringComparison.CurrentCulture));
+                    }
+                    if (selectedElementIndex < 0)
+                    {
+                        selectedElementIndex = 0;
                     }
                     var optionCategory = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, selectedCategoryIndex);
                     var optionElement = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elements, selectedElementIndex);
@@ -121,6 +125,10 @@ namespace IxlaRia.RhinoCommands
                                 // indices replace the old ones.
                                 gs.ClearCommandOptions();
                                 elements = IxlaRia.IxlaRiaDoc.GetCategory(categories[selectedCategoryIndex]).GetElementNames();
+                                if (selectedElementIndex >= elements.Count)
+                                {
+                                    selectedElementIndex = 0;
+                                }
                                 optionCategory = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, selectedCategoryIndex);
                                 optionElement = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elements, selectedElementIndex);
                             }
