@@ -129,10 +129,14 @@ namespace IxlaRia.RhinoCommands
                             {
                                 selectedCategoryIndex = option.CurrentListOptionIndex;
                                 // The options are rebuilt so the Element list shows the new
-                                // category's names; the previous element index is kept even when
-                                // the new list is shorter.
+                                // category's names; an element index past the new list's end starts
+                                // again at the first element.
                                 gs.ClearCommandOptions();
                                 elements = IxlaRia.IxlaRiaDoc.GetCategory(categories[selectedCategoryIndex]).GetElementNames();
+                                if (selectedElementIndex >= elements.Count)
+                                {
+                                    selectedElementIndex = 0;
+                                }
                                 optionsCategory = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, selectedCategoryIndex);
                                 optionsElement = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elements, selectedElementIndex);
                             }
@@ -149,6 +153,11 @@ namespace IxlaRia.RhinoCommands
                         {
                             return Result.Cancel;
                         }
+                    }
+
+                    if (elements.Count == 0)
+                    {
+                        return Result.Cancel;
                     }
 
                     // String1 carries the new name and String2 the current element name; the
