@@ -25,7 +25,7 @@ namespace IxlaRia.RhinoCommands
         }
 
         /// <summary>
-        /// Passed unchanged when the user presses Enter without browsing.
+        /// Starting folder; a file must be browsed or typed before Enter exports.
         /// </summary>
         private string path = @"C:\";
 
@@ -101,9 +101,18 @@ namespace IxlaRia.RhinoCommands
                         }
                         else if (result == GetResult.Cancel)
                         {
-                            // Only Cancel aborts the command; Enter or any other result goes on to
-                            // export to the current path.
+                            // Only Cancel aborts the command; a typed path is used, and Enter goes on
+                            // to export once a file has been chosen.
                             return Result.Cancel;
+                        }
+                        else if (result == GetResult.String)
+                        {
+                            path = gs.StringResult().Trim();
+                            break;
+                        }
+                        else if (result == GetResult.Nothing && string.IsNullOrWhiteSpace(System.IO.Path.GetFileName(path)))
+                        {
+                            continue;
                         }
                         else break;
                     }

@@ -94,8 +94,8 @@ namespace IxlaRia.RhinoCommands
                     int optionAll = gs.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.ExportAll), ref optionExportAll);
 
                     // Browse, the ExportAll toggle and the DataSet list each rebuild the option
-                    // set so the DataSet list appears only while export-all is off; Enter or a
-                    // typed string ends the loop and exports.
+                    // set so the DataSet list appears only while export-all is off; a typed path,
+                    // or Enter once a file has been chosen, ends the loop and exports.
                     while (true)
                     {
                         var result = gs.Get();
@@ -165,6 +165,15 @@ namespace IxlaRia.RhinoCommands
                         else if (result == GetResult.Cancel)
                         {
                             return Result.Cancel;
+                        }
+                        else if (result == GetResult.String)
+                        {
+                            path = gs.StringResult().Trim();
+                            break;
+                        }
+                        else if (result == GetResult.Nothing && string.IsNullOrWhiteSpace(System.IO.Path.GetFileName(path)))
+                        {
+                            continue;
                         }
                         else break;
                     }
