@@ -164,10 +164,14 @@ namespace IxlaRia.RhinoCommands
 							{
 								// The element list changes with the category, so all options are
 								// cleared and re-added in the same order. The element index is
-								// kept as it was, not reset.
+								// kept as it was, unless it is past the end of the new list.
 								selectedCategoryIndex = option.CurrentListOptionIndex;
 								gsa.ClearCommandOptions();
 								elementNames = IxlaRia.IxlaRiaDoc.GetCategory(categories[selectedCategoryIndex]).GetElementNames();
+								if (elementNames != null && selectedElementIndex >= elementNames.Count)
+								{
+									selectedElementIndex = 0;
+								}
 								categoryOption = gsa.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, selectedCategoryIndex);
 								elementOption = gsa.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elementNames, selectedElementIndex);
 								propertyTypeOption = gsa.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.PropertyType), propertyTypes, selectedPropertyTypeIndex);
