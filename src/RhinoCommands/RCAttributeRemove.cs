@@ -166,10 +166,21 @@ namespace IxlaRia.RhinoCommands
 
                             }
                         }
+                        else if (result == GetResult.String)
+                        {
+                            // A typed string selects the attribute of that exact name, or prompts
+                            // again if there is none.
+                            int si = _attributeNames.IndexOf(goGetCommand.StringResult().Trim());
+                            if (si >= 0)
+                            {
+                                indexAtt = si;
+                                selectedAttribute = _attributeNames[si];
+                                break;
+                            }
+                        }
                         else
                         {
-                            // A typed string or any other result also proceeds to delete the
-                            // current selection.
+                            // Any other result also proceeds to delete the current selection.
                             break;
                         }
                     }

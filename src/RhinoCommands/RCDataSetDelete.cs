@@ -154,7 +154,13 @@ namespace IxlaRia.RhinoCommands
                         }
                         else if (res == GetResult.String)
                         {
-                            break;
+                            int si = dataSets.IndexOf(delete.StringResult().Trim());
+                            if (si >= 0)
+                            {
+                                chosenIndex = si;
+                                SelectedDataSetName = dataSets[si];
+                                break;
+                            }
                         }
                         else
                         {

@@ -104,8 +104,8 @@ namespace IxlaRia.RhinoCommands
                     var optionCategory = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, selectedCategoryIndex);
                     var optionElement = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elements, selectedElementIndex);
                     // Options only change the selection and prompt again; Enter, accepted because
-                    // of AcceptNothing(true), or a typed string leaves the loop and removes the
-                    // chosen element.
+                    // of AcceptNothing(true), leaves the loop and removes the chosen element, as
+                    // does a typed element name.
                     while (true)
                     {
                         var result = gs.Get();
@@ -137,7 +137,22 @@ namespace IxlaRia.RhinoCommands
                                 selectedElementIndex = option.CurrentListOptionIndex;
                             }
                         }
+                        else if (result == GetResult.String)
+                        {
+                            int si = elements.IndexOf(gs.StringResult().Trim());
+                            if (si >= 0)
+                            {
+                                selectedElementIndex = si;
+                                break;
+                            }
+                        }
                         else break;
+                    }
+
+                    if (elements.Count == 0)
+                    {
+                        RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.ElementsNoneInCategory, categories[selectedCategoryIndex]));
+                        return Result.Cancel;
                     }
 
                     var arguments = new AFCommandArguments

@@ -232,12 +232,16 @@ namespace IxlaRia.RhinoCommands
 							}
 							else
 							{
-								// Typed text also confirms the removal. The text itself is
-								// ignored, and the property chosen in the list is what gets
-								// removed.
+								// Typed text selects the property of that exact name, or
+								// prompts again if there is none.
 								if (getString == GetResult.String)
 								{
-									break;
+									int si = properties.IndexOf(gsa.StringResult().Trim());
+									if (si >= 0)
+									{
+										propertyIndex = si;
+										break;
+									}
 								}
 								else
 								{

@@ -60,9 +60,17 @@ namespace IxlaRia.RhinoCommands
                     for (; ; )
                     {
                         GetResult get_rc = gs.Get();
-                        // Enter, a typed string or any other non-option result ends the loop, and
-                        // the highlighted entry is deleted. Only Cancel aborts.
+                        // A typed string selects the property type of that exact name, or prompts
+                        // again if there is none. Enter or any other non-option result ends the
+                        // loop, and the highlighted entry is deleted. Only Cancel aborts.
                         if (get_rc == GetResult.Nothing) break;
+                        if (get_rc == GetResult.String)
+                        {
+                            var typed = gs.StringResult()?.Trim();
+                            var t = propNames.FindIndex(x => string.Equals(x, typed, StringComparison.CurrentCulture));
+                            if (t >= 0) { i = t; break; }
+                            continue;
+                        }
                         if (get_rc == Rhino.Input.GetResult.Cancel) return Result.Cancel;
                         if (get_rc == Rhino.Input.GetResult.Option)
                         {
