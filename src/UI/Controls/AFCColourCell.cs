@@ -64,6 +64,31 @@ namespace IxlaRia.UI.Controls
             if(control is Panel panel &&
                 args.Item is TreeGridItem treeItem && treeItem.Values[args.Column] is Tuple<AFColour, bool> tupleValue)
             {
+                // A reused panel may hold the wrong kind of control for this row
+                if (!tupleValue.Item2 && !(panel.Content is Button))
+                {
+                    Button newBtn = new Button()
+                    {
+                        Width = 12,
+                        Height = 12,
+                        ToolTip = IxlaRia.GetTranslationString(AF_Lang_Information.ChangeColourToolTip),
+                    };
+                    newBtn.Click += OnColourButtonClick;
+                    panel.Content = newBtn;
+                }
+                else if (tupleValue.Item2 && !(panel.Content is Label))
+                {
+                    if (panel.Content is Button oldBtn)
+                    {
+                        oldBtn.Click -= OnColourButtonClick;
+                    }
+                    panel.Content = new Label()
+                    {
+                        Height = 12,
+                        Width = 12,
+                    };
+                }
+
                 // Colour button
                 if (!tupleValue.Item2 && panel.Content is Button btn)
                 {
