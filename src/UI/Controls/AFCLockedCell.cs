@@ -41,8 +41,8 @@ namespace IxlaRia.UI.Controls
                 // Don't display for layer row
                 if (treeItem.Values[args.Column] is Tuple<Kernel.Types.Colour.AFColour, bool> tupleValue)
                 {
-                    // An unlocked row leaves the image view unchanged, so a reused view can still
-                    // show an earlier row's lock.
+                    // An unlocked row clears the image view, so a reused view does not keep an
+                    // earlier row's lock.
                     if (tupleValue.Item2)
                     {
                         // The WPF resource bitmap is converted to an Eto image through Rhino's
@@ -51,6 +51,11 @@ namespace IxlaRia.UI.Controls
                         // The background is the row's colour, so the lock icon sits on the same
                         // swatch colour.
                         imgView.BackgroundColor = (Color)tupleValue.Item1;
+                    }
+                    else
+                    {
+                        imgView.Image = null;
+                        imgView.BackgroundColor = Colors.Transparent;
                     }
                 }
             }
