@@ -179,6 +179,8 @@ namespace IxlaRia.UI.Controls
             }
             else if (control is TextBox textBox)
             {
+                var savedStringChanged = stringChanged;
+                var savedStringValue = stringValue;
                 if (args.Item is TreeGridItem treeGridItem)
                 {
                     if (((object[])treeGridItem?.Values)[args.Column] is string strValue)
@@ -215,9 +217,10 @@ namespace IxlaRia.UI.Controls
                         }
                     }
                 }
-                // Filling the box raises TextChanged, which sets the flag; clearing it here stops
-                // configuration from counting as a user edit.
-                stringChanged = false;
+                // Filling the box raises TextChanged, which sets the flag; restoring the saved
+                // buffer here stops configuration from counting as a user edit.
+                stringChanged = savedStringChanged;
+                stringValue = savedStringValue;
             }
         }
 
