@@ -235,7 +235,7 @@ namespace IxlaRia.Kernel.Utilities
                             && !string.IsNullOrEmpty(value))
                         {
                             //Split and check vor three parts, the first two need to be parsable to GUID
-                            var parts = value.Split('_');
+                            var parts = value.Split(new[] { '_' }, 3);
                             // Category values have the form "categoryId_elementId_name". Only the
                             // first part is parsed here; Guid.Parse on parts[1] below throws
                             // FormatException when the second part is not a GUID.

@@ -63,11 +63,11 @@ namespace IxlaRia.UI.Controls
                         }
                         else if (firstSplitOldValue.Length >= 3)
                         {
-                            // Underscores inside the element name are dropped when the parts are
-                            // joined, so "c_e_my_name" shows as "myname".
+                            // Underscores inside the element name are kept when the parts are
+                            // joined, so "c_e_my_name" shows as "my_name".
                             for (int i = 2; i < firstSplitOldValue.Length; i++)
                             {
-                                newValue += firstSplitOldValue[i];
+                                newValue += (i > 2 ? "_" : "") + firstSplitOldValue[i];
                             }
                         }
                     }
@@ -78,9 +78,15 @@ namespace IxlaRia.UI.Controls
                         // Throws if the row has no id column or its value is not a Guid, because
                         // IndexOf then returns -1 or Parse fails.
                         Guid rowId = Guid.Parse(item.GetValue(idIndex).ToString());
+                        if (!rowId.Equals(panel.RowId))
+                        {
+                            // A panel reused for another row takes that row's stored value.
+                            panel.RowId = rowId;
+                            panel.CellValue = newValue;
+                        }
                         // The panel holds the most recent pick, so when it differs from the stored
                         // value the row is rewritten to match the drop-down choice.
-                        if (panel.CellValue != null && !newValue.Equals(panel.CellValue.ToString()))
+                        else if (panel.CellValue != null && !newValue.Equals(panel.CellValue.ToString()))
                         {
                             newValue = panel.CellValue.ToString();
                             object value;
@@ -172,7 +178,7 @@ namespace IxlaRia.UI.Controls
                     {
                         for (int i = 2; i < splitOldValue.Length; i++)
                         {
-                            cellValue += splitOldValue[i];
+                            cellValue += (i > 2 ? "_" : "") + splitOldValue[i];
                         }
                     }
                 }

@@ -795,7 +795,7 @@ namespace IxlaRia.Kernel.Types.DataSets
 
                                     for (int j = 2; j < idSpl.Length; j++)
                                     {
-                                        elementId += idSpl[j];
+                                        elementId += (j > 2 ? "_" : "") + idSpl[j];
                                     }
 
                                     if (category.TryGetElement(elementId, out AFElement element))

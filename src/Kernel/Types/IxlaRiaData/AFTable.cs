@@ -603,8 +603,7 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                         var cat = IxlaRia.IxlaRiaDoc.GetCategory(atter.CategoryId);
 
                         // The input is either a bare element name or "cat_el_name". From the third
-                        // part on, the pieces are joined without the underscores, so a name that
-                        // itself contains '_' loses them.
+                        // part on, the pieces are joined again with their underscores.
                         var k = s.Split('_');
                         string name = "";
 
@@ -616,7 +615,7 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                         {
                           for (int i = 2; i < k.Length; i++)
                           {
-                            name += k[i];
+                            name += (i > 2 ? "_" : "") + k[i];
                           }
                         }
 
