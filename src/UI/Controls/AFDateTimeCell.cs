@@ -152,6 +152,7 @@ namespace IxlaRia.UI.Controls
                         ViewModel.NewValues = new Dictionary<Guid, object> { { tuple.Item1, null } };
                         ViewModel.AttributeUpdateValueCommand.Execute();
                         panel.Tag = new Tuple<Guid, object>(tuple.Item1, null);
+                        dateTimePicker.Tag = false;
                         break;
                 }
             }
@@ -160,8 +161,9 @@ namespace IxlaRia.UI.Controls
         #endregion
 
         /// <summary>
-        /// Runs only outside editing. It rebuilds the label from the panel Tag, and a Tag value
-        /// that is not a DateTime gives a blank label and stores null.
+        /// Runs only outside editing. It rebuilds the label and the panel Tag from the panel Tag on
+        /// the same row, or from the row's value on another row; DBNull or empty text gives a
+        /// blank label and stores null.
         /// </summary>
         protected override void OnConfigureCell(CellEventArgs args, Control control)
         {
@@ -178,15 +180,25 @@ namespace IxlaRia.UI.Controls
                             Wrap = WrapMode.None,
                         };
 
+                        var rowId = tag.Item1;
+                        if (item.Tag is string[] header)
+                        {
+                            rowId = Guid.Parse(item.Values[Array.IndexOf(header, IdString)].ToString());
+                        }
+
+                        // The panel Tag keeps this row's last edit; a panel reused for another
+                        // row takes that row's value.
+                        var value = rowId == tag.Item1 ? tag.Item2 : obj;
                         DateTime? val = null;
 
-                        if(tag.Item2 is DateTime dateTime)
+                        if (value != null && value != DBNull.Value && !string.IsNullOrEmpty(value.ToString()))
                         {
+                            var dateTime = Convert.ToDateTime(value);
                             val = dateTime;
                             label.Text = dateTime.ToString();
                         }
 
-                        panel.Tag = new Tuple<Guid, object>(tag.Item1, val);
+                        panel.Tag = new Tuple<Guid, object>(rowId, val);
                         panel.Content = label;
                     }
                     else if (control is Label label)
@@ -216,9 +228,9 @@ namespace IxlaRia.UI.Controls
 
                     object obj = item.GetValue(args.Column);
                     DateTime? val = null;
-                    // DBNull becomes null. Any other value goes through Convert.ToDateTime, which
-                    // turns null into DateTime.MinValue.
-                    if (obj != DBNull.Value)
+                    // DBNull, null and empty text become null. Any other value goes through
+                    // Convert.ToDateTime.
+                    if (obj != null && obj != DBNull.Value && !string.IsNullOrEmpty(obj.ToString()))
                     {
                         val = Convert.ToDateTime(obj);
                     }
