@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 using Eto.Forms;
 using Eto.Drawing;
@@ -144,11 +145,11 @@ namespace IxlaRia.UI.Controls
                 var id = Guid.Parse(item.GetValue(index).ToString());
 
                 object obj = DBNull.Value;
-                if (ViewModel.CurrentCellValue.ContainsKey(id) && ViewModel.CurrentCellValue[id].ContainsKey(ViewModel.Attribute.Name) && Double.TryParse(ViewModel.CurrentCellValue[id][ViewModel.Attribute.Name], out double newValue))
+                if (ViewModel.CurrentCellValue.ContainsKey(id) && ViewModel.CurrentCellValue[id].ContainsKey(ViewModel.Attribute.Name) && Double.TryParse(ViewModel.CurrentCellValue[id][ViewModel.Attribute.Name], NumberStyles.Float | NumberStyles.AllowThousands, IxlaRia.CI, out double newValue))
                 {
                     obj = newValue;
                 }
-                else if(ViewModel.OldCellValue.ContainsKey(id) && ViewModel.OldCellValue[id].ContainsKey(ViewModel.Attribute.Name) && Double.TryParse(ViewModel.OldCellValue[id][ViewModel.Attribute.Name], out double oldValue))
+                else if(ViewModel.OldCellValue.ContainsKey(id) && ViewModel.OldCellValue[id].ContainsKey(ViewModel.Attribute.Name) && Double.TryParse(ViewModel.OldCellValue[id][ViewModel.Attribute.Name], NumberStyles.Float | NumberStyles.AllowThousands, IxlaRia.CI, out double oldValue))
                 {
                     obj = oldValue;
                 }
