@@ -172,7 +172,7 @@ namespace IxlaRia.UI.Controls
                 }
                 else if (ViewModel.OldCellValue.ContainsKey(rowId) &&
                     ViewModel.OldCellValue[rowId].ContainsKey(ViewModel.Attribute.Name) &&
-                    float.TryParse(ViewModel.CurrentCellValue[rowId][ViewModel.Attribute.Name], out float oldValue))
+                    float.TryParse(ViewModel.OldCellValue[rowId][ViewModel.Attribute.Name], out float oldValue))
                 {
                     value = oldValue;
                 }
