@@ -171,7 +171,7 @@ namespace IxlaRia.UI.Controls
                 }
                 else if (ViewModel.OldCellValue.ContainsKey(rowId) &&
                     ViewModel.OldCellValue[rowId].ContainsKey(ViewModel.Attribute.Name) &&
-                    int.TryParse(ViewModel.CurrentCellValue[rowId][ViewModel.Attribute.Name], out int oldValue))
+                    int.TryParse(ViewModel.OldCellValue[rowId][ViewModel.Attribute.Name], out int oldValue))
                 {
                     value = oldValue;
                 }
