@@ -35,7 +35,8 @@ namespace IxlaRia.UI.Controls
 		        {
 			        if (control is Panel panel)
 			        {
-				        PanelSetup(panel, new Tuple<AFPreferenceKey, AFPreference>(key, preference));
+				        panel.Tag = new Tuple<AFPreferenceKey, AFPreference>(key, preference);
+				        PanelSetup(panel, (Tuple<AFPreferenceKey, AFPreference>)panel.Tag);
 			        }
 			        else
 			        {
