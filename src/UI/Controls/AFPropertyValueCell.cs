@@ -318,11 +318,10 @@ namespace IxlaRia.UI.Controls
         }
         else
         {
-         // The cast truncates: 3.7 in the box is stored in the tag as 3, while the view model
-         // receives 3.7.
+         // The cast truncates: 3.7 in the box is stored in the tag and the view model as 3.
          int intVal = (int)intNumericUpDown.Value;
-         // The view model receives the box's double value, not the truncated int.
-         ViewModel.NewPropertyValue = intNumericUpDown.Value;
+         // The view model receives the truncated int, as on Enter.
+         ViewModel.NewPropertyValue = intVal;
          val = intVal;
         }
 
@@ -491,6 +490,7 @@ namespace IxlaRia.UI.Controls
     {
      case Keys.Enter:
       // Empty text on Enter is committed as null rather than parsed.
+      ViewModel.PropertyName = tag.Item1;
       if (string.IsNullOrEmpty(nud.Text))
       {
        ViewModel.NewPropertyValue = null;
@@ -519,6 +519,7 @@ namespace IxlaRia.UI.Controls
      case Keys.Delete:
       // Only an emptied box commits on Backspace or Delete; partial edits wait for Enter or mouse
       // leave.
+      ViewModel.PropertyName = tag.Item1;
       if (string.IsNullOrEmpty(nud.Text))
       {
        ViewModel.NewPropertyValue = null;
@@ -531,8 +532,14 @@ namespace IxlaRia.UI.Controls
       if (isChanged)
       {
        // Pushes the value held in the panel Tag, which is the last committed one.
+       ViewModel.PropertyName = tag.Item1;
        ViewModel.NewPropertyValue = tag.Item3.Item1;
        ViewModel.PropertyUpdateValueCommand.Execute();
+       if (tag.Item3.Item1 is double original)
+       {
+        nud.Value = original;
+       }
+       nud.Tag = false;
       }
       break;
     }
@@ -545,6 +552,7 @@ namespace IxlaRia.UI.Controls
     switch (e.Key)
     {
      case Keys.Enter:
+      ViewModel.PropertyName = tag.Item1;
       if (string.IsNullOrEmpty(nud.Text))
       {
        ViewModel.NewPropertyValue = null;
@@ -570,6 +578,7 @@ namespace IxlaRia.UI.Controls
 
      case Keys.Backspace:
      case Keys.Delete:
+      ViewModel.PropertyName = tag.Item1;
       if (string.IsNullOrEmpty(nud.Text))
       {
        ViewModel.NewPropertyValue = null;
@@ -581,8 +590,14 @@ namespace IxlaRia.UI.Controls
      case Keys.Escape:
       if (isChanged)
       {
+       ViewModel.PropertyName = tag.Item1;
        ViewModel.NewPropertyValue = tag.Item3.Item1;
        ViewModel.PropertyUpdateValueCommand.Execute();
+       if (tag.Item3.Item1 is int original)
+       {
+        nud.Value = original;
+       }
+       nud.Tag = false;
       }
       break;
     }
