@@ -9,6 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -329,15 +330,14 @@ namespace IxlaRia.UI.Controls {
                                 break;
                             case AFAttributeType.Float:
                                 if (float.TryParse(attribute.Filter, out float resultFloat)) {
-                                    // The value is written with the current culture's ToString.
-                                    // Under a comma decimal separator, the RowFilter expression
-                                    // would see a different literal.
-                                    filter += "[" + attributeName + "] " + filterOperator + " " + resultFloat.ToString() + " AND ";
+                                    // The value is written with the invariant culture, which the
+                                    // RowFilter expression expects for numeric literals.
+                                    filter += "[" + attributeName + "] " + filterOperator + " " + resultFloat.ToString(CultureInfo.InvariantCulture) + " AND ";
                                 }
                                 break;
                             case AFAttributeType.Double:
                                 if (double.TryParse(attribute.Filter, out double resultDouble)) {
-                                    filter += "[" + attributeName + "] " + filterOperator + " " + resultDouble.ToString() + " AND ";
+                                    filter += "[" + attributeName + "] " + filterOperator + " " + resultDouble.ToString(CultureInfo.InvariantCulture) + " AND ";
                                 }
                                 break;
                             case AFAttributeType.ObjectProperty:
@@ -349,7 +349,7 @@ namespace IxlaRia.UI.Controls {
                                     case AFObjectPropertyType.BoundingBoxCenterX:
                                     case AFObjectPropertyType.BoundingBoxCenterY:
                                         if (double.TryParse(attribute.Filter, out double resultDoubleObjectProperty)) {
-                                            filter += "[" + attributeName + "] " + filterOperator + " " + resultDoubleObjectProperty.ToString() + " AND ";
+                                            filter += "[" + attributeName + "] " + filterOperator + " " + resultDoubleObjectProperty.ToString(CultureInfo.InvariantCulture) + " AND ";
                                         }
                                         break;
                                 }
@@ -377,8 +377,10 @@ namespace IxlaRia.UI.Controls {
                 }
                 if (!string.IsNullOrEmpty(filter)) {
                     // Strips the trailing " AND " of 5 characters. When every filter is empty, the
-                    // RowFilter already on the view is left as it is.
+                    // RowFilter on the view is cleared.
                     dataView.RowFilter = filter.Substring(0, filter.Length - 5);
+                } else {
+                    dataView.RowFilter = "";
                 }
 
                 // ToTable copies only the rows that pass the filter, in the view's sort order.
@@ -441,8 +443,8 @@ namespace IxlaRia.UI.Controls {
                 parent.EvalStackLayout.Items.Add(new StackLayoutItem(evalCornerPanel));
 
                 // Every column should add one item to each strip, keeping the i + 1 indexing in
-                // OnLayoutUpdated. The parent column adds none, and an ObjectProperty attribute
-                // outside the listed types adds no eval item.
+                // OnLayoutUpdated. The parent column and an ObjectProperty attribute outside the
+                // listed types add placeholder panels.
                 foreach (System.Data.DataColumn dataColumn in ViewModel.DataTable.Columns) {
                     // Init column width.
                     int columnWidth = 100;
@@ -551,6 +553,9 @@ namespace IxlaRia.UI.Controls {
                                         // Populate eval panels.
                                         parent.EvalStackLayout.Items.Add(new StackLayoutItem(eval));
                                         break;
+                                    default:
+                                        parent.EvalStackLayout.Items.Add(new StackLayoutItem(new Panel { BackgroundColor = Eto.Drawing.Colors.Transparent }));
+                                        break;
                                 }
                                 break;
                             case AFAttributeType.Category:
@@ -624,6 +629,8 @@ namespace IxlaRia.UI.Controls {
                         column.DataCell = stringCell;
                         column.Editable = false;
                         column.Visible = false;
+                        parent.FilterStackLayout.Items.Add(new StackLayoutItem(new Panel { BackgroundColor = Eto.Drawing.Colors.Transparent, Visible = false }));
+                        parent.EvalStackLayout.Items.Add(new StackLayoutItem(new Panel { BackgroundColor = Eto.Drawing.Colors.Transparent, Visible = false }));
                     }
                     // Finally add column to tree gridview.
                     this.Columns.Add(column);
