@@ -68,7 +68,8 @@ namespace IxlaRia.UI.Layouts
 
         protected override void OnSizeChanged(EventArgs e)
         {
-            Splitter.RelativePosition = Height - PropertyTypeGroupBox.Height;
+            if (CategoryGroupBox.Width > 0 && PropertyTypeGroupBox.Width > 0)
+                Splitter.RelativePosition = (double)CategoryGroupBox.Width / (CategoryGroupBox.Width + PropertyTypeGroupBox.Width);
             base.OnSizeChanged(e);
         }
     }
