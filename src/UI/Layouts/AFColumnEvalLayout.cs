@@ -43,7 +43,7 @@ namespace IxlaRia.UI.Layouts
                 SortAlphabetically = false,
                 Width = 20
             };
-            evalExpressionsComboBox.SelectedValueBinding.Bind(ViewModel, vm => vm.SelectedExpressionType, DualBindingMode.OneWay);
+            evalExpressionsComboBox.SelectedValueBinding.Bind(ViewModel, vm => vm.SelectedExpressionType, DualBindingMode.TwoWay);
 
             TextBox evalResultTextBox = new TextBox()
             {
