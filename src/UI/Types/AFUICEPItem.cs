@@ -3,6 +3,7 @@ using IxlaRia.Kernel.Types.Exceptions;
 using Eto.Drawing;
 using Eto.Forms;
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -150,6 +151,7 @@ namespace IxlaRia.UI.Types
         {
             try
             {
+                List<AFUICEPItem> kept = new List<AFUICEPItem>();
                 foreach (AFElement element in category.Elements.Values)
                 {
                     // Just in case the user renames the Elements we need to test again
@@ -167,9 +169,10 @@ namespace IxlaRia.UI.Types
                     }
                     else
                     {
-                        // A node created here is not added to parent.Children, so it is updated
-                        // and then dropped; nodes for removed elements are also never taken out.
+                        // A node created here is added to parent.Children; nodes for removed
+                        // elements are taken out after the loop.
                         item = new AFUICEPItem(element, parent);
+                        parent.Children.Add(item);
                     }
 
                     item.Name = element.Name;
@@ -177,6 +180,12 @@ namespace IxlaRia.UI.Types
                     item.IsLocked = element.IsLocked;
                     item.DisplayBackgroundColour = (Color)element.DisplayBackgroundColour;
                     UpdateProperties(element, item);
+                    kept.Add(item);
+                }
+
+                foreach (AFUICEPItem stale in parent.Children.Where(c => !kept.Contains(c)).ToList())
+                {
+                    parent.Children.Remove(stale);
                 }
             }
             catch (ArgumentNullException e)
@@ -210,6 +219,7 @@ namespace IxlaRia.UI.Types
                     else
                     {
                         item = new AFUICEPItem(property, parent);
+                        parent.Children.Add(item);
                     }
 
                     item.Name = property.Name;
