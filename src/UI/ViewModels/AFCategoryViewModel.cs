@@ -53,15 +53,15 @@ namespace IxlaRia.UI.ViewModels
             CategoryChangeColourCommand = new Command();
             CategoryChangeColourCommand.Executed += (s, e) =>
             {
-                // SelectedCEPItem must not be null here, because Type is read before any check. If
-                // the selection is neither a category nor an element, no name is set and
+                // SelectedCEPItem may be null here. If the selection is null or is neither a
+                // category nor an element, no name is set and
                 // IsUIUpdate stays as it was.
-                if (SelectedCEPItem.Type == AFUIType.Category)
+                if (SelectedCEPItem?.Type == AFUIType.Category)
                 {
                     RCAbstract.SelectedCategoryName = SelectedCEPItem.Name;
                     RCCategoryChangeColour.IsUIUpdate = true;
                 }
-                else if (SelectedCEPItem.Type == AFUIType.Element)
+                else if (SelectedCEPItem?.Type == AFUIType.Element)
                 {
                     RCAbstract.SelectedCategoryName = SelectedCEPItem.Parent.Name;
                     RCCategoryChangeColour.IsUIUpdate = true;
@@ -101,7 +101,7 @@ namespace IxlaRia.UI.ViewModels
                 // Only an element selection fills in the category and element names and raises
                 // IsUIUpdate. Any other selection goes to the command with the static names left
                 // unchanged.
-                if (SelectedCEPItem.Type == AFUIType.Element)
+                if (SelectedCEPItem?.Type == AFUIType.Element)
                 {
                     RCAbstract.SelectedCategoryName = SelectedCEPItem.Parent.Name;
                     RCAbstract.SelectedElementName = SelectedCEPItem.Name;
@@ -152,7 +152,7 @@ namespace IxlaRia.UI.ViewModels
                 // The category and element names are copied only for an element selection. The
                 // property name and the new value are always passed, so PropertyName and
                 // NewPropertyValue must be set before this command runs.
-                if (SelectedCEPItem.Type == AFUIType.Element)
+                if (SelectedCEPItem?.Type == AFUIType.Element)
                 {
                     RCAbstract.SelectedCategoryName = SelectedCEPItem.Parent.Name;
                     RCAbstract.SelectedElementName = SelectedCEPItem.Name;
@@ -629,8 +629,15 @@ namespace IxlaRia.UI.ViewModels
                     Categories.Add(_category);
                 }
 
-                // The old selected instance is put back as it was, not swapped for its rebuilt
-                // counterpart. The first category is chosen only when nothing was selected before.
+                // The old selection is swapped for its rebuilt counterpart. The first category is
+                // chosen when nothing was selected before or the counterpart is gone.
+                if (focusedItem != null)
+                {
+                    Guid focusedId = focusedItem.Id;
+                    focusedItem = Categories.FirstOrDefault(c => c.Id == focusedId)
+                        ?? Categories.SelectMany(c => c.Children).FirstOrDefault(c => c.Id == focusedId);
+                }
+
                 if (focusedItem == null && Categories.Count > 0)
                 {
                     focusedItem = Categories[0];
@@ -1186,8 +1193,14 @@ namespace IxlaRia.UI.ViewModels
                     PropertyTypes.Add(new AFUIPTItem(p));
                 }
 
-                // The previous selected instance is put back as it was. The first type is used
-                // only when nothing was selected, and an empty document leaves the selection null.
+                // The previous selection is swapped for its rebuilt counterpart. The first type is
+                // used when nothing matches, and an empty document leaves the selection null.
+                if (focusedItem != null)
+                {
+                    Guid focusedId = focusedItem.Id;
+                    focusedItem = PropertyTypes.FirstOrDefault(p => p.Id == focusedId);
+                }
+
                 if (focusedItem == null && PropertyTypes.Count > 0)
                 {
                     focusedItem = PropertyTypes[0];
