@@ -217,6 +217,13 @@ namespace IxlaRia.Tests
             stored.UpdateBaseType(APIPropertyBaseType.Double);
             IxlaRiaAPI.PropertyTypeCommit(stored, false);
             Assert.Equal(APIPropertyBaseType.Double, IxlaRiaAPI.PropertyTypeGet(client, "Weight", false).BaseType);
+
+            // undo of a commit with history gives the type its old base type back
+            APIPropertyType again = IxlaRiaAPI.PropertyTypeGet(client, "Weight", true);
+            again.UpdateBaseType(APIPropertyBaseType.Integer);
+            IxlaRiaAPI.PropertyTypeCommit(again, true);
+            IxlaRia.IxlaRiaDoc.Undo();
+            Assert.Equal(APIPropertyBaseType.Double, IxlaRiaAPI.PropertyTypeGet(client, "Weight", false).BaseType);
             IxlaRiaAPI.PluginUnRegister(client);
         }
 

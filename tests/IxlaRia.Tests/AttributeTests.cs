@@ -131,6 +131,25 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void AttributeCommandsTakeTheChosenAttributeOverOneItsNameBegins()
+        {
+            NewDataSetWithShapes();
+            Host.Run("AF_AttributeAdd Type=String Name2", "AF_AttributeAdd Type=String Name", "AF_AttributeAdd Type=Integer Label");
+
+            RCAbstract.SelectedAttributeName = "Name";
+            Host.Run("AF_AttributeRename Title");
+            Assert.Equal(new[] { "Name2", "Title", "Label" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
+
+            Host.Run("AF_AttributeRemove Label");
+            Assert.Equal(new[] { "Name2", "Title" }, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").GetAttributeNames());
+
+            RCAbstract.SelectedAttributeName = "Title";
+            string output = Host.Run("AF_DataSetNew Doors", "AF_AttributeCategorize DataSet=Doors CreateNew=No \"\"", "AF_AttributeMove FromDataSet=Doors \"\"");
+            Assert.DoesNotContain("failed", output);
+            Assert.DoesNotContain("Exception", output);
+        }
+
+        [Fact]
         public void AttributeUpdateValuesWritesValuesAndMovesAPoint()
         {
             Guid[] ids = NewDataSetWithShapes();

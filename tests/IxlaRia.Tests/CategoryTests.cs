@@ -178,6 +178,46 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void ElementRenameRefusesANameAlreadyInTheCategory()
+        {
+            Walls();
+            string output = Host.Run("AF_ElementRename Category=Walls Element=Concrete Brick");
+
+            Assert.Contains("Element 'Brick' already in category 'Walls'.", output);
+            Assert.Equal(new List<string> { "Brick", "Concrete" }, Category("Walls").GetElementNames());
+        }
+
+        [Fact]
+        public void ElementCommandsTakeTheElementOfASmallerCategoryPickedLast()
+        {
+            WallsWithThickness();
+            Host.Run("AF_CategoryNew Doors", "AF_ElementAdd Category=Doors Oak");
+
+            string output = Host.Run("AF_PropertyAdd Category=Walls Element=Concrete Category=Doors PropertyType=Thickness Depth",
+                "AF_ElementRename Category=Walls Element=Concrete Category=Doors Teak",
+                "AF_ElementRemove Category=Walls Element=Concrete Category=Doors \"\"");
+
+            Assert.Contains("Property 'Depth' added to Element 'Oak' in Category 'Doors'.", output);
+            Assert.Contains("Element 'Oak' renamed to 'Teak' in Category 'Doors'.", output);
+            Assert.Contains("Element 'Teak' removed from Category 'Doors'.", output);
+            Assert.Empty(Category("Doors").Elements);
+        }
+
+        [Fact]
+        public void DeleteCommandsTakeATypedName()
+        {
+            Walls();
+            Host.Run("AF_PropertyTypeNew BaseType=Integer Alpha", "AF_PropertyTypeNew BaseType=Integer Beta", "AF_CategoryNew Zinc");
+
+            string output = Host.Run("AF_PropertyTypeDelete Beta", "AF_ElementRemove Category=Walls Concrete", "AF_CategoryDelete Zinc");
+
+            Assert.True(IxlaRia.IxlaRiaDoc.ContainsPropertyType("Alpha"));
+            Assert.False(IxlaRia.IxlaRiaDoc.ContainsPropertyType("Beta"));
+            Assert.Equal(new List<string> { "Brick" }, Category("Walls").GetElementNames());
+            Assert.Equal(new List<string> { "Walls" }, IxlaRia.IxlaRiaDoc.ListActiveCategoryNames());
+        }
+
+        [Fact]
         public void PropertyTypeNewRefusesATakenName()
         {
             Host.NewDocument();

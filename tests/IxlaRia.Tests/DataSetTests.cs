@@ -67,6 +67,10 @@ namespace IxlaRia.Tests
             Assert.Contains("DataSet 'Walls' renamed to 'Rooms'.", output);
             Assert.Contains("An IxlaRia DataSet with the name 'doors' already exists", output);
             Assert.Equal(new[] { "Doors", "Rooms" }, IxlaRia.IxlaRiaDoc.ListActiveDataSetNames().OrderBy(n => n));
+
+            string casing = Host.Run("AF_DataSetRename DataSet=Doors DOORS", "Undo");
+            Assert.DoesNotContain("already exists", casing);
+            Assert.Equal(new[] { "Doors", "Rooms" }, IxlaRia.IxlaRiaDoc.ListActiveDataSetNames().OrderBy(n => n));
         }
 
         [Fact]
@@ -179,6 +183,10 @@ namespace IxlaRia.Tests
             Host.Run("SelNone", "SelId " + ids[0], "AF_DataSetCopyTo DataSet=Roofs IsCopy=False \"\"");
             Assert.True(In("Roofs", ids[0]) && !In("Walls", ids[0]) && !In("Doors", ids[0]));
             Assert.True(In("Walls", ids[1]));
+
+            // The remembered set Wal is deleted; the copy goes to the set the list shows
+            string afterDelete = Host.Run("AF_DataSetNew Wal", "AF_DataSetDelete DataSet=Wal \"\"", "SelNone", "SelId " + ids[1], "AF_DataSetCopyTo \"\"");
+            Assert.Contains("1 Component(s) added to IxlaRia DataSet", afterDelete);
         }
 
         [Fact]

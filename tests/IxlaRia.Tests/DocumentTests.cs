@@ -67,6 +67,26 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void AfterOpenACategoryKeepsItsDataSetsAndTheDocumentsPropertyTypes()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_CategoryNew Walls", "AF_ElementAdd Category=Walls Brick", "AF_PropertyTypeNew BaseType=Double Thickness",
+                "AF_PropertyAdd Category=Walls Element=Brick PropertyType=Thickness Thickness", "AF_DataSetNew Plan",
+                "AF_AttributeAdd DataSet=Plan Type=Category Category=Walls Material");
+            string path = TempFile();
+            Host.Run("Save " + path);
+            Host.NewDocument();
+            Host.Run("Open " + path);
+            File.Delete(path);
+
+            string output = Host.Run("AF_PropertyTypeRename PropertyType=Thickness Width", "AF_CategoryDelete Category=Walls \"\"");
+
+            Assert.True(IxlaRia.IxlaRiaDoc.GetCategory("Walls").TryGetElement("Brick", out var brick));
+            Assert.Equal("Width", brick.GetProperty("Thickness").PropertyType.Name);
+            Assert.Contains("Category 'Walls' is in use and can not be deleted.", output);
+        }
+
+        [Fact]
         public void ImportAddsTheFilesDataSetToTheOpenDocument()
         {
             BuildWalls();
@@ -107,6 +127,19 @@ namespace IxlaRia.Tests
 
             Assert.Contains("already exists", refused);
             Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds());
+
+            // An Undo that fails: renaming back is refused while another set holds the old name
+            Host.Run("Box 0,0,0 3,3,3", "SelAll", "AF_DataSetAddTo \"\"", "AF_DataSetRename DataSet=Walls Rooms");
+            Guid client = API.IxlaRiaAPI.PluginRegister("Undo");
+            API.APISchema schema = API.IxlaRiaAPI.SchemaNew(client);
+            schema.DataSetAdd(API.IxlaRiaAPI.DataSetNew(client, "Walls"));
+            schema.Commit(false);
+            API.IxlaRiaAPI.PluginUnRegister(client);
+
+            string failed = Host.Run("Undo", "SelNone", "SelLast", "Delete");
+
+            Assert.Contains("already exists", failed);
+            Assert.Single(IxlaRia.IxlaRiaDoc.GetDataSet("Rooms").ListRhinoIds());
         }
 
         [Fact]
@@ -249,6 +282,23 @@ namespace IxlaRia.Tests
             string output = Host.Run("Import " + path + " " + string.Join(" ", answers));
             File.Delete(path);
             return output;
+        }
+
+        [Fact]
+        public void ImportOfASetWithTheSameBooleanAttributeMergesWithoutAsking()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_DataSetNew Walls", "Box 0,0,0 1,1,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd Type=Boolean Done", "SelNone");
+            string path = TempFile();
+            Host.Run("Save " + path);
+            Host.NewDocument();
+            Host.Run("AF_DataSetNew Walls", "Box 5,5,0 6,6,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd Type=Boolean Done", "SelNone");
+
+            string output = Host.Run("Import " + path);
+            File.Delete(path);
+
+            Assert.DoesNotContain("Merge Data", output);
+            Assert.Equal(2, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds().Count);
         }
 
         [Fact]

@@ -128,6 +128,11 @@ namespace IxlaRia.Tests
             // A name with another extension than .afc is refused by the kernel's check.
             Assert.Contains($"Specified file '{file}.txt' is not valid.", Host.Run($"AF_CategoriesExport Browse {file}.txt \"\""));
             Assert.Contains($"Categories exported to file '{file}.afc'.", Host.Run($"AF_CategoriesExport Browse {file} \"\""));
+            // A name that is no XML name is written too; Escape writes nothing
+            string spaced = Path.Combine(Path.GetDirectoryName(file), "2024 cats");
+            Assert.Contains($"Categories exported to file '{spaced}.afc'.", Host.Run($"AF_CategoriesExport Browse \"{spaced}\" \"\""));
+            Host.Run($"AF_CategoriesExport Browse {file}-escaped Escape");
+            Assert.False(File.Exists(file + "-escaped.afc"));
 
             Host.NewDocument();
             string output = Host.Run("IxlaRia", $"AF_CategoriesImport {file}.afc");
@@ -173,11 +178,15 @@ namespace IxlaRia.Tests
         public void SchemaExportedAndImportedIntoANewDocumentGivesTheSetsWithoutRows()
         {
             Walls();
-            string file = TempFile("schema.af");
-            Assert.Contains($"IxlaRia Schema successfully exported to '{file}'.", Host.Run($"AF_ExportSchema Browse {file} \"\""));
+            string file = TempFile("1 schema.af");
+            Assert.Contains($"IxlaRia Schema successfully exported to '{file}'.", Host.Run($"AF_ExportSchema Browse \"{file}\" \"\""));
+            // A comment among the sections is passed over
+            string text = File.ReadAllText(file);
+            int sections = text.IndexOf('>', text.IndexOf("?>") + 2) + 1;
+            File.WriteAllText(file, text.Insert(sections, "<!-- note -->"));
 
             Host.NewDocument();
-            string output = Host.Run("IxlaRia", $"AF_ImportSchema {file}");
+            string output = Host.Run("IxlaRia", $"AF_ImportSchema \"{file}\"");
 
             Assert.Contains($"IxlaRia Schema '{file}' successfully imported.", output);
             AFDataSet walls = DataSet("Walls");
@@ -237,6 +246,10 @@ namespace IxlaRia.Tests
             Assert.Contains($"exported to '{last}.sqlite3'.", output);
             Assert.True(File.Exists(last + ".sqlite3"));
             Assert.False(File.Exists(first + ".sqlite3"));
+
+            // A typed path is the one written
+            Assert.Contains($"exported to '{first}.sqlite3'.", Host.Run($"AF_ExportSQLite {first}.sqlite3"));
+            Assert.True(File.Exists(first + ".sqlite3"));
         }
 
         [Fact]

@@ -114,6 +114,29 @@ namespace IxlaRia.Tests
             Assert.Contains("Command: _-AF_PropertyRename", output.ToString());
         }
 
+        [Fact]
+        public void ColourMenuItemsWithNothingSelectedRunTheirCommands()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia");
+            var output = new StringWriter();
+            TextWriter old = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                var viewModel = new AFCategoryViewModel();
+                viewModel.CategoryChangeColourCommand.Execute();
+                viewModel.ElementChangeColourCommand.Execute();
+            }
+            finally
+            {
+                Console.SetOut(old);
+            }
+
+            Assert.Contains("Command: _-AF_CategoryChangeColour", output.ToString());
+            Assert.Contains("Command: _-AF_ElementChangeColour", output.ToString());
+        }
+
         /// <summary>An import of a set "Walls" whose attribute "Height" has another type: both
         /// dialogs list "Walls", each with the texts of its own case.</summary>
         [Fact]
