@@ -60,13 +60,12 @@ namespace IxlaRia.RhinoCommands
                 {
                     _selectedDataSetFrom = SelectedDataSetName;
                     _selectedDataSetTo = SelectedDataSetName;
-                    // Matching is by prefix, so the first name that starts with the selection
-                    // wins; if none matches, FindIndex returns -1 and indexing with it throws
-                    // ArgumentOutOfRangeException, caught below as ArgumentException.
-                    indexFrom = _dataSetNames.FindIndex(x => x.StartsWith(_selectedDataSetFrom, StringComparison.CurrentCulture));
+                    // Matching is by exact name; if none matches, IndexOf returns -1 and indexing
+                    // with it throws ArgumentOutOfRangeException, caught below as ArgumentException.
+                    indexFrom = _dataSetNames.IndexOf(_selectedDataSetFrom);
                     // Target is seeded from the source selection too, so both lists open on the
                     // same data set.
-                    indexTo = _dataSetNames.FindIndex(x => x.StartsWith(_selectedDataSetFrom, StringComparison.CurrentCulture));
+                    indexTo = _dataSetNames.IndexOf(_selectedDataSetFrom);
                 }
                 else
                 {
@@ -89,7 +88,7 @@ namespace IxlaRia.RhinoCommands
                         if (SelectedAttributeName != null)
                         {
                             _selectedAttribute = SelectedAttributeName;
-                            indexAtt = _attributes.FindIndex(x => x.StartsWith(_selectedAttribute, StringComparison.CurrentCulture));
+                            indexAtt = _attributes.IndexOf(_selectedAttribute);
                         }
                         else
                         {
@@ -115,10 +114,14 @@ namespace IxlaRia.RhinoCommands
                     {
                         GetResult result = goGetCommand.Get();
 
-                        // _attributes is indexed here without a count check, so accepting while
-                        // the source data set has no attributes throws.
+                        // Accepting while the source data set has no attributes cancels, since
+                        // there is nothing to move.
                         if (result == GetResult.Nothing)
                         {
+                            if (_attributes == null || _attributes.Count == 0)
+                            {
+                                return Result.Cancel;
+                            }
                             _selectedDataSetFrom = _dataSetNames[indexFrom];
                             _selectedAttribute = _attributes[indexAtt];
                             _selectedDataSetTo = _dataSetNames[indexTo];
