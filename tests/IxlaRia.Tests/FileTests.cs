@@ -178,15 +178,18 @@ namespace IxlaRia.Tests
         public void SchemaExportedAndImportedIntoANewDocumentGivesTheSetsWithoutRows()
         {
             Walls();
-            string file = TempFile("1 schema.af");
-            Assert.Contains($"IxlaRia Schema successfully exported to '{file}'.", Host.Run($"AF_ExportSchema Browse \"{file}\" \"\""));
+            string file = TempFile("schema.af");
+            Assert.Contains($"IxlaRia Schema successfully exported to '{file}'.", Host.Run($"AF_ExportSchema Browse {file} \"\""));
+            // A name that is no XML name is written too
+            string spaced = Path.Combine(Path.GetDirectoryName(file), "1 schema.af");
+            Assert.Contains($"IxlaRia Schema successfully exported to '{spaced}'.", Host.Run($"AF_ExportSchema Browse \"{spaced}\" \"\""));
             // A comment among the sections is passed over
             string text = File.ReadAllText(file);
             int sections = text.IndexOf('>', text.IndexOf("?>") + 2) + 1;
             File.WriteAllText(file, text.Insert(sections, "<!-- note -->"));
 
             Host.NewDocument();
-            string output = Host.Run("IxlaRia", $"AF_ImportSchema \"{file}\"");
+            string output = Host.Run("IxlaRia", $"AF_ImportSchema {file}");
 
             Assert.Contains($"IxlaRia Schema '{file}' successfully imported.", output);
             AFDataSet walls = DataSet("Walls");
