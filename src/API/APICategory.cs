@@ -233,41 +233,41 @@ namespace IxlaRia.API
             {
                 try
                 {
-                    var af_eids = Elements.Keys.ToList();
-                    var gh_eids = elements.Select(p => p.Id).ToList();
-                    foreach (var gid in af_eids.Except(gh_eids).ToList())
+                    var heldElementIds = Elements.Keys.ToList();
+                    var incomingElementIds = elements.Select(p => p.Id).ToList();
+                    foreach (var elementId in heldElementIds.Except(incomingElementIds).ToList())
                     {
                         // Missing elements stay in the dictionary marked Delete, so the commit can
                         // still find and remove them.
-                        Elements[gid].DataState = ContextDataState.Delete;
+                        Elements[elementId].DataState = ContextDataState.Delete;
                     }
-                    foreach (var gid in gh_eids.Except(af_eids).ToList())
+                    foreach (var elementId in incomingElementIds.Except(heldElementIds).ToList())
                     {
                         // A new Id is assumed to be present in the list. A null here surfaces as
                         // an exception that is not caught.
-                        var element = elements.FirstOrDefault(p => p.Id == gid);
+                        var element = elements.FirstOrDefault(p => p.Id == elementId);
                         // An incoming element whose name is already held replaces that element
                         // outright. For example, renaming by re-creating "Wall" under a new Id
                         // leaves only one "Wall" entry.
                         if (Elements.Any(e => e.Value.Name == element.Name))
                         {
-                            var rmE = Elements.FirstOrDefault(e => e.Value.Name == element.Name).Value;
-                            Elements.Remove(rmE.Id);
+                            var sameNameElement = Elements.FirstOrDefault(e => e.Value.Name == element.Name).Value;
+                            Elements.Remove(sameNameElement.Id);
                         }
                         Elements.Add(element.Id, element);
                         element.DataState = ContextDataState.Create;
                     }
                     // Elements on both sides are normally up to date. During a rollback they are
                     // marked Create so the commit re-adds them.
-                    foreach (var gid in af_eids.Intersect(gh_eids).ToList())
+                    foreach (var elementId in heldElementIds.Intersect(incomingElementIds).ToList())
                     {
                         if (this.RollBack)
                         {
-                            Elements[gid].DataState = ContextDataState.Create;
+                            Elements[elementId].DataState = ContextDataState.Create;
                         }
                         else
                         {
-                            Elements[gid].DataState = ContextDataState.ToDate;
+                            Elements[elementId].DataState = ContextDataState.ToDate;
                         }
 
                     }

@@ -301,17 +301,17 @@ namespace IxlaRia.API
             {
                 if (IsLocked)
                 {
-                    var recordss = Records.Select(r => r.Value).ToList();
-                    var tempRecords = records.Values.ToList();
+                    var heldRecords = Records.Select(r => r.Value).ToList();
+                    var incomingRecords = records.Values.ToList();
 
-                    foreach (var record in recordss.Except(tempRecords))
+                    foreach (var record in heldRecords.Except(incomingRecords))
                     {
                         // Marks before removing; with merge true, records missing from the input
                         // are kept but stay flagged Delete.
                         Records[record.ComponentId].DataState = ContextDataState.Delete;
                     }
 
-                    foreach (var record in tempRecords.Except(recordss))
+                    foreach (var record in incomingRecords.Except(heldRecords))
                     {
                         // The caller's record object is changed here, since it is stored directly
                         // rather than copied.
@@ -328,7 +328,7 @@ namespace IxlaRia.API
                         }
                     }
 
-                    foreach (var record in recordss.Intersect(tempRecords))
+                    foreach (var record in heldRecords.Intersect(incomingRecords))
                     {
                         Records[record.ComponentId].DataState = ContextDataState.Update;
                     }
@@ -421,20 +421,20 @@ namespace IxlaRia.API
 
                         }else
                         {
-                            var attrON = Attributes.FirstOrDefault(a => a.Name == name);
-                            var attrNN = attributes.FirstOrDefault(a => a.Name == name);
+                            var heldAttribute = Attributes.FirstOrDefault(a => a.Name == name);
+                            var incomingAttribute = attributes.FirstOrDefault(a => a.Name == name);
 
 
                             // Reference comparison: an equal but distinct object counts as Update,
                             // and only the same instance counts as ToDate.
-                            if (attrON == attrNN)
+                            if (heldAttribute == incomingAttribute)
                             {
                                 Attributes.FirstOrDefault(a => a.Name == name).DataState = ContextDataState.ToDate;
                             }
                             else
                             {
-                                attrNN.DataState = ContextDataState.Update;
-                                Attributes[Attributes.FindIndex(a => a.Name == name)] = attrNN;
+                                incomingAttribute.DataState = ContextDataState.Update;
+                                Attributes[Attributes.FindIndex(a => a.Name == name)] = incomingAttribute;
                             }
                         }
 
@@ -444,27 +444,27 @@ namespace IxlaRia.API
 
                     var finalAttributes = this.Attributes;
                     
-                    var guidsToUpdateOrDelete= finalAttributes.FindAll(p => p.DataState == ContextDataState.Delete || p.DataState == ContextDataState.Update);
-                    var guidsToAdd = finalAttributes.FindAll(p => p.DataState == ContextDataState.Create || p.DataState == ContextDataState.Update);
+                    var attributesToUpdateOrDelete= finalAttributes.FindAll(p => p.DataState == ContextDataState.Delete || p.DataState == ContextDataState.Update);
+                    var attributesToAdd = finalAttributes.FindAll(p => p.DataState == ContextDataState.Create || p.DataState == ContextDataState.Update);
                     
-                    if (guidsToUpdateOrDelete.Count >0 || guidsToAdd.Count>0 )
+                    if (attributesToUpdateOrDelete.Count >0 || attributesToAdd.Count>0 )
                     {
                         // Deleted and updated entries are removed, then Create and Update entries
                         // are added back at the end; for example, for the order [A:Update,
                         // B:ToDate], the list becomes [B, A].
-                        foreach (var guid in guidsToUpdateOrDelete.Union(guidsToAdd))
+                        foreach (var attribute in attributesToUpdateOrDelete.Union(attributesToAdd))
                         {
-                            if (!Attributes.Remove(guid))
+                            if (!Attributes.Remove(attribute))
                             {
                                 //fail
                             }
                         }
                     }
-                    if (guidsToAdd.Count > 0)
+                    if (attributesToAdd.Count > 0)
                     {
-                        foreach (var guid in guidsToAdd)
+                        foreach (var attribute in attributesToAdd)
                         {
-                            Attributes.Add(guid);
+                            Attributes.Add(attribute);
                         }
                     }
                 }

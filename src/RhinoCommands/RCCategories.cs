@@ -103,7 +103,7 @@ namespace IxlaRia.RhinoCommands
                 gs.SetCommandPrompt(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.CategoryExport));
                 // Accepting an empty entry lets the user press Enter to go ahead with the export.
                 gs.AcceptNothing(true);
-                var excelPicker = gs.AddOption(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Browse));
+                var browseOptionIndex = gs.AddOption(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Browse));
                 // Choosing an option re-prompts only while gridData is false. Cancel ends the
                 // command; any other result from Get ends the loop and the export continues.
                 while (true)
@@ -118,7 +118,7 @@ namespace IxlaRia.RhinoCommands
                         var option = gs.Option();
                         var optionIndex = gs.OptionIndex();
 
-                        if (optionIndex == excelPicker)
+                        if (optionIndex == browseOptionIndex)
                         {
                             var fileDialog = new SaveFileDialog()
                             {

@@ -98,9 +98,9 @@ namespace IxlaRia.RhinoCommands
 
                     // Defaults to No, so only the data set is deleted and its objects remain
                     // unless the user switches this toggle.
-                    OptionToggle tglDoPoint = new OptionToggle(false, IxlaRia.GetTranslationString(RC_Lang_CommandOption.No), IxlaRia.GetTranslationString(RC_Lang_CommandOption.Yes));
+                    OptionToggle deleteObjectsToggle = new OptionToggle(false, IxlaRia.GetTranslationString(RC_Lang_CommandOption.No), IxlaRia.GetTranslationString(RC_Lang_CommandOption.Yes));
 
-                    int cmdDoPoint = delete.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DeleteRhinoObjects), ref tglDoPoint);
+                    int deleteObjectsOptionIndex = delete.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DeleteRhinoObjects), ref deleteObjectsToggle);
 
 
                     for (; ; )
@@ -132,7 +132,7 @@ namespace IxlaRia.RhinoCommands
                                 delete.SetCommandPrompt(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetDelete));
                                 delete.AcceptNothing(true);
                                 cmdDataSet = delete.AddOptionList(messDataSet, dataSets, chosenIndex);
-                                cmdDoPoint = delete.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DeleteRhinoObjects), ref tglDoPoint);
+                                deleteObjectsOptionIndex = delete.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DeleteRhinoObjects), ref deleteObjectsToggle);
 
 
                                 SelectedDataSetName = dataSets[chosenIndex];
@@ -140,7 +140,7 @@ namespace IxlaRia.RhinoCommands
                             }
                             // This check runs after a possible rebuild, so OptionIndex() is
                             // compared against the freshly assigned index.
-                            if (delete.OptionIndex() == cmdDoPoint)
+                            if (delete.OptionIndex() == deleteObjectsOptionIndex)
                             {
                                 usePos = option.CurrentListOptionIndex;
 
@@ -149,7 +149,7 @@ namespace IxlaRia.RhinoCommands
                                 delete.SetCommandPrompt(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetDelete));
                                 delete.AcceptNothing(true);
                                 cmdDataSet = delete.AddOptionList(messDataSet, dataSets, chosenIndex);
-                                delete.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DeleteRhinoObjects), ref tglDoPoint);
+                                delete.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DeleteRhinoObjects), ref deleteObjectsToggle);
                             }
                         }
                         else if (res == GetResult.String)
@@ -176,7 +176,7 @@ namespace IxlaRia.RhinoCommands
                     {
                         EventType = AFCommandTypes.DataSetDelete,
                         DataSetName = SelectedDataSetName,
-                        OptionToggle = tglDoPoint.CurrentValue
+                        OptionToggle = deleteObjectsToggle.CurrentValue
                     };
 
                     IxlaRiaDoc.ExecuteCommand(e);

@@ -789,16 +789,16 @@ namespace IxlaRia.Kernel.Types.DataSets
                                     var category =
                                         IxlaRia.IxlaRiaDoc.GetCategory(attributes[i].CategoryId);
 
-                                    var elemIdRaw = dataRow.ItemArray[i + 1].ToString();
-                                    var idSpl = elemIdRaw.Split('_');
-                                    var elementId = "";
+                                    var cellValue = dataRow.ItemArray[i + 1].ToString();
+                                    var parts = cellValue.Split('_');
+                                    var elementName = "";
 
-                                    for (int j = 2; j < idSpl.Length; j++)
+                                    for (int j = 2; j < parts.Length; j++)
                                     {
-                                        elementId += (j > 2 ? "_" : "") + idSpl[j];
+                                        elementName += (j > 2 ? "_" : "") + parts[j];
                                     }
 
-                                    if (category.TryGetElement(elementId, out AFElement element))
+                                    if (category.TryGetElement(elementName, out AFElement element))
                                     {
                                         var aPElement = new APIElement(clientId, element);
                                         valueDict.Add(new APIAttribute(clientId, attributes[i]),aPElement);
@@ -808,7 +808,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                                         throw new AFException(AFExceptionCode.Failed,
                                             IxlaRia.GetTranslationString(
                                                 AF_Lang_Exception.ElementWithNameNotInCategory,
-                                                elementId, category.Name));
+                                                elementName, category.Name));
                                     }
                                 }
                                 else
