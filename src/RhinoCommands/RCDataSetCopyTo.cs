@@ -108,12 +108,12 @@ namespace IxlaRia.RhinoCommands
 
                             // The index returned here identifies the list option in later
                             // OptionIndex() checks and changes whenever the options are rebuilt.
-                            int chosenDataSetName = getObject.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DataSet), dataSets, selectedDataSetIndex);
+                            int dataSetOptionIndex = getObject.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DataSet), dataSets, selectedDataSetIndex);
 
                             // Defaults to true, so the objects are copied unless the user switches
                             // the toggle to move them.
-                            OptionToggle doCopy = new OptionToggle(true, IxlaRia.GetTranslationString(RC_Lang_CommandOption.False), IxlaRia.GetTranslationString(RC_Lang_CommandOption.True));
-                            int getCopy = getObject.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.IsCopy), ref doCopy);
+                            OptionToggle copyToggle = new OptionToggle(true, IxlaRia.GetTranslationString(RC_Lang_CommandOption.False), IxlaRia.GetTranslationString(RC_Lang_CommandOption.True));
+                            int copyOptionIndex = getObject.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.IsCopy), ref copyToggle);
 
                             getObject.GroupSelect = true;
                             getObject.SubObjectSelect = false;
@@ -133,22 +133,22 @@ namespace IxlaRia.RhinoCommands
                                 if (res == GetResult.Option)
                                 {
                                     CommandLineOption option = getObject.Option();
-                                    if (getObject.OptionIndex() == chosenDataSetName)
+                                    if (getObject.OptionIndex() == dataSetOptionIndex)
                                     {
                                         selectedDataSetIndex = option.CurrentListOptionIndex;
 
 
                                         // The options are cleared and rebuilt after a data set
                                         // pick so the list shows the new current index; this
-                                        // resets the option indices, so chosenDataSetName and
-                                        // getCopy are reassigned below.
+                                        // resets the option indices, so dataSetOptionIndex and
+                                        // copyOptionIndex are reassigned below.
                                         getObject.ClearCommandOptions();//needed in this place to update the toggle it seems
                                         getObject.SetCommandPrompt(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetCopyTo));
                                         // From here on an empty Enter is accepted, and that falls
                                         // to the final branch and cancels the command.
                                         getObject.AcceptNothing(true);
-                                        chosenDataSetName = getObject.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DataSet), dataSets, selectedDataSetIndex);
-                                        getCopy = getObject.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.IsCopy), ref doCopy);
+                                        dataSetOptionIndex = getObject.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DataSet), dataSets, selectedDataSetIndex);
+                                        copyOptionIndex = getObject.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.IsCopy), ref copyToggle);
 
                                         if (selectedDataSetIndex > dataSets.Count || selectedDataSetIndex < 0)
                                         {
@@ -166,7 +166,7 @@ namespace IxlaRia.RhinoCommands
                                         getObject.EnableUnselectObjectsOnExit(false);
                                         getObject.DeselectAllBeforePostSelect = false;
                                     }
-                                    else if (getObject.OptionIndex() == getCopy)
+                                    else if (getObject.OptionIndex() == copyOptionIndex)
                                     {
                                     }
                                 }
@@ -241,7 +241,7 @@ namespace IxlaRia.RhinoCommands
 
                             AFTransactionEventArgs e = new AFTransactionEventArgs()
                             {
-                                IsCopy = doCopy.CurrentValue,
+                                IsCopy = copyToggle.CurrentValue,
                                 RecordPairs = mcDataPairs,
                                 DataSetName = selectedDataSetName,
                                 EventType = AFDataEventType.TransactionDataSetCopyTo

@@ -113,9 +113,9 @@ namespace IxlaRia.RhinoCommands
                         // Pressing Enter without text is not accepted. The loop therefore ends
                         // only on a typed string, an option pick or a cancel.
                         gs.AcceptNothing(false);
-                        int iCategory = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, i);
-                        int iElemType = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elemNames, iElem);
-                        int iPropName = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Property), props, iProp);
+                        int categoryOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, i);
+                        int elementOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elemNames, iElem);
+                        int propertyOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Property), props, iProp);
 
                         for( ; ;)
                         {
@@ -124,7 +124,7 @@ namespace IxlaRia.RhinoCommands
                             if (get_rc == Rhino.Input.GetResult.Option)
                             {
                                 var option = gs.Option();
-                                if (gs.OptionIndex() == iCategory)
+                                if (gs.OptionIndex() == categoryOptionIndex)
                                 {
                                     // If a different category is chosen, the element and property
                                     // indices go back to 0, because the old positions may lie past
@@ -137,7 +137,7 @@ namespace IxlaRia.RhinoCommands
                                     // the option indices compared below are reassigned on every
                                     // rebuild.
                                     gs.ClearCommandOptions();
-                                    iCategory = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, i);
+                                    categoryOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, i);
 
                                     elemNames = IxlaRia.IxlaRiaDoc.GetCategory(categories[i]).GetElementNames();
                                     if (bReset)
@@ -145,16 +145,16 @@ namespace IxlaRia.RhinoCommands
                                         iElem = 0;
                                         iProp = 0;
                                     }
-                                    iElemType = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elemNames, iElem);
+                                    elementOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elemNames, iElem);
                                     cat = IxlaRia.IxlaRiaDoc.GetCategory(categories[i]);
                                     // This lookup ignores case, unlike the prefix searches used
                                     // for preselection.
                                     elem = (from e in cat.Elements where e.Value.Name.Equals(elemNames[iElem], StringComparison.CurrentCultureIgnoreCase) select e.Value).FirstOrDefault();
 
                                     props = elem.Properties.Select(p => p.Value.Name).ToList();
-                                    iPropName = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Property), props, iProp);
+                                    propertyOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Property), props, iProp);
                                 }
-                                else if (gs.OptionIndex() == iElemType)
+                                else if (gs.OptionIndex() == elementOptionIndex)
                                 {
                                     // If a different element is chosen, only the property index
                                     // resets. The category stays as it is.
@@ -163,18 +163,18 @@ namespace IxlaRia.RhinoCommands
                                     iElem = option.CurrentListOptionIndex;
 
                                     gs.ClearCommandOptions();
-                                    iCategory = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, i);
+                                    categoryOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Category), categories, i);
                                     elemNames = IxlaRia.IxlaRiaDoc.GetCategory(categories[i]).GetElementNames();
-                                    iElemType = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elemNames, iElem);
+                                    elementOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Element), elemNames, iElem);
                                     if (bReset) iProp = 0;
 
                                     cat = IxlaRia.IxlaRiaDoc.GetCategory(categories[i]);
                                     elem = (from e in cat.Elements where e.Value.Name.Equals(elemNames[iElem], StringComparison.CurrentCultureIgnoreCase) select e.Value).FirstOrDefault();
 
                                     props = elem.Properties.Select(p => p.Value.Name).ToList();
-                                    iPropName = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Property), props, iProp);
+                                    propertyOptionIndex = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Property), props, iProp);
                                 }
-                                else if (gs.OptionIndex() == iPropName)
+                                else if (gs.OptionIndex() == propertyOptionIndex)
                                 {
                                     // Picking a property only moves the index. No list needs
                                     // rebuilding.

@@ -31,8 +31,8 @@ namespace IxlaRia.Kernel.Commands
                 // changed in either case.
                 if (DataSetMap.Contains(CmdArgs.DataSetName))
                 {
-                    AFDataSet m_Grp = DataSetMap.GetDataSet(CmdArgs.DataSetName);
-                    if (!m_Grp.ContainsAttribute(CmdArgs.AttributeName))
+                    AFDataSet dataSet = DataSetMap.GetDataSet(CmdArgs.DataSetName);
+                    if (!dataSet.ContainsAttribute(CmdArgs.AttributeName))
                     {
                         Guid catId = Guid.Empty;
                         // Check if AFType is Category and has a category id
@@ -60,7 +60,7 @@ namespace IxlaRia.Kernel.Commands
                             }
                         }
 
-                        AFAttribute attr = m_Grp.AttributeAdd(CmdArgs.AttributeName, CmdArgs.Id, CmdArgs.AttributeType, CmdArgs.ObjectPropertyType, catId, CmdArgs.DefaultForBoolean, CmdArgs.IsSequential);
+                        AFAttribute attr = dataSet.AttributeAdd(CmdArgs.AttributeName, CmdArgs.Id, CmdArgs.AttributeType, CmdArgs.ObjectPropertyType, catId, CmdArgs.DefaultForBoolean, CmdArgs.IsSequential);
 
                         //restore data - new data is alread converted into data table columns
                         DataTable dt = (CmdArgs.OldData) as DataTable;
@@ -72,26 +72,26 @@ namespace IxlaRia.Kernel.Commands
                             // name.
                             if (dt.Columns.Contains(CmdArgs.AttributeName))
                             {
-                                m_Grp.RestoreData(dt, attr);
+                                dataSet.RestoreData(dt, attr);
                             }
                         }
 
                         //IF HAS USER STRING WE HAVE TO PUSH UPDATES TO ALL UNDERLYING COMPONENTS
-                        if (m_Grp.Settings.HasUserStrings)
+                        if (dataSet.Settings.HasUserStrings)
                         {
                             // Every component gets the same placeholder text, so the user-string
                             // key exists on all of them.
                             string newValue = "<null>";
-                            foreach (RhinoObject rdObj in m_Grp.GetModelComponents())
+                            foreach (RhinoObject rhinoObject in dataSet.GetModelComponents())
                             {
                                 // The key depends only on the data set and attribute names, so it
                                 // is the same for every object in the loop.
-                                string key = StringExtensions.GetUserStringKey(m_Grp.Name, attr.Name);
-                                rdObj.Attributes.SetUserString(key, newValue);
+                                string key = StringExtensions.GetUserStringKey(dataSet.Name, attr.Name);
+                                rhinoObject.Attributes.SetUserString(key, newValue);
                             }
                         }
 
-                        return new AFTransactionEventArgs() { EventType = AFDataEventType.DataSetUpdate, DataSet = m_Grp };
+                        return new AFTransactionEventArgs() { EventType = AFDataEventType.DataSetUpdate, DataSet = dataSet };
                     }
                     else
                     {
@@ -115,12 +115,12 @@ namespace IxlaRia.Kernel.Commands
             {
                 if (DataSetMap.Contains(CmdArgs.DataSetName))
                 {
-                    AFDataSet m_Grp = DataSetMap.GetDataSet(CmdArgs.DataSetName);
+                    AFDataSet dataSet = DataSetMap.GetDataSet(CmdArgs.DataSetName);
                     // The attribute must still exist to be removed; if not, the same
                     // already-in-data-set message as Execute is raised.
-                    if (m_Grp.ContainsAttribute(CmdArgs.AttributeName))
+                    if (dataSet.ContainsAttribute(CmdArgs.AttributeName))
                     {
-                        AFAttribute attr = m_Grp.GetAttribute(CmdArgs.AttributeName);
+                        AFAttribute attr = dataSet.GetAttribute(CmdArgs.AttributeName);
 
                         //PREPARE FOR REUSE
                         CmdArgs.Id = attr.Id;
@@ -130,9 +130,9 @@ namespace IxlaRia.Kernel.Commands
 
                         // The data returned by the removal is stored in OldData, which Execute
                         // restores from on redo.
-                        CmdArgs.OldData = m_Grp.AttributeRemove(attr.Name);
+                        CmdArgs.OldData = dataSet.AttributeRemove(attr.Name);
 
-                        return new AFTransactionEventArgs() { EventType = AFDataEventType.DataSetUpdate, DataSet = m_Grp };
+                        return new AFTransactionEventArgs() { EventType = AFDataEventType.DataSetUpdate, DataSet = dataSet };
                     }
                     else
                     {

@@ -274,8 +274,8 @@ namespace IxlaRia.Kernel.Transactions
     static bool PrepareMergeDiffStore(Dictionary<AFDataSet, WriteDataSet> dict, List<WriteDataSet> onCopyPaste, ref AFTransactionEventArgs args)
     {
       bool doAddDataSets = true;
-      var vm = MergeDataSetsForm.Instance;
-      vm.ViewModel.DataSetNames = new ObservableCollection<string>(dict.Select(p => p.Key.Name));
+      var mergeForm = MergeDataSetsForm.Instance;
+      mergeForm.ViewModel.DataSetNames = new ObservableCollection<string>(dict.Select(p => p.Key.Name));
 
       AFDialogResult result;
       // In tests, a preset result replaces the modal dialog.
@@ -283,8 +283,8 @@ namespace IxlaRia.Kernel.Transactions
         result = IxlaRiaUtilities.MessageBoxResult;
       else
       {
-        vm.ShowModal();
-        result = vm.ViewModel.Result;
+        mergeForm.ShowModal();
+        result = mergeForm.ViewModel.Result;
       }
       switch (result)
       {
@@ -309,15 +309,15 @@ namespace IxlaRia.Kernel.Transactions
                 // stops.
                 if (!(atr.Value.AttributeType == docAtr.AttributeType))
                 {
-                  vm = MergeDataSetsForm.Instance;
-                  vm.ViewModel.Message = GetTranslationString(AF_Lang_Information.AttributeTypeDifferentFromCopiedData, docAtr.Name);
-                  vm.ViewModel.ListBoxLabel = GetTranslationString(AF_Lang_Information.DataImportCanceledForIxlaRiaDataSet, docAtr.Name);
-                  vm.ViewModel.Question = GetTranslationString(AF_Lang_Information.DoYouWantToKeepAssociatedRhinoObjects);
-                  vm.ViewModel.DataSetNames.Clear();
-                  vm.ViewModel.DataSetNames.Add(pair.Key.Name);
+                  mergeForm = MergeDataSetsForm.Instance;
+                  mergeForm.ViewModel.Message = GetTranslationString(AF_Lang_Information.AttributeTypeDifferentFromCopiedData, docAtr.Name);
+                  mergeForm.ViewModel.ListBoxLabel = GetTranslationString(AF_Lang_Information.DataImportCanceledForIxlaRiaDataSet, docAtr.Name);
+                  mergeForm.ViewModel.Question = GetTranslationString(AF_Lang_Information.DoYouWantToKeepAssociatedRhinoObjects);
+                  mergeForm.ViewModel.DataSetNames.Clear();
+                  mergeForm.ViewModel.DataSetNames.Add(pair.Key.Name);
 
-                  vm.ShowModal();
-                  switch (vm.ViewModel.Result)
+                  mergeForm.ShowModal();
+                  switch (mergeForm.ViewModel.Result)
                   {
                     case AFDialogResult.Ok:
                       break;
