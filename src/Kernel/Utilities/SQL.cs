@@ -239,7 +239,7 @@ namespace IxlaRia.Kernel.Utilities
                             // Category values have the form "categoryId_elementId_name". Only the
                             // first part is parsed here; Guid.Parse on parts[1] below throws
                             // FormatException when the second part is not a GUID.
-                            if (parts.Length == 3 && Guid.TryParse(parts[0], out var mongoId))
+                            if (parts.Length == 3 && Guid.TryParse(parts[0], out var oldCategoryId))
                             {
                                 //Check if last part (idName) is empty => without name
                                 if (string.IsNullOrEmpty(parts[2]))
@@ -251,7 +251,7 @@ namespace IxlaRia.Kernel.Utilities
                                 {
                                     //Check for merge mapping
 
-                                    if (IxlaRiaDoc.TryGetCategoryIdByMergeId(mongoId, out var categoryId)) //Is there a mapping?
+                                    if (IxlaRiaDoc.TryGetCategoryIdByMergeId(oldCategoryId, out var categoryId)) //Is there a mapping?
                                     {
                                         //Mapping category from mergeId to categoryId
                                         var category = IxlaRiaDoc.GetCategory(categoryId);
@@ -280,7 +280,7 @@ namespace IxlaRia.Kernel.Utilities
                                     {
                                         // Without a category mapping the id is taken as a current
                                         // category id, and GetCategory is called with it directly.
-                                        var category = IxlaRiaDoc.GetCategory(mongoId);
+                                        var category = IxlaRiaDoc.GetCategory(oldCategoryId);
                                         var oldElementId = Guid.Parse(parts[1]);
 
                                         //Is there a mapping for the nested element?
@@ -568,9 +568,7 @@ namespace IxlaRia.Kernel.Utilities
                 // The name is given without "@" while the SQL uses "@param0"; the binding relies
                 // on the SQLite provider matching names with or without the prefix.
                 parameters[0] = new SQLiteParameter("param0", record.ComponentId.ToString());
-                const string goo = "[ID]";
-
-                string headline = goo;
+                string headline = "[ID]";
 
 
                 string values = "@param0";

@@ -72,16 +72,16 @@ namespace IxlaRia.UI.Controls {
         private static ScrollViewer GetScrollViewer(UIElement element) {
             if(element == null) return null;
 
-            ScrollViewer retour = null;
-            for(int i = 0; (i < System.Windows.Media.VisualTreeHelper.GetChildrenCount(element)) && (retour == null); i++) {
-                ScrollViewer test = System.Windows.Media.VisualTreeHelper.GetChild(element, i)
+            ScrollViewer found = null;
+            for(int i = 0; (i < System.Windows.Media.VisualTreeHelper.GetChildrenCount(element)) && (found == null); i++) {
+                ScrollViewer childScrollViewer = System.Windows.Media.VisualTreeHelper.GetChild(element, i)
                     as ScrollViewer;
-                if(test != null)
-                    retour = test;
+                if(childScrollViewer != null)
+                    found = childScrollViewer;
                 else
-                    retour = GetScrollViewer(System.Windows.Media.VisualTreeHelper.GetChild(element, i) as UIElement);
+                    found = GetScrollViewer(System.Windows.Media.VisualTreeHelper.GetChild(element, i) as UIElement);
             }
-            return retour;
+            return found;
         }
 
         /// <summary>
@@ -133,12 +133,12 @@ namespace IxlaRia.UI.Controls {
                     this.ViewModel.RowHeaderWidth = (int)eDG.CellsPanelHorizontalOffset + showIdAttributeCorrectionFactor;
                     startWithOffset = true;
                 }
-                ScrollViewer ePGSV = GetScrollViewer(eDG);
-                if (ePGSV != null) {
+                ScrollViewer scrollViewer = GetScrollViewer(eDG);
+                if (scrollViewer != null) {
                     // LayoutUpdated fires many times. Removing the handler before adding it keeps
                     // exactly one ScrollChanged subscription.
-                    ePGSV.ScrollChanged -= OnScrollChanged;
-                    ePGSV.ScrollChanged += OnScrollChanged;
+                    scrollViewer.ScrollChanged -= OnScrollChanged;
+                    scrollViewer.ScrollChanged += OnScrollChanged;
                 }
             }
 

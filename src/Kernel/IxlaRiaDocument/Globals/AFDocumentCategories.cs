@@ -483,7 +483,7 @@ namespace IxlaRia.Kernel.IxlaRiaDocument.Globals
         {
             // This snapshot is taken once per element. Property types added while merging are not
             // seen until the next call.
-            List<AFPropertyType> myPropTypes = IxlaRia.IxlaRiaDoc.ListAllActivePropertyTypes();
+            List<AFPropertyType> activePropertyTypes = IxlaRia.IxlaRiaDoc.ListAllActivePropertyTypes();
             foreach (var property in elementFrom.Properties.Values.ToList())
             {
                 if (elementTo.Properties.Any(e => e.Key == property.Id && e.Value.Name == property.Name))
@@ -526,18 +526,18 @@ namespace IxlaRia.Kernel.IxlaRiaDocument.Globals
                     AFProperty p = new AFProperty(property.Name + "*", property.Id, property.PropertyType, property.Value) { CreatedByElementId = property.CreatedByElementId };
                     elementTo.PropertyAdd(p);
                 }
-                else if (myPropTypes.Any(p => p.Id == property.PropertyType.Id))
+                else if (activePropertyTypes.Any(p => p.Id == property.PropertyType.Id))
                 {
-                    AFPropertyType myProp = myPropTypes.FirstOrDefault(p => p.Id == property.PropertyType.Id);
+                    AFPropertyType localPropertyType = activePropertyTypes.FirstOrDefault(p => p.Id == property.PropertyType.Id);
 
-                    AFProperty newProperty = new AFProperty(property.Name, property.Id, myProp, property.Value) { CreatedByElementId = property.CreatedByElementId };
+                    AFProperty newProperty = new AFProperty(property.Name, property.Id, localPropertyType, property.Value) { CreatedByElementId = property.CreatedByElementId };
                     elementTo.PropertyAdd(newProperty);
                 }
-                else if (myPropTypes.Any(p => p.MergeId == property.PropertyType.Id))
+                else if (activePropertyTypes.Any(p => p.MergeId == property.PropertyType.Id))
                 {
-                    AFPropertyType myProp = myPropTypes.FirstOrDefault(p => p.MergeId == property.PropertyType.Id);
+                    AFPropertyType localPropertyType = activePropertyTypes.FirstOrDefault(p => p.MergeId == property.PropertyType.Id);
 
-                    AFProperty newProperty = new AFProperty(property.Name, property.Id, myProp, property.Value) { CreatedByElementId = property.CreatedByElementId };
+                    AFProperty newProperty = new AFProperty(property.Name, property.Id, localPropertyType, property.Value) { CreatedByElementId = property.CreatedByElementId };
                     elementTo.PropertyAdd(newProperty);
                 }
                 else
