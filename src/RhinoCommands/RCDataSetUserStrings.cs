@@ -67,9 +67,9 @@ namespace IxlaRia.RhinoCommands
         protected override Result RunCommand(RhinoDoc doc, RunMode mode)
         {
             try {
-                List<string> aNames  = IxlaRia.IxlaRiaDoc.ListActiveDataSetNames();
+                List<string> dataSetNames  = IxlaRia.IxlaRiaDoc.ListActiveDataSetNames();
 
-                if (aNames.Count <= 0) {
+                if (dataSetNames.Count <= 0) {
                     RhinoApp.WriteLine(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetsNoneInIxlaRia));
 
                     return Result.Cancel;
@@ -80,7 +80,7 @@ namespace IxlaRia.RhinoCommands
                 if (SelectedDataSetName != null) {
                     // Unlike the tracking command, this uses an exact match, so the stored name
                     // must equal an active name.
-                    selectedDataSetIndex = aNames.FindIndex(x => x == SelectedDataSetName);
+                    selectedDataSetIndex = dataSetNames.FindIndex(x => x == SelectedDataSetName);
 
                     if (selectedDataSetIndex < 0) {
                         selectedDataSetIndex = 0;
@@ -89,7 +89,7 @@ namespace IxlaRia.RhinoCommands
 
                 // The resolved name is written back, so a missing or stale selection becomes the
                 // first dataset for later runs.
-                SelectedDataSetName = aNames[selectedDataSetIndex];
+                SelectedDataSetName = dataSetNames[selectedDataSetIndex];
                 AFDataSet ds = IxlaRia.IxlaRiaDoc.GetDataSet(SelectedDataSetName);
 
                 // The default is the opposite of the current state; the UI path uses it as it is,
@@ -101,13 +101,13 @@ namespace IxlaRia.RhinoCommands
                         gs.SetCommandPrompt(IxlaRia.GetTranslationString(RC_Lang_CommandPrompt.DataSetPopulateUserStrings));
                         gs.AcceptNothing(true);
                         int dataSetOList = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DataSet),
-                                                            aNames,
+                                                            dataSetNames,
                                                             selectedDataSetIndex);
                         string offOption = IxlaRia.GetTranslationString(RC_Lang_CommandOption.No);
                         string onOption  = IxlaRia.GetTranslationString(RC_Lang_CommandOption.Yes);
-                        var ctList       = new OptionToggle(ds.Settings.HasUserStrings, offOption, onOption);
-                        int ctOToggle    = gs.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.PopulateUserStrings),
-                                                              ref ctList);
+                        var populateToggle       = new OptionToggle(ds.Settings.HasUserStrings, offOption, onOption);
+                        int populateOptionIndex    = gs.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.PopulateUserStrings),
+                                                              ref populateToggle);
 
                         while (true) {
                             GetResult rc = gs.Get();
@@ -127,9 +127,9 @@ namespace IxlaRia.RhinoCommands
 
                                 if (option.Index == dataSetOList) {
                                     selectedDataSetIndex = option.CurrentListOptionIndex;
-                                    // The list position indexes aNames directly, because the
+                                    // The list position indexes dataSetNames directly, because the
                                     // option list was built from that same list.
-                                    SelectedDataSet      = aNames[option.CurrentListOptionIndex];
+                                    SelectedDataSet      = dataSetNames[option.CurrentListOptionIndex];
 
                                     // clear the current options, so the changes of the dataset selection update
                                     // all options accordingly.
@@ -137,14 +137,14 @@ namespace IxlaRia.RhinoCommands
                                     ds      = IxlaRia.IxlaRiaDoc.GetDataSet(SelectedDataSet);
                                     // The toggle restarts from the newly selected dataset's stored
                                     // value, discarding any change made to the previous one.
-                                    ctList = new OptionToggle(ds.Settings.HasUserStrings, offOption, onOption);
+                                    populateToggle = new OptionToggle(ds.Settings.HasUserStrings, offOption, onOption);
 
                                     dataSetOList = gs.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DataSet),
-                                                                    aNames,
+                                                                    dataSetNames,
                                                                     selectedDataSetIndex);
-                                    ctOToggle = gs.AddOptionToggle(
+                                    populateOptionIndex = gs.AddOptionToggle(
                                       IxlaRia.GetTranslationString(RC_Lang_CommandOption.PopulateUserStrings),
-                                      ref ctList);
+                                      ref populateToggle);
                                 }
 
                                 // Results other than Nothing, Cancel and Option fall through and
@@ -153,7 +153,7 @@ namespace IxlaRia.RhinoCommands
                             }
                         }
 
-                        toggleValue = ctList.CurrentValue;
+                        toggleValue = populateToggle.CurrentValue;
                     }
                 }
 

@@ -126,8 +126,8 @@ namespace IxlaRia.RhinoCommands
                     // Get List of active categories in IxlaRia
                     List<string> names = IxlaRiaDoc.ListActiveCategoryNames().OrderBy(n => n).ToList();
 
-                    // If there are no active categories, names is empty and names[tci] below would
-                    // throw, so the command stops here.
+                    // If there are no active categories, names is empty and names[categoryIndex] below
+                    // would throw, so the command stops here.
                     if (names.Count <= 0)
                     {
 
@@ -136,7 +136,7 @@ namespace IxlaRia.RhinoCommands
                     }
 
                     // Start with the first valid category name
-                    int tci = 0, tei = 0, tpi = 0;
+                    int categoryIndex = 0, elementIndex = 0, propertyIndex = 0;
 
                     // Initial indexes for the list options, category, element, property and colour.
                     int catCombo = 0, eleCombo = 0, propCombo = 0, colorOption = 0;
@@ -154,27 +154,27 @@ namespace IxlaRia.RhinoCommands
                     if (!string.IsNullOrEmpty(RCAbstract.SelectedCategoryName))
                     {
                         // Perform a search for the match for first value starting with the entred string
-                        tci = names.FindIndex(x => x.StartsWith(RCAbstract.SelectedCategoryName, StringComparison.CurrentCulture));
+                        categoryIndex = names.FindIndex(x => x.StartsWith(RCAbstract.SelectedCategoryName, StringComparison.CurrentCulture));
                     }
                     else if (SelectedCategory != null)
                     {
                         // Perform a search for the match for first value starting with the last used value
-                        tci = names.FindIndex(x => x.StartsWith(SelectedCategory, StringComparison.CurrentCulture));
+                        categoryIndex = names.FindIndex(x => x.StartsWith(SelectedCategory, StringComparison.CurrentCulture));
                     }
 
                     // Start with the first Category as default if there is no match
-                    if (tci < 0)
+                    if (categoryIndex < 0)
                     {
-                        tci = 0;
+                        categoryIndex = 0;
                     }
 
                     // AddOptionList returns the option's index in the current option set. That
                     // index is compared against gs.OptionIndex() later, so it must be refreshed
                     // whenever the options are rebuilt.
-                    catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, tci);
+                    catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, categoryIndex);
 
                     // Get category from active categories
-                    category = IxlaRiaDoc.GetCategory(names[tci]);
+                    category = IxlaRiaDoc.GetCategory(names[categoryIndex]);
 
                     // Get list of element names for the selected Category
                     elNames = category.ListElementNames();
@@ -185,27 +185,27 @@ namespace IxlaRia.RhinoCommands
                         if (!string.IsNullOrEmpty(RCAbstract.SelectedElementName))
                         {
                             // Perform a search for the match for first value starting with the entred string
-                            tei = elNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedElementName, StringComparison.CurrentCulture));
+                            elementIndex = elNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedElementName, StringComparison.CurrentCulture));
                         }
                         else if (SelectedElement != null)
                         {
                             // Perform a search for the match for first value starting with the last used value
-                            tei = elNames.FindIndex(x => x.StartsWith(SelectedElement, StringComparison.CurrentCulture));
+                            elementIndex = elNames.FindIndex(x => x.StartsWith(SelectedElement, StringComparison.CurrentCulture));
                         }
 
-                        // The element list is added before a negative tei is reset to 0 below. On
-                        // a miss, AddOptionList is called with -1 as the current index.
-                        eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, tei);
+                        // The element list is added before a negative elementIndex is reset to 0 below.
+                        // On a miss, AddOptionList is called with -1 as the current index.
+                        eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, elementIndex);
 
                         // Initial value is the first element in the list
-                        if (tei < 0)
+                        if (elementIndex < 0)
                         {
-                            tei = 0;
+                            elementIndex = 0;
                         }
 
                         // If the category has no elements, element stays null. A later Enter then
                         // reaches the null check after the loop and returns Failure.
-                        if (category.TryGetElement(elNames[tei], out element))
+                        if (category.TryGetElement(elNames[elementIndex], out element))
                         {
                             prNames = element.ListPropertyNames();
 
@@ -218,23 +218,23 @@ namespace IxlaRia.RhinoCommands
                                 if (!string.IsNullOrEmpty(RCAbstract.SelectedPropertyName))
                                 {
                                     // Perform a search for the match for first value starting with the entred string
-                                    tpi = prNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedPropertyName, StringComparison.CurrentCulture));
+                                    propertyIndex = prNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedPropertyName, StringComparison.CurrentCulture));
                                 }
                                 else if (SelectedProperty != null)
                                 {
                                     // Perform a search for the match for first value starting with the last used value
-                                    tpi = prNames.FindIndex(x => x.StartsWith(SelectedProperty, StringComparison.CurrentCulture));
+                                    propertyIndex = prNames.FindIndex(x => x.StartsWith(SelectedProperty, StringComparison.CurrentCulture));
                                 }
 
                                 // Initial value is the first property in the list
-                                if (tpi < 0)
+                                if (propertyIndex < 0)
                                 {
-                                    tpi = 0;
+                                    propertyIndex = 0;
                                 }
 
-                                propCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Property), prNames, tpi);
+                                propCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Property), prNames, propertyIndex);
 
-                                property = element.GetProperty(prNames[tpi]);
+                                property = element.GetProperty(prNames[propertyIndex]);
 
                                 // Store last selected Property
                                 SelectedProperty = property.Name;
@@ -298,15 +298,15 @@ namespace IxlaRia.RhinoCommands
                             if (gs.OptionIndex() == catCombo)
                             {
                                 // new category has been chosen
-                                tci = cmdOption.CurrentListOptionIndex;
+                                categoryIndex = cmdOption.CurrentListOptionIndex;
                                 // The options are cleared because the new category can have a
                                 // different number of elements and properties. Every index stored
                                 // from before the rebuild is stale.
                                 gs.ClearCommandOptions();
 
-                                catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, tci);
+                                catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, categoryIndex);
 
-                                category = IxlaRiaDoc.GetCategory(names[tci]);
+                                category = IxlaRiaDoc.GetCategory(names[categoryIndex]);
                                 // This branch calls GetElementNames, while the first setup calls
                                 // ListElementNames.
                                 elNames = category.GetElementNames();
@@ -317,22 +317,22 @@ namespace IxlaRia.RhinoCommands
                                     if (!string.IsNullOrEmpty(RCAbstract.SelectedElementName))
                                     {
                                         // Perform a search for the match for first value starting with the entred string
-                                        tei = elNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedElementName, StringComparison.CurrentCulture));
+                                        elementIndex = elNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedElementName, StringComparison.CurrentCulture));
                                     }
                                     else if (SelectedElement != null)
                                     {
                                         // Perform a search for the match for first value starting with the last used value
-                                        tei = elNames.FindIndex(x => x.StartsWith(SelectedElement, StringComparison.CurrentCulture));
+                                        elementIndex = elNames.FindIndex(x => x.StartsWith(SelectedElement, StringComparison.CurrentCulture));
                                     }
-                                    if (tei < 0)
+                                    if (elementIndex < 0)
                                     {
                                         // Initial value is the first items in the list
-                                        tei = 0;
+                                        elementIndex = 0;
                                     }
 
-                                    eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, tei);
+                                    eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, elementIndex);
 
-                                    if (category.TryGetElement(elNames[tei], out element))
+                                    if (category.TryGetElement(elNames[elementIndex], out element))
                                     {
                                         // Store last selected Element
                                         SelectedElement = element.Name;
@@ -348,22 +348,22 @@ namespace IxlaRia.RhinoCommands
                                             if (!string.IsNullOrEmpty(RCAbstract.SelectedPropertyName))
                                             {
                                                 // Perform a search for the match for first value starting with the entred string
-                                                tpi = prNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedPropertyName, StringComparison.CurrentCulture));
+                                                propertyIndex = prNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedPropertyName, StringComparison.CurrentCulture));
                                             }
                                             else if (SelectedProperty != null)
                                             {
                                                 // Perform a search for the match for first value starting with the last used value
-                                                tpi = prNames.FindIndex(x => x.StartsWith(SelectedProperty, StringComparison.CurrentCulture));
+                                                propertyIndex = prNames.FindIndex(x => x.StartsWith(SelectedProperty, StringComparison.CurrentCulture));
                                             }
-                                            if (tpi < 0)
+                                            if (propertyIndex < 0)
                                             {
                                                 // Initial value is the first items in the list
-                                                tpi = 0;
+                                                propertyIndex = 0;
                                             }
 
-                                            propCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Property), prNames, tpi);
+                                            propCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Property), prNames, propertyIndex);
 
-                                            property = element.GetProperty(prNames[tpi]);
+                                            property = element.GetProperty(prNames[propertyIndex]);
 
                                             // Store last selected Property
                                             SelectedProperty = property.Name;
@@ -401,16 +401,16 @@ namespace IxlaRia.RhinoCommands
                             else if (gs.OptionIndex() == eleCombo)
                             {
                                 // new element has been chosen
-                                tei = cmdOption.CurrentListOptionIndex;
-                                // The category list is re-added with tci, so choosing a new
+                                elementIndex = cmdOption.CurrentListOptionIndex;
+                                // The category list is re-added with categoryIndex, so choosing a new
                                 // element keeps the category selection.
                                 gs.ClearCommandOptions();
 
-                                catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, tci);
-                                eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, tei);
+                                catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, categoryIndex);
+                                eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, elementIndex);
 
                                 // Check if there is any Element to deal with
-                                if (category.TryGetElement(elNames[tei], out element))
+                                if (category.TryGetElement(elNames[elementIndex], out element))
                                 {
                                     // Store last selected Element
                                     SelectedElement = element.Name;
@@ -426,22 +426,22 @@ namespace IxlaRia.RhinoCommands
                                         if (!string.IsNullOrEmpty(RCAbstract.SelectedPropertyName))
                                         {
                                             // Perform a search for the match for first value starting with the entred string
-                                            tpi = prNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedPropertyName, StringComparison.CurrentCulture));
+                                            propertyIndex = prNames.FindIndex(x => x.StartsWith(RCAbstract.SelectedPropertyName, StringComparison.CurrentCulture));
                                         }
                                         else if (SelectedProperty != null)
                                         {
                                             // Perform a search for the match for first value starting with the last used value
-                                            tpi = prNames.FindIndex(x => x.StartsWith(SelectedProperty, StringComparison.CurrentCulture));
+                                            propertyIndex = prNames.FindIndex(x => x.StartsWith(SelectedProperty, StringComparison.CurrentCulture));
                                         }
-                                        if (tpi < 0)
+                                        if (propertyIndex < 0)
                                         {
                                             // Initial value is the first items in the list
-                                            tpi = 0;
+                                            propertyIndex = 0;
                                         }
 
-                                        propCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Property), prNames, tpi);
+                                        propCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Property), prNames, propertyIndex);
 
-                                        property = element.GetProperty(prNames[tpi]);
+                                        property = element.GetProperty(prNames[propertyIndex]);
 
                                         // Store last selected Property
                                         SelectedProperty = property.Name;
@@ -478,17 +478,17 @@ namespace IxlaRia.RhinoCommands
                             else if (gs.OptionIndex() == propCombo)
                             {
                                 // new property has been chosen
-                                tpi = cmdOption.CurrentListOptionIndex;
+                                propertyIndex = cmdOption.CurrentListOptionIndex;
                                 // Choosing a property rebuilds all three lists but keeps elNames
                                 // and prNames from the last selection, so they must still match
                                 // the current category and element.
                                 gs.ClearCommandOptions();
 
-                                catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, tci);
-                                eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, tei);
-                                propCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Property), prNames, tpi);
+                                catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, categoryIndex);
+                                eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, elementIndex);
+                                propCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Property), prNames, propertyIndex);
 
-                                property = element.GetProperty(prNames[tpi]);
+                                property = element.GetProperty(prNames[propertyIndex]);
 
                                 // Store last selected Property
                                 SelectedProperty = property.Name;

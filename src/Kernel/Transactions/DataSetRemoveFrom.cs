@@ -72,7 +72,7 @@ namespace IxlaRia.Kernel.Transactions
             {
                 transArgs.DictIds = new Dictionary<AFDataSet, List<Guid>>();
 
-                Dictionary<AFDataSet, Dictionary<ModelComponent, AFRecord>> removeOb = new Dictionary<AFDataSet, Dictionary<ModelComponent, AFRecord>>();
+                Dictionary<AFDataSet, Dictionary<ModelComponent, AFRecord>> recordsByDataSet = new Dictionary<AFDataSet, Dictionary<ModelComponent, AFRecord>>();
                 List<Guid> dataSetsToRemove = new List<Guid>();
                 
                 
@@ -117,7 +117,7 @@ namespace IxlaRia.Kernel.Transactions
                     }
                     if (objs.Count > 0)
                     {
-                        removeOb.Add(dataSet, objs);
+                        recordsByDataSet.Add(dataSet, objs);
                     }
 
 
@@ -165,9 +165,9 @@ namespace IxlaRia.Kernel.Transactions
                                     foreach(var atterId in attrs.Select(a => a.Id).Distinct())
                                     {
                                         
-                                        var objAttr = attrs.FirstOrDefault(a => a.Id == atterId).Name;
-                                        if (!columns.Contains(objAttr))
-                                            dataSet.AttributeRemove(objAttr);
+                                        var attributeName = attrs.FirstOrDefault(a => a.Id == atterId).Name;
+                                        if (!columns.Contains(attributeName))
+                                            dataSet.AttributeRemove(attributeName);
                                     }
                                 }
                                 
@@ -185,12 +185,12 @@ namespace IxlaRia.Kernel.Transactions
                 // update datastores
                 Dictionary<Guid, DataTable> tables = new Dictionary<Guid, DataTable>();
             
-                foreach (var removeOb2 in removeOb)
+                foreach (var dataSetEntry in recordsByDataSet)
                 {                   
                     
                     
                     // build sql list
-                    AFDataSet dataSet = removeOb2.Key;
+                    AFDataSet dataSet = dataSetEntry.Key;
 
                     List<string> sql = new List<string>();
 
@@ -201,41 +201,41 @@ namespace IxlaRia.Kernel.Transactions
                     // holds the rows that Add re-inserts on undo.
                     tables.Add(dataSet.Id, dataSet.GetDataTable());
 
-                    foreach (var removeObs in removeOb2.Value)
+                    foreach (var recordPair in dataSetEntry.Value)
                     {
                         // A loaded record is flagged for this data set. The model component is
                         // dropped only when no other data set still holds the record. A record in
                         // any state other than Loaded or Deleted is detached from the data set
                         // instead.
-                        switch (removeObs.Value.State)
+                        switch (recordPair.Value.State)
                         {
 
                             case RecordState.Loaded:
-                                removeObs.Value.FlagItem(dataSet);
+                                recordPair.Value.FlagItem(dataSet);
                                 // This checks the record's remaining data sets after FlagItem, so
                                 // the component stays if another data set still holds it.
-                                if (!removeObs.Value.DataSets.Any(d => d.Key.Id != dataSet.Id))
+                                if (!recordPair.Value.DataSets.Any(d => d.Key.Id != dataSet.Id))
                                 {
-                                    IxlaRiaDoc.ModelComponents.RemoveComponent(removeObs.Key);
+                                    IxlaRiaDoc.ModelComponents.RemoveComponent(recordPair.Key);
                                 }
                                 break;
                             case RecordState.Deleted:
-                                removeObs.Value.FlagItem(dataSet);
+                                recordPair.Value.FlagItem(dataSet);
                                 break;
                             default:
-                                removeObs.Value.TryRemoveDataSet(dataSet);
+                                recordPair.Value.TryRemoveDataSet(dataSet);
                                 break;
                         }
 
-                        dataSet.RemoveIxlaRiaObject(removeObs.Key.Id);
+                        dataSet.RemoveIxlaRiaObject(recordPair.Key.Id);
 
     
 
                         // Delete by ID inside this data set's own table; a "]" in the table name
                         // is doubled so the name stays inside the bracketed identifier.
-                        sql.Add("DELETE FROM [" + dataSet.Name?.Replace("]", "]]") + "] WHERE ID='" + removeObs.Key.Id + "';");
+                        sql.Add("DELETE FROM [" + dataSet.Name?.Replace("]", "]]") + "] WHERE ID='" + recordPair.Key.Id + "';");
 
-                        removes.Add(removeObs.Key);
+                        removes.Add(recordPair.Key);
                     }
 
 
