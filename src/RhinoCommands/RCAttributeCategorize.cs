@@ -131,8 +131,8 @@ namespace IxlaRia.RhinoCommands
                     
 
                     // Create-new starts as Yes on every run.
-                    OptionToggle field = new OptionToggle(true, IxlaRia.GetTranslationString(RC_Lang_CommandOption.No), IxlaRia.GetTranslationString(RC_Lang_CommandOption.Yes));
-                    int fieldOption = getString.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.CreateNew), ref field);
+                    OptionToggle createNewToggle = new OptionToggle(true, IxlaRia.GetTranslationString(RC_Lang_CommandOption.No), IxlaRia.GetTranslationString(RC_Lang_CommandOption.Yes));
+                    int createNewOptionIndex = getString.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.CreateNew), ref createNewToggle);
 
                     while (true)
                     {
@@ -208,7 +208,7 @@ namespace IxlaRia.RhinoCommands
                                     listOption = 0;
                                 }
                                 
-                                fieldOption = getString.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.CreateNew), ref field);
+                                createNewOptionIndex = getString.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.CreateNew), ref createNewToggle);
                             }
                             else if (getString.OptionIndex() == listOption)
                             {
@@ -220,7 +220,7 @@ namespace IxlaRia.RhinoCommands
                                 getString.AcceptNothing(true);
                                 dsOption = getString.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.DataSet), OrderedDataSetNames, selectedDataSetIndex);
                                 listOption = getString.AddOptionList(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Attribute), OrderedAttributeNames, selectedAttributeIndex);
-                                fieldOption = getString.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.CreateNew), ref field);
+                                createNewOptionIndex = getString.AddOptionToggle(IxlaRia.GetTranslationString(RC_Lang_CommandOption.CreateNew), ref createNewToggle);
                                 this.selectedAttribute = OrderedAttributeNames[selectedAttributeIndex];
 
                             }
@@ -255,7 +255,7 @@ namespace IxlaRia.RhinoCommands
                         DataSetName = selectedDataSet,
                         AttributeName = selectedAttribute,
                         String1 = categoryName,
-                        OptionToggle = field.CurrentValue,
+                        OptionToggle = createNewToggle.CurrentValue,
                     };
 
                     IxlaRia.IxlaRiaDoc.ExecuteCommand(args);

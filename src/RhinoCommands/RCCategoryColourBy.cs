@@ -100,13 +100,13 @@ namespace IxlaRia.RhinoCommands
 				IxlaRiaDoc.ExecuteCommand(args);
 
 				// The on/off word is fixed English text passed into the translated message.
-				string with = "off";
+				string stateWord = "off";
 				if (Status)
 				{
-					with = "on";
+					stateWord = "on";
 				}
 
-				RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.CategoryColourByReturn, SelectedAttributeName, with));
+				RhinoApp.WriteLine(GetTranslationString(RC_Lang_CommandPrompt.CategoryColourByReturn, SelectedAttributeName, stateWord));
 
 				// The undo event is registered only after the command has run without an
 				// AFException.

@@ -133,9 +133,9 @@ namespace IxlaRia.Kernel.Transactions {
 					// to its UserData
 					// add the record to the DataSet
 					// check the values and update the ordinal list
-					foreach (var item3 in item.Value.Records) {
+					foreach (var recordEntry in item.Value.Records) {
 						// get the RhinoObject 
-						if (IxlaRiaUtilities.TryGetRhinoObject(item3.Key, out RhinoObject rhObj)) {
+						if (IxlaRiaUtilities.TryGetRhinoObject(recordEntry.Key, out RhinoObject rhObj)) {
 
 							AFRecord newAFRecord;
 
@@ -157,7 +157,7 @@ namespace IxlaRia.Kernel.Transactions {
 							}
 
 							// create a ArchivableDictionary from the Values of the record
-							ArchivableDictionary dict = IxlaRiaUtilities.ConvertAPIRecordtoDict(item3.Value);
+							ArchivableDictionary dict = IxlaRiaUtilities.ConvertAPIRecordtoDict(recordEntry.Value);
 							// SerializedRecordData[dataSet name]
 							newAFRecord.SerializedRecordData.Set(newAFDataSet.Name, dict);
 
@@ -168,11 +168,11 @@ namespace IxlaRia.Kernel.Transactions {
 								addedObjects.Add(Tuple.Create(newAFDataSet, (ModelComponent)rhObj, newAFRecord));
 
 								// add the data to the database 
-									argRowsToCreate.Add(SQL.FromArchivableDictionary(newAFDataSet, dict, item3.Key, ref recordDbId));
+									argRowsToCreate.Add(SQL.FromArchivableDictionary(newAFDataSet, dict, recordEntry.Key, ref recordDbId));
 							}
 						}
 						// here we look for a Group
-						else if (IxlaRiaUtilities.TryGetGroup(item3.Key, out Group group)) {
+						else if (IxlaRiaUtilities.TryGetGroup(recordEntry.Key, out Group group)) {
 
 							AFRecord newAFRecord;
 
@@ -183,7 +183,7 @@ namespace IxlaRia.Kernel.Transactions {
 							}
 							else {
 								newAFRecord = new AFRecord() {
-									ComponentId = item3.Key,
+									ComponentId = recordEntry.Key,
 									SerializedRecordData = new ArchivableDictionary()
 								};
 								group.UserData.Add(newAFRecord);
@@ -192,7 +192,7 @@ namespace IxlaRia.Kernel.Transactions {
 							// if the newAFObject is created add it to the Modelcomponent dictionary and add the data to SQLiteDB
 
 							// create a ArchivableDictionary from the Values of the record
-							ArchivableDictionary dict = IxlaRiaUtilities.ConvertAPIRecordtoDict(item3.Value);
+							ArchivableDictionary dict = IxlaRiaUtilities.ConvertAPIRecordtoDict(recordEntry.Value);
 							// SerializedRecordData[dataSet name]
 							newAFRecord.SerializedRecordData.Set(newAFDataSet.Name, dict);
 
@@ -202,11 +202,11 @@ namespace IxlaRia.Kernel.Transactions {
 								addedObjects.Add(Tuple.Create(newAFDataSet, (ModelComponent)group, newAFRecord));
 
 								// add the data to the database 
-								argRowsToCreate.Add(SQL.FromArchivableDictionary(newAFDataSet, dict, item3.Key, ref recordDbId));
+								argRowsToCreate.Add(SQL.FromArchivableDictionary(newAFDataSet, dict, recordEntry.Key, ref recordDbId));
 							}
 						}
 						else {
-							throw new AFException(AFExceptionCode.Failed, IxlaRia.GetTranslationString(AF_Lang_Exception.IxlaRiaRecordCouldNotBeAddedToRhinoObject, item3.Key.ToString()));
+							throw new AFException(AFExceptionCode.Failed, IxlaRia.GetTranslationString(AF_Lang_Exception.IxlaRiaRecordCouldNotBeAddedToRhinoObject, recordEntry.Key.ToString()));
 						}
 					}
 

@@ -163,21 +163,21 @@ namespace IxlaRia.Kernel.Types.Categories {
         /// match too, so two types with the same name but different Ids do not compare equal.
         /// </summary>
         internal static bool Compare( this AFPropertyType propertyType1, APIPropertyType propertyType2 ) {
-            bool boo = true;
+            bool isEqual = true;
 
             if ( propertyType1.Id != propertyType2.Id ) {
-                boo = false;
+                isEqual = false;
             }
 
             if ( propertyType1.Name != propertyType2.Name ) {
-                boo = false;
+                isEqual = false;
             }
 
             if ( propertyType1.BaseType != propertyType2.BaseType.ToAFPropertyBaseType() ) {
-                boo = false;
+                isEqual = false;
             }
 
-            return boo;
+            return isEqual;
         }
     }
 }

@@ -578,8 +578,8 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                   if (Guid.TryParse(catElNames[0], out Guid elId) && elId != Guid.Empty)
                   {
                     // The stored category value has the form "categoryId_elementId_elementName".
-                    var elname = atter.CategoryId + "_" + elId + "_" + catElNames[1].Trim();
-                    sql += "'" + elname.Replace("'", "''") + "' WHERE ID='" + kvp.Key.ToString() + "';";
+                    var storedValue = atter.CategoryId + "_" + elId + "_" + catElNames[1].Trim();
+                    sql += "'" + storedValue.Replace("'", "''") + "' WHERE ID='" + kvp.Key.ToString() + "';";
                   }
                   else
                   {

@@ -293,14 +293,14 @@ namespace IxlaRia.Kernel.Types.Records
         // own ComponentId.
         OldObjectId = src.ComponentId;
 
-        var An = new AFRecordEventArgs()
+        var eventArgs = new AFRecordEventArgs()
         {
           Record = this,
           Type = AFRecordEventType.ObjectCopied
         };
 
         //A new Component is created
-        OnIxlaRiaRecordEvent?.Invoke(source, An);
+        OnIxlaRiaRecordEvent?.Invoke(source, eventArgs);
       }
     }
 
