@@ -632,9 +632,7 @@ namespace IxlaRia.API
             {
                 IsRegistered(clientId);
 
-                APISchema schema = new APISchema(clientId, isMerge);
-
-                return schema;
+                return new APISchema(clientId, isMerge);
             }
             catch (APIException)
             {

@@ -590,8 +590,7 @@ namespace IxlaRia.RhinoCommands
                                 if (rgba.Length == 4 &&
                                     int.TryParse(rgba[0], out int r) && int.TryParse(rgba[1], out int g) && int.TryParse(rgba[2], out int b) && int.TryParse(rgba[3], out int a))
                                 {
-                                    AFColour afColour = new AFColour(Color.FromArgb(r, g, b, a));
-                                    newValue = afColour;
+                                    newValue = new AFColour(Color.FromArgb(r, g, b, a));
                                 }
                                 else
                                 {

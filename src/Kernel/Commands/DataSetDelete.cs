@@ -211,8 +211,6 @@ namespace IxlaRia.Kernel.Commands
 
                     foreach (Rhino.DocObjects.RhinoObject com in this.CmdArgs.Components)
                     {
-                        var com2 = com;
-
                         // An object that cannot be undeleted is skipped, so no record is added for
                         // it and its rows are not restored.
                         if (IxlaRia.IxlaRiaDoc.RhinoDocument.Objects.Undelete(com))
@@ -260,11 +258,11 @@ namespace IxlaRia.Kernel.Commands
                                 var newDataRow = dict.Value.Rows.Find(com.Id);
                                 if (newDataRow != null)
                                 {
-                                    set.AFObjectTryAdd(com2, rec, out var obj);
+                                    set.AFObjectTryAdd(com, rec, out var obj);
                                 }
                             }
 
-                            if (dataSet.AFObjectTryAdd(com2, rec, out var afObject))
+                            if (dataSet.AFObjectTryAdd(com, rec, out var afObject))
                             {
                                 IxlaRia.IxlaRiaDoc.ModelComponents.ObjectTryAdd(afObject);
                             }

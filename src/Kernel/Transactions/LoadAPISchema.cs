@@ -88,8 +88,7 @@ namespace IxlaRia.Kernel.Transactions {
 							// if the dataSet can be merged we have the option to add records to the source
 							// afterwards
 							if (existingAFDataSet.Compare(item.Value)) {
-								var dataSet = existingAFDataSet;
-								newAFDataSet = dataSet;
+								newAFDataSet = existingAFDataSet;
 								// the set the client checked out to merge into is unlocked again, as below
 								newAFDataSet.UnLock();
 							}
@@ -229,7 +228,7 @@ namespace IxlaRia.Kernel.Transactions {
 
 				// geometric values are taken from the Rhino objects once the rows exist
 				foreach (var dataSet in newDataSets.Concat(newVirtualDataSets).Where(d => d.ContainsAttributeType(Types.Attributes.AFAttributeType.ObjectProperty))) {
-					dataSet.UpdateGeometricAttributes(dataSet.Records.Values.Select(o => (ModelComponent)o.Component).ToList());
+					dataSet.UpdateGeometricAttributes(dataSet.Records.Values.Select(o => o.Component).ToList());
 				}
 			}
 

@@ -53,7 +53,7 @@ namespace IxlaRia.UI.Layouts
                 Height = 14,
                 Width = 14,
                 Style = "StackLayoutButtonStyle",
-                ToolTip = ((string)IxlaRia.GetTranslationString(AF_Lang_Information.DataSetColourButtonLayoutToolTip)),
+                ToolTip = IxlaRia.GetTranslationString(AF_Lang_Information.DataSetColourButtonLayoutToolTip),
             };
             // OneWay binding means the swatch follows DataSetColour. The hover handlers also write
             // BackgroundColor directly, so a later change to DataSetColour overwrites any hover

@@ -135,8 +135,7 @@ namespace IxlaRia.Kernel.IxlaRiaDocument.Globals
         {
             try
             {
-                var names = Categories.Values.Where(c => !c.IsLocked).Select(n => n.Name).ToList();
-                return names;
+                return Categories.Values.Where(c => !c.IsLocked).Select(n => n.Name).ToList();
             }
             catch (ArgumentNullException ex)
             {

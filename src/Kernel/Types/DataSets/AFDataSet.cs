@@ -431,8 +431,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                 {
                     if (Records.Count > 0)
                     {
-                        var rhObjsToUpdate = Records.Values.Select(o => (ModelComponent)o.Component).ToList();
-                        UpdateGeometricAttributes(rhObjsToUpdate);
+                        UpdateGeometricAttributes(Records.Values.Select(o => o.Component).ToList());
                     }
                 }
 
@@ -476,8 +475,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                 {
                     if (Records.Count > 0)
                     {
-                        var rhObjsToUpdate = Records.Values.Select(o => (ModelComponent)o.Component).ToList();
-                        UpdateGeometricAttributes(rhObjsToUpdate);
+                        UpdateGeometricAttributes(Records.Values.Select(o => o.Component).ToList());
                     }
                 }
 
@@ -611,8 +609,7 @@ namespace IxlaRia.Kernel.Types.DataSets
                 }
             }
 
-            var outvalue = Math.Pow(mul, 1.0f / rowCount);
-            return outvalue;
+            return Math.Pow(mul, 1.0f / rowCount);
         }
 
         internal void RestoreData(DataTable dataTable, AFAttribute attribute)
