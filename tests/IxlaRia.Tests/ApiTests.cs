@@ -9,7 +9,7 @@ using Xunit;
 
 namespace IxlaRia.Tests
 {
-    /// <summary>The public API for other plug-ins (JOBS.md X1–X10) and AF_Bake (H1).</summary>
+    /// <summary>The public API for other plug-ins and AF_Bake.</summary>
     public class ApiTests
     {
         /// <summary>Draws a box and returns its id.</summary>
@@ -64,7 +64,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X1_RegisterColourUnregister()
+        public void RegisterColourUnregister()
         {
             Host.NewDocument();
             Guid client = IxlaRiaAPI.PluginRegister("X1", IxlaRiaAPI.New(255, 1, 2, 3));
@@ -91,7 +91,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X2_EventsOnAndOff()
+        public void EventsOnAndOff()
         {
             Host.NewDocument();
             Guid box = Box();
@@ -115,7 +115,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X3_DataSetsFindNewCheckOutRollbackCheckIn()
+        public void DataSetsFindNewCheckOutRollbackCheckIn()
         {
             Host.NewDocument();
             Guid box = Box();
@@ -150,7 +150,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X4_SchemaObjectsInMemory()
+        public void SchemaObjectsInMemory()
         {
             Host.NewDocument();
             Guid client = IxlaRiaAPI.PluginRegister("X4");
@@ -182,7 +182,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X5_Categories()
+        public void CategoriesNewGetAndCommit()
         {
             Host.NewDocument();
             Guid client = IxlaRiaAPI.PluginRegister("X5");
@@ -204,7 +204,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X6_PropertyTypes()
+        public void PropertyTypesNewGetAndCommit()
         {
             Host.NewDocument();
             Guid client = IxlaRiaAPI.PluginRegister("X6");
@@ -228,7 +228,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X7_CommitSchema()
+        public void CommitSchema()
         {
             Host.NewDocument();
             Guid box = Box();
@@ -271,7 +271,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X8_PanelSelectionNeedsThePanel()
+        public void PanelSelectionNeedsThePanel()
         {
             Host.NewDocument();
             Guid client = IxlaRiaAPI.PluginRegister("X8");
@@ -282,7 +282,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X9_QueryExecute()
+        public void QueryExecute()
         {
             Host.NewDocument();
             Guid box = Box();
@@ -295,7 +295,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void X10_FindRhinoObjectsAndGroups()
+        public void FindRhinoObjectsAndGroups()
         {
             Host.NewDocument();
             Guid box = Box();
@@ -307,7 +307,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void H1_BakeAsOneUndoStep()
+        public void BakeAsOneUndoStep()
         {
             Host.NewDocument();
             Guid box = Box();
@@ -342,7 +342,7 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
-        public void H1_UndoOfABakeThatReplacedADataSetBringsItBack()
+        public void UndoOfABakeThatReplacedADataSetBringsItBack()
         {
             Host.NewDocument();
             Guid b1 = Box(), b2 = Box(), l1 = Box();

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace IxlaRia.Tests
 {
-    /// <summary>The data-set jobs (D1–D8) and the host's objects in data sets (O1–O3), typed on the command line.</summary>
+    /// <summary>The data-set commands and the host's objects in data sets, typed on the command line.</summary>
     public class DataSetTests
     {
         /// <summary>Two points and the data sets Walls and Doors; returns the points' ids.</summary>

@@ -71,7 +71,7 @@ namespace IxlaRia.UI.ViewModels
         {
             get
             {
-                //Solve Multiple DataSetNames for Task-InconcistantAttributes
+                // A single data set name gets the singular label.
                 if (DataSetNames != null)
                 {
                     if(DataSetNames.Count == 1)
