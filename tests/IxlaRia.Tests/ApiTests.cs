@@ -23,16 +23,6 @@ namespace IxlaRia.Tests
             return id;
         }
 
-        /// <summary>What the action printed.</summary>
-        private static string Printed(Action action)
-        {
-            var output = new System.IO.StringWriter();
-            var old = Console.Out;
-            Console.SetOut(output);
-            try { action(); } finally { Console.SetOut(old); }
-            return output.ToString();
-        }
-
         /// <summary>A data set "Boxes" with a String and a Volume attribute and one record for the object.</summary>
         private static APISchema Schema(Guid client, Guid objectId, string dataSetName = "Boxes")
         {
@@ -315,7 +305,7 @@ namespace IxlaRia.Tests
             APISchema schema = Schema(client, box);
             schema.PropertyTypesAdd(IxlaRiaAPI.PropertyTypeNew(client, "Kind", APIPropertyBaseType.String));
             schema.CategoryAdd(IxlaRiaAPI.CategoryNew(client, "Parts", IxlaRiaAPI.New(255, 1, 2, 3)));
-            string output = Printed(() => schema.Commit(true));
+            string output = Host.Printed(() => schema.Commit(true));
             Assert.Contains("IxlaRia Bake", output);
             Assert.True(IxlaRia.IxlaRiaDoc.ContainsDataSet("Boxes"));
 

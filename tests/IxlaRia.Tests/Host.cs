@@ -26,16 +26,25 @@ namespace IxlaRia.Tests
 
         internal static string Run(params string[] lines)
         {
-            var output = new StringWriter();
-            TextWriter old = Console.Out;
-            Console.SetOut(output);
-            try
+            return Printed(() =>
             {
                 HostEngine.SetInput(new StringReader(string.Empty));
                 foreach (string line in lines)
                 {
                     HostEngine.RunLine(line);
                 }
+            });
+        }
+
+        /// <summary>What the action printed.</summary>
+        internal static string Printed(Action action)
+        {
+            var output = new StringWriter();
+            TextWriter old = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
             }
             finally
             {

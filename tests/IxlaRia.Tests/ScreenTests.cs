@@ -99,19 +99,9 @@ namespace IxlaRia.Tests
         {
             Host.NewDocument();
             Host.Run("IxlaRia");
-            var output = new StringWriter();
-            TextWriter old = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                new UI.ViewModels.AFPanelViewModel().PropertyRenameCommand.Execute();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
+            string output = Host.Printed(() => new UI.ViewModels.AFPanelViewModel().PropertyRenameCommand.Execute());
 
-            Assert.Contains("Command: _-AF_PropertyRename", output.ToString());
+            Assert.Contains("Command: _-AF_PropertyRename", output);
         }
 
         [Fact]
@@ -119,22 +109,15 @@ namespace IxlaRia.Tests
         {
             Host.NewDocument();
             Host.Run("IxlaRia");
-            var output = new StringWriter();
-            TextWriter old = Console.Out;
-            Console.SetOut(output);
-            try
+            var viewModel = new AFCategoryViewModel();
+            string output = Host.Printed(() =>
             {
-                var viewModel = new AFCategoryViewModel();
                 viewModel.CategoryChangeColourCommand.Execute();
                 viewModel.ElementChangeColourCommand.Execute();
-            }
-            finally
-            {
-                Console.SetOut(old);
-            }
+            });
 
-            Assert.Contains("Command: _-AF_CategoryChangeColour", output.ToString());
-            Assert.Contains("Command: _-AF_ElementChangeColour", output.ToString());
+            Assert.Contains("Command: _-AF_CategoryChangeColour", output);
+            Assert.Contains("Command: _-AF_ElementChangeColour", output);
         }
 
         /// <summary>An import of a set "Walls" whose attribute "Height" has another type: both
