@@ -130,7 +130,7 @@ namespace IxlaRia
 					#region IxlaRia
 					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter_PerDoc;
 					byte[] persist = archive.ReadByteArray();
-					formatter_PerDoc = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+					formatter_PerDoc = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter() { Binder = new AFSerializationBinder() };
 					stream.Write(persist, 0, persist.Length);
 					stream.Seek(0, System.IO.SeekOrigin.Begin);
 					Kernel.IO.AFPersistantDocument pdoc = (Kernel.IO.AFPersistantDocument)formatter_PerDoc.Deserialize(stream);
@@ -139,7 +139,7 @@ namespace IxlaRia
 					byte[] writeData = archive.ReadByteArray();
 					stream = new System.IO.MemoryStream();
 					System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter_Tables;
-					formatter_Tables = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+					formatter_Tables = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter() { Binder = new AFSerializationBinder() };
 					stream.Write(writeData, 0, writeData.Length);
 					stream.Seek(0, System.IO.SeekOrigin.Begin);
 					List<Kernel.IO.WriteDataSet> loadedTables = (List<Kernel.IO.WriteDataSet>)formatter_Tables.Deserialize(stream);

@@ -128,7 +128,7 @@ namespace IxlaRia.Kernel.IO {
 			get {
 				var stream = new MemoryStream();
 				try {
-					var formatter = new BinaryFormatter();
+					var formatter = new BinaryFormatter() { Binder = new AFSerializationBinder() };
 					stream.Write(Schema, 0, Schema.Length);
 					stream.Seek(0, SeekOrigin.Begin);
 					return (Dictionary<string, AFAttribute>)formatter.Deserialize(stream);

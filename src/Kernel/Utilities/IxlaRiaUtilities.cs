@@ -274,7 +274,7 @@ namespace IxlaRia.Kernel.Utilities
 
             try
             {
-                BinaryFormatter formatter = new BinaryFormatter();
+                BinaryFormatter formatter = new BinaryFormatter() { Binder = new AFSerializationBinder() };
 
                 memStream.Write(value, 0, value.Length);
 

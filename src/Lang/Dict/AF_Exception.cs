@@ -158,6 +158,10 @@ namespace IxlaRia.Lang.Dict
                     "Specified file '{0}' is not valid."
                 },
                 {
+                    AF_Lang_Exception.FileTypeNotAllowed,
+                    "Type '{0}' is not allowed in IxlaRia data."
+                },
+                {
                     AF_Lang_Exception.IsTrackingCouldNotBeWrittenToUIElement,
                     "Tracking could not be written to UI element - UI element not found or of wrong type."
                 },

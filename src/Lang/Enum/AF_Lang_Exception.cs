@@ -42,6 +42,7 @@ namespace IxlaRia.Lang.Enum
         ElementWithNameAlreadyInCategory,
         ElementWithNameNotInCategory,
         FileNotValid,
+        FileTypeNotAllowed,
         IsTrackingCouldNotBeWrittenToUIElement,
         /// <summary>
         /// Duplicate-key failures are reported through this key.
