@@ -65,6 +65,12 @@ namespace IxlaRia.Tests
             IxlaRiaAPI.DataEventHandler += handler;
             Host.Run("IxlaRia", "AF_CategoryNew Walls");
             Assert.Equal(1, added); // once, however many clients are registered
+            APIEventType renamed = APIEventType.None;
+            APIEvent.APIEventHandler onRename = (s, e) => renamed = e.EventType;
+            IxlaRiaAPI.DataEventHandler += onRename;
+            Host.Run("AF_CategoryRename Category=Walls Timber");
+            IxlaRiaAPI.DataEventHandler -= onRename;
+            Assert.Equal(APIEventType.CategoryUpdate, renamed);
             Assert.True(IxlaRiaAPI.ClientColourChange(client, IxlaRiaAPI.New(System.Drawing.Color.Red)));
             Assert.Equal(System.Drawing.Color.Red.ToArgb(), ((System.Drawing.Color)IxlaRia.IxlaRiaDoc.APIManager.GetIxlaRiaClient(client).Colour).ToArgb());
             Assert.True(IxlaRiaAPI.PluginUnRegister(client));
@@ -189,6 +195,13 @@ namespace IxlaRia.Tests
             // Brick left out, Stone added: the document keeps exactly the client's elements
             stored.UpdateElements(new List<APIElement> { IxlaRiaAPI.ElementNew(client, "Stone", new List<APIProperty>(), IxlaRiaAPI.New(255, 2, 2, 2)) });
             IxlaRiaAPI.CategoryCommit(stored, false);
+            Assert.Equal(new[] { "Stone" }, IxlaRia.IxlaRiaDoc.GetCategory("Walls").Elements.Values.Select(e => e.Name));
+
+            // undo of a commit with history gives the category its old elements back
+            APICategory again = IxlaRiaAPI.CategoryGet(client, "Walls", true);
+            again.UpdateElements(new List<APIElement> { IxlaRiaAPI.ElementNew(client, "Clay", new List<APIProperty>(), IxlaRiaAPI.New(255, 3, 3, 3)) });
+            IxlaRiaAPI.CategoryCommit(again, true);
+            IxlaRia.IxlaRiaDoc.Undo();
             Assert.Equal(new[] { "Stone" }, IxlaRia.IxlaRiaDoc.GetCategory("Walls").Elements.Values.Select(e => e.Name));
             IxlaRiaAPI.PluginUnRegister(client);
         }

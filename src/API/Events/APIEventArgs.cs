@@ -47,10 +47,8 @@ namespace IxlaRia.API.Events
                         case AFDataEventType.CategoryNew:
                             EventType = APIEventType.CategoryNew;
                             break;
-                        // A category rename is reported as a property type update, not as
-                        // CategoryUpdate.
                         case AFDataEventType.CategoryRename:
-                            EventType = APIEventType.PropertyTypeUpdate;
+                            EventType = APIEventType.CategoryUpdate;
                             break;
                         case AFDataEventType.DataSetClose:
                             EventType = APIEventType.DataSetClose;

@@ -121,13 +121,15 @@ namespace IxlaRia.Kernel.Commands
 
         /// <summary>
         /// Undo deletes the recreated category and every property type its elements use. It then
-        /// re-adds the rollback copies of the property types that existed before Execute.
+        /// re-adds the rollback copies of the property types that existed before Execute, and the
+        /// original category with its elements from RollbackCategory.
         /// </summary>
         internal override AFTransactionEventArgs UnExecute()
         {
             // 0) Validate
             // 1) Delete category with same name
             // 2) Delete categories properties
+            // 3) Recreate the original category with its elements
             // 5) Event
 
             try
@@ -158,6 +160,14 @@ namespace IxlaRia.Kernel.Commands
                     foreach (var rollbackType in this.CmdArgs.RollbackPropertyTypes.Where(p => !IxlaRia.IxlaRiaDoc.ContainsPropertyType(p.Id)))
                     {
                         IxlaRia.IxlaRiaDoc.NewPropertyType(rollbackType);
+                    }
+
+                    // 3)
+                    var oldCategory = IxlaRia.IxlaRiaDoc.NewCategory(this.CmdArgs.RollbackCategory.Name, this.CmdArgs.RollbackCategory.Id,
+                        this.CmdArgs.RollbackCategory.Colour);
+                    foreach (var e in this.CmdArgs.RollbackCategory.Elements.Values)
+                    {
+                        oldCategory.ElementAdd(e);
                     }
 
                     // 5)
