@@ -69,6 +69,9 @@ namespace IxlaRia.Tests
             Assert.Equal(52.0, Convert.ToDouble(Value("Walls", ids[0], "Ar")), 6);
             Assert.Equal(5.0, Convert.ToDouble(Value("Walls", ids[1], "Len")), 6);
             Assert.Equal(3.0, Convert.ToDouble(Value("Walls", ids[2], "Z")), 6);
+            Assert.Equal(new object[] { 1L, 2L, 3L }, ids.Select(id => Value("Walls", id, "Nr")));
+            // rows are still found by their ID once the sequential column is there
+            Assert.Contains("Populate UserStrings for DataSet 'Walls' turned 'On'.", Host.Run("AF_DataSetPopulateUserStrings DataSet=Walls PopulateUserStrings=Yes \"\""));
         }
 
         [Fact]
@@ -176,6 +179,16 @@ namespace IxlaRia.Tests
             Assert.Equal(1, Host.Count(Host.Run("What"), ids[2].ToString()));
             Assert.Equal(new Rhino.Geometry.Point3d(1, 7, 3), ((Rhino.Geometry.Point)objects.FindId(ids[2]).Geometry).Location);
             Assert.Equal(7.0, Convert.ToDouble(Value("Walls", ids[2], "Y")), 6);
+
+            // With user strings on, an object deleted while events were off keeps its row and
+            // takes its value, and the others still get theirs.
+            Host.Run("AF_DataSetPopulateUserStrings DataSet=Walls PopulateUserStrings=Yes \"\"");
+            API.IxlaRiaAPI.IxlaRiaEventsDisable();
+            Host.Run("SelNone", "SelId " + ids[1], "Delete");
+            API.IxlaRiaAPI.IxlaRiaEventsEnable();
+            UpdateValues("Walls", "Name", new Dictionary<Guid, object> { { ids[0], "Elm" }, { ids[1], "Ash" } });
+            Assert.Equal("Elm", Value("Walls", ids[0], "Name"));
+            Assert.Equal("Ash", Value("Walls", ids[1], "Name"));
         }
 
         [Fact]

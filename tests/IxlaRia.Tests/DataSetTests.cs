@@ -224,6 +224,11 @@ namespace IxlaRia.Tests
             Assert.DoesNotContain("Failed", output);
             Assert.True(ids.All(id => In("Walls", id)) && In("Doors", ids[0]) && !In("Doors", ids[1]));
             Assert.Equal(new long[] { 1, 2 }, Nrs("Walls"));
+
+            // the values go back by column name where the sequential column is last in the table
+            Host.Run("AF_AttributeAdd DataSet=Doors Type=String Name", "AF_AttributeAdd DataSet=Doors Type=Integer IsSequential=Yes Nr",
+                "SelAll", "AF_DataSetRemoveFrom DataSet=Doors \"\" \"\"", "Undo");
+            Assert.Equal(new long[] { 1 }, Nrs("Doors"));
         }
     }
 }

@@ -333,6 +333,36 @@ namespace IxlaRia.Tests
         }
 
         [Fact]
+        public void UndoOfRemovingAnImportedObjectBringsBackEveryMergedAttribute()
+        {
+            Host.NewDocument();
+            Host.Run("IxlaRia", "AF_DataSetNew Walls", "Box 0,0,0 1,1,1", "SelAll", "AF_DataSetAddTo \"\"",
+                "AF_AttributeAdd Type=String Width", "AF_AttributeAdd Type=String Depth", "SelNone");
+            Guid box = IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds().Single();
+            RCAbstract.SelectedDataSetName = "Walls";
+            foreach (string attribute in new[] { "Width", "Depth" })
+            {
+                RCAbstract.SelectedAttributeName = attribute;
+                RCAttributeUpdateValues.NewValues = new Dictionary<Guid, object> { { box, attribute.ToLower() } };
+                Host.Run("AF_AttributeUpdateValues");
+            }
+            string path = TempFile();
+            Host.Run("Save " + path);
+            Host.NewDocument();
+            Host.Run("AF_DataSetNew Walls", "Box 5,5,0 6,6,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd Type=String Height", "SelNone",
+                "Import " + path + " \"Merge Data\"");
+            File.Delete(path);
+            var walls = IxlaRia.IxlaRiaDoc.GetDataSet("Walls");
+
+            string output = Host.Run("SelLast", "AF_DataSetRemoveFrom DataSet=Walls \"\" \"\"", "Undo");
+
+            Assert.DoesNotContain("Failed", output);
+            Assert.Equal(new[] { "Depth", "Height", "Width" }, walls.GetAttributeNames().OrderBy(n => n));
+            Assert.Equal(2, walls.ListRhinoIds().Count);
+            Assert.Equal("depth", walls.GetDataTable().Select("Width = 'width'").Single()["Depth"]);
+        }
+
+        [Fact]
         public void ImportMergeDialogCancelPaths()
         {
             // Abort at the first question: nothing is merged, the objects stay.

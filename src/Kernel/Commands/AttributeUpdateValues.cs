@@ -69,6 +69,7 @@ namespace IxlaRia.Kernel.Commands
             {
               // set the related object property of the dataset item
               Rhino.DocObjects.RhinoObject rhinoObject = IxlaRia.IxlaRiaDoc.RhinoDocument.Objects.FindId( entry.Key );
+              if ( rhinoObject != null )
               {
                 var userStringKey = StringExtensions.GetUserStringKey( dataSet.Name, attribute.Name );
                 var userStringValue = StringExtensions.GetUserStringValue( attribute, entry.Value );

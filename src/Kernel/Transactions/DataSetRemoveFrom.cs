@@ -297,8 +297,8 @@ namespace IxlaRia.Kernel.Transactions
                     {
                         
                         // When a data set survives, its imported attributes are removed. Only the
-                        // first attribute of a given name or attribute type is kept in
-                        // RollBackAttributes, so a later removal never overwrites an earlier one.
+                        // first attribute of a given name is kept in RollBackAttributes, so a
+                        // later removal never overwrites an earlier one.
                         if (dirty.Key.AttributeData.AttributeStore.Any(a => a.Value.IsImport))
                         {
                             // remove imported attributes and keep them for rollback
@@ -306,7 +306,7 @@ namespace IxlaRia.Kernel.Transactions
                             {
                                 dirty.Key.AttributeRemove(attribute.Name);
 
-                                if (!dirty.Key.RollBackAttributes.ContainsKey(attribute.Name) && !dirty.Key.RollBackAttributes.Values.Any(a => a.AttributeType == attribute.AttributeType))
+                                if (!dirty.Key.RollBackAttributes.ContainsKey(attribute.Name))
                                 {
                                     dirty.Key.RollBackAttributes.Add(attribute.Name, attribute);
                                 }
@@ -435,6 +435,13 @@ namespace IxlaRia.Kernel.Transactions
                             if (dataSet.AFObjectTryAdd(refData.Key, rec, out AFObject obj))
                                 IxlaRiaDoc.ModelComponents.ObjectTryAdd(obj);
 
+                            // Imported attributes that Remove took out of a surviving set come back
+                            // first, so the saved row's columns find their attributes again.
+                            foreach (AFAttribute rollBackAttribute in dataSet.RollBackAttributes.Values.Where(a => !dataSet.ContainsAttribute(a.Name) && dataTables[dataSet.Id].Columns.Contains(a.Name)).ToList())
+                            {
+                                dataSet.AttributeAdd(rollBackAttribute);
+                            }
+
                             // build sql
                             List<AFAttribute> attributes = dataSet.AttributeData.AttributeStore.Values.ToList();
                             // we need attributes to make a sql
@@ -453,12 +460,11 @@ namespace IxlaRia.Kernel.Transactions
 
                                 
 
-                                // Columns after ID are matched to attributes by position. For
-                                // example, column 2 pairs with attributes[1], so the store's order
-                                // must match the table's column order.
+                                // Columns after ID are matched to attributes by name, since the
+                                // store's order can differ from the table's column order.
                                 for (int j = 1; j < row.ItemArray.Length; j++)
                                 {
-                                    AFAttribute attr = attributes[j - 1];
+                                    AFAttribute attr = dataSet.GetAttribute(dataTables[dataSet.Id].Columns[j].ColumnName);
 
                                     names += $",[{attr.Name?.Replace("]", "]]")}]";
                                     vals += $",{SQL.GetValue(row.ItemArray[j], attr, refData.Key)}";

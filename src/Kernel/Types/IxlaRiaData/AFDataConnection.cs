@@ -224,11 +224,11 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                     }
                     else if (atter.AttributeType == AFAttributeType.Integer && atter.IsAutoIncrement)//AutoIncrement cannot be added via alter statement
                     {
-                        // Rebuild pattern: make a copy table with the extra column as INTEGER
-                        // PRIMARY KEY, copy the rows across, drop the original, then rename the
-                        // copy. In SQLite an INTEGER PRIMARY KEY aliases the rowid, so the rows
-                        // copied in get numbered automatically.
+                        // Rebuild pattern: make a copy table with the extra INTEGER column, copy
+                        // the rows across, number them by the copy's rowid, drop the original,
+                        // then rename the copy.
                         var currentColumns = GetColumnNames(tableName);
+                        string defaultId = IxlaRia.GetTranslationString(AF_Lang_Constant.ID);
                         // The GUID suffix keeps the temporary name from clashing with an existing
                         // table.
                         var copyTableName = tableName + "_" + Guid.NewGuid().ToString();
@@ -236,20 +236,21 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                         string cmdString = "CREATE TABLE [" + copyTableName + "] (";
                         for (int i = 0; i < currentColumns.Rows.Count; i++)
                         {
-                            // Only name and type are copied from table_info. Primary keys,
-                            // defaults and NOT NULL on the old columns are lost, and the ID column
-                            // stops being the primary key.
-                            cmdString += "[" + currentColumns.Rows[i]["name"].ToString() + "] " + currentColumns.Rows[i]["type"].ToString() + ",";
+                            // Only name and type are copied from table_info, so defaults and
+                            // NOT NULL on the old columns are lost. The ID column, matched by its
+                            // translated name, keeps its TEXT primary key.
+                            cmdString += "[" + currentColumns.Rows[i]["name"].ToString() + "] " + (currentColumns.Rows[i]["name"].ToString().Equals(defaultId, StringComparison.CurrentCultureIgnoreCase) ? "TEXT primary key" : currentColumns.Rows[i]["type"].ToString()) + ",";
                             columnNames += "[" + currentColumns.Rows[i]["name"].ToString() + "],";
                         }
                         columnNames = columnNames.TrimEnd(',');
-                        cmdString += "[" + atter.Name + "] " + SQLiteType.INTEGER + " PRIMARY KEY);";
+                        cmdString += "[" + atter.Name + "] " + SQLiteType.INTEGER + ");";
                         sqlCmd = GetCommand(cmdString, transaction);
                         sqlCmd.ExecuteNonQuery();
 
-                        // The new column is left out of the column list so SQLite fills it with
-                        // rowid values.
-                        cmdString = "INSERT INTO [" + copyTableName + "] (" + columnNames + ") SELECT " + columnNames + " FROM [" + tableName + "];";
+                        // The new column is left out of the column list and then set to the
+                        // copy's rowid, so the rows are numbered from 1 in the order copied.
+                        cmdString = "INSERT INTO [" + copyTableName + "] (" + columnNames + ") SELECT " + columnNames + " FROM [" + tableName + "];"
+                            + "UPDATE [" + copyTableName + "] SET [" + atter.Name + "] = rowid;";
                         sqlCmd = GetCommand(cmdString, transaction);
                         sqlCmd.ExecuteNonQuery();
 
