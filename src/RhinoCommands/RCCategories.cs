@@ -105,13 +105,17 @@ namespace IxlaRia.RhinoCommands
                 gs.AcceptNothing(true);
                 var browseOptionIndex = gs.AddOption(IxlaRia.GetTranslationString(RC_Lang_CommandOption.Browse));
                 // Choosing an option re-prompts only while gridData is false. Cancel ends the
-                // command; any other result from Get ends the loop and the export continues.
+                // command; any other result from Get ends the loop and the export continues, to
+                // a typed path if one was entered.
                 while (true)
                 {
                     var result = gs.Get();
 
                     if (result == Rhino.Input.GetResult.Cancel)
                         return Result.Cancel;
+
+                    if (result == Rhino.Input.GetResult.String)
+                        path = gs.StringResult().Trim();
 
                     if (result == Rhino.Input.GetResult.Option)
                     {

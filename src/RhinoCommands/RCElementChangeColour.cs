@@ -211,7 +211,8 @@ namespace IxlaRia.RhinoCommands
 
 								// Changing category rebuilds every option, because the element
 								// list and colour depend on it. The element list restarts at index
-								// 0, but ElementIndex keeps its old value.
+								// 0.
+								ElementIndex = 0;
 								getString.ClearCommandOptions();
 								CategoryIndexOption = getString.AddOptionList(IxlaRia.GetTranslationString(Lang.Enum.RC_Lang_CommandOption.Category), CategoryNameList, CategoryIndex);
 
@@ -221,14 +222,11 @@ namespace IxlaRia.RhinoCommands
 
 								ElementIndexOption = getString.AddOptionList(IxlaRia.GetTranslationString(Lang.Enum.RC_Lang_CommandOption.Element), ElementNameList, 0);
 
-								// ElementAtOrDefault guards against the old ElementIndex being
-								// past the end of the new, shorter list.
+								// ElementAtOrDefault guards against a category with no elements.
 								if (ElementNameList.ElementAtOrDefault(ElementIndex) != null &&
 									category.TryGetElement(ElementNameList[ElementIndex], out element))
 								{
-                                    // The colour option is seeded from the category's colour here,
-                                    // but from the element's colour in the element branch below.
-                                    elementColour = new OptionColor((System.Drawing.Color)category.Colour);
+                                    elementColour = new OptionColor((System.Drawing.Color)element.Colour);
 
                                     ColourIndexOption = getString.AddOptionColor(IxlaRia.GetTranslationString(Lang.Enum.RC_Lang_CommandOption.Colour), ref elementColour);
 								}

@@ -533,8 +533,9 @@ namespace IxlaRia.RhinoCommands
                             {
                                 // For colour, Enter confirms the picked colour. For other types,
                                 // an empty entry leaves the value unchanged and the command
-                                // reports Nothing.
-                                if (property.PropertyType.BaseType == AFPropertyBaseType.Colour)
+                                // reports Nothing. With no property it goes on to the Failure
+                                // below.
+                                if (property == null || property.PropertyType.BaseType == AFPropertyBaseType.Colour)
                                 {
                                     break;
                                 }

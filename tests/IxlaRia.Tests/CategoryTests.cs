@@ -193,6 +193,11 @@ namespace IxlaRia.Tests
             WallsWithThickness();
             Host.Run("AF_CategoryNew Doors", "AF_ElementAdd Category=Doors Oak");
 
+            // a typed string keeps the shown element's own colour
+            Host.Run("AF_CategoryChangeColour Category=Doors Colour=9,9,9", "AF_ElementChangeColour Category=Doors Element=Oak Colour=1,2,3");
+            Assert.Contains("Colour changed for element 'Oak'.", Host.Run("AF_ElementChangeColour Category=Walls Element=Concrete Category=Doors keep"));
+            Assert.Equal("255_1_2_3", Element("Doors", "Oak").Colour.ToString());
+
             string output = Host.Run("AF_PropertyAdd Category=Walls Element=Concrete Category=Doors PropertyType=Thickness Depth",
                 "AF_ElementRename Category=Walls Element=Concrete Category=Doors Teak",
                 "AF_ElementRemove Category=Walls Element=Concrete Category=Doors \"\"");
@@ -313,6 +318,19 @@ namespace IxlaRia.Tests
             Assert.DoesNotContain("Property value updated.", wrong);
             Assert.Contains("New value 'thick' for property 'Thickness' of wrong type.", wrong);
             Assert.Equal(0.24, Element("Walls", "Brick").GetProperty("Thickness").Value);
+            // Enter on an element with no properties, as the panel hands it on, ends the command
+            // without an error
+            RCAbstract.SelectedCategoryName = "Walls";
+            RCAbstract.SelectedElementName = "Concrete";
+            try
+            {
+                Assert.DoesNotContain("failed", Host.Run("AF_PropertyUpdateValue \"\""));
+            }
+            finally
+            {
+                RCAbstract.SelectedCategoryName = null;
+                RCAbstract.SelectedElementName = null;
+            }
         }
 
         [Fact]

@@ -133,6 +133,9 @@ namespace IxlaRia.Tests
             Assert.Contains($"Categories exported to file '{spaced}.afc'.", Host.Run($"AF_CategoriesExport Browse \"{spaced}\" \"\""));
             Host.Run($"AF_CategoriesExport Browse {file}-escaped Escape");
             Assert.False(File.Exists(file + "-escaped.afc"));
+            // a typed path is taken as well
+            Assert.Contains($"Categories exported to file '{file}-typed.afc'.", Host.Run($"AF_CategoriesExport {file}-typed.afc"));
+            Assert.True(File.Exists(file + "-typed.afc"));
 
             Host.NewDocument();
             string output = Host.Run("IxlaRia", $"AF_CategoriesImport {file}.afc");
