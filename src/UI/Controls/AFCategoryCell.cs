@@ -85,8 +85,10 @@ namespace IxlaRia.UI.Controls
                             panel.CellValue = newValue;
                         }
                         // The panel holds the most recent pick, so when it differs from the stored
-                        // value the row is rewritten to match the drop-down choice.
-                        else if (panel.CellValue != null && !newValue.Equals(panel.CellValue.ToString()))
+                        // value the row is rewritten to match the drop-down choice. A pick that
+                        // names no element of the category leaves the stored value as it is.
+                        else if (panel.CellValue != null && !newValue.Equals(panel.CellValue.ToString())
+                            && (string.IsNullOrEmpty(panel.CellValue.ToString()) || IxlaRia.IxlaRiaDoc.GetCategory(ViewModel.Attribute.CategoryId).ContainsElement(panel.CellValue.ToString())))
                         {
                             newValue = panel.CellValue.ToString();
                             object value;
@@ -99,8 +101,7 @@ namespace IxlaRia.UI.Controls
                             else
                             {
                                 AFCategory category = IxlaRia.IxlaRiaDoc.GetCategory(ViewModel.Attribute.CategoryId);
-                                // The result of TryGetElement is not checked, so a name that is
-                                // not in the category leaves the element null.
+                                // The condition above has made sure the element exists.
                                 category.TryGetElement(newValue, out AFElement element);
                                 // The value is rebuilt in the same three-part form that the split
                                 // above reads back.

@@ -360,11 +360,18 @@ namespace IxlaRia.UI.Layouts
                     {
                         // The handler is detached around the programmatic select so the selection
                         // is not processed twice; the state update is then run directly once, and
-                        // the handler is reattached before leaving the loop.
+                        // the handler is reattached before leaving the loop, even when the update
+                        // throws.
                         CategoryTreeGridView.SelectedRowsChanged -= OnCategoryTreeGridViewSelectedRowsChanged;
-                        CategoryTreeGridView.SelectRow(i);
-                        UpdateCategoryTreeGridViewSelectedRow();
-                        CategoryTreeGridView.SelectedRowsChanged += OnCategoryTreeGridViewSelectedRowsChanged;
+                        try
+                        {
+                            CategoryTreeGridView.SelectRow(i);
+                            UpdateCategoryTreeGridViewSelectedRow();
+                        }
+                        finally
+                        {
+                            CategoryTreeGridView.SelectedRowsChanged += OnCategoryTreeGridViewSelectedRowsChanged;
+                        }
                         return true;
                     }
                     i++;
