@@ -70,6 +70,8 @@ namespace IxlaRia.Tests
             Assert.Equal(5.0, Convert.ToDouble(Value("Walls", ids[1], "Len")), 6);
             Assert.Equal(3.0, Convert.ToDouble(Value("Walls", ids[2], "Z")), 6);
             Assert.Equal(new object[] { 1L, 2L, 3L }, ids.Select(id => Value("Walls", id, "Nr")));
+            Guid added = Guid.Parse(Regex.Match(Host.Run("Point 7,7,7", "SelLast", "AF_DataSetAddTo \"\""), @"Added Point ([0-9a-f-]{36})").Groups[1].Value);
+            Assert.Equal(4L, Value("Walls", added, "Nr"));
             // rows are still found by their ID once the sequential column is there
             Assert.Contains("Populate UserStrings for DataSet 'Walls' turned 'On'.", Host.Run("AF_DataSetPopulateUserStrings DataSet=Walls PopulateUserStrings=Yes \"\""));
         }

@@ -124,6 +124,9 @@ namespace IxlaRia.Kernel.Transactions
                         IxlaRia.IxlaRiaDoc.ModelComponents.ObjectTryAdd(vertices);
                         string tempSqlCommand = $"INSERT INTO [{transArgs.DataSet.Name}] ([{id_cn}]) VALUES ('{keyValPair.Key.Id}')";
                         cSQLCommands.Add(tempSqlCommand);
+                        // A sequential attribute numbers the new row on from the set's highest number.
+                        foreach(AFAttribute sequential in transArgs.DataSet.AttributeData.AttributeStore.Values.Where(a => a.IsAutoIncrement))
+                        { cSQLCommands.Add($"UPDATE [{transArgs.DataSet.Name}] SET [{sequential.Name}] = (SELECT IFNULL(MAX([{sequential.Name}]), 0) + 1 FROM [{transArgs.DataSet.Name}]) WHERE rowid = last_insert_rowid()"); }
                     } 
                 }//END FOREACH
                 transArgs.RecordPairs = correctedRecordPairs;

@@ -18,8 +18,8 @@ namespace IxlaRia.Kernel.Utilities
 
         private static readonly HashSet<Type> FrameworkTypes = new HashSet<Type>
         {
-            typeof(string), typeof(Guid), typeof(DateTime), typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>),
-            typeof(System.Globalization.CompareInfo),
+            typeof(string), typeof(Guid), typeof(DateTime), typeof(Nullable<>), typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>),
+            typeof(System.Globalization.CompareInfo), typeof(System.Globalization.SortVersion),
             CoreLibrary.GetType("System.Collections.Generic.GenericEqualityComparer`1"),
             CoreLibrary.GetType("System.Collections.Generic.EnumEqualityComparer`1"),
             CoreLibrary.GetType("System.CultureAwareComparer"),
@@ -27,7 +27,8 @@ namespace IxlaRia.Kernel.Utilities
 
         public override Type BindToType(string assemblyName, string typeName)
         {
-            Type type = Type.GetType(typeName + ", " + assemblyName, false);
+            // As the formatter itself does, an assembly of another version is found by its simple name.
+            Type type = Type.GetType(typeName + ", " + assemblyName, false) ?? Type.GetType(typeName + ", " + new AssemblyName(assemblyName).Name, false);
             if (type == null || !IsAllowed(type))
             {
                 throw new SerializationException(IxlaRia.GetTranslationString(AF_Lang_Exception.FileTypeNotAllowed, typeName));

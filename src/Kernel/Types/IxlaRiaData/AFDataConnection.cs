@@ -770,9 +770,8 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                 try
                 {
                     // DROP COLUMN needs SQLite support for it. It fails on a primary key or an
-                    // indexed column, so a primary key (a sequential attribute) is dropped by
-                    // rebuilding the table without it as CreateColumn does, the ID column keeping
-                    // its key.
+                    // indexed column, so a key column is dropped by rebuilding the table without
+                    // it as CreateColumn does, the ID column keeping its key.
                     string cmdString = "ALTER TABLE [" + tableName + "] DROP COLUMN [" + columnName + "];";
                     var currentColumns = GetColumnNames(tableName);
                     string defaultId = IxlaRia.GetTranslationString(AF_Lang_Constant.ID);
