@@ -357,6 +357,15 @@ namespace IxlaRia.Kernel.Transactions
                 if (transArgs.OldData is Dictionary<Guid, DataTable> dataTables)
                 {
                     List<string> sql = new List<string>();
+                    // Imported attributes that Remove took out of a surviving set come back
+                    // first, so the saved rows' columns find their attributes again.
+                    foreach (AFDataSet dataSet in transArgs.DictIds.Keys)
+                    {
+                        foreach (AFAttribute rollBackAttribute in dataSet.RollBackAttributes.Values.Where(a => !dataSet.ContainsAttribute(a.Name) && dataTables[dataSet.Id].Columns.Contains(a.Name)).ToList())
+                        {
+                            dataSet.AttributeAdd(rollBackAttribute);
+                        }
+                    }
                     foreach (KeyValuePair<ModelComponent, AFRecord> refData in transArgs.RecordPairs)
                     {
                         AFRecord rec;
@@ -434,13 +443,6 @@ namespace IxlaRia.Kernel.Transactions
                         {
                             if (dataSet.AFObjectTryAdd(refData.Key, rec, out AFObject obj))
                                 IxlaRiaDoc.ModelComponents.ObjectTryAdd(obj);
-
-                            // Imported attributes that Remove took out of a surviving set come back
-                            // first, so the saved row's columns find their attributes again.
-                            foreach (AFAttribute rollBackAttribute in dataSet.RollBackAttributes.Values.Where(a => !dataSet.ContainsAttribute(a.Name) && dataTables[dataSet.Id].Columns.Contains(a.Name)).ToList())
-                            {
-                                dataSet.AttributeAdd(rollBackAttribute);
-                            }
 
                             // build sql
                             List<AFAttribute> attributes = dataSet.AttributeData.AttributeStore.Values.ToList();

@@ -239,8 +239,9 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
                             // Only name and type are copied from table_info, so defaults and
                             // NOT NULL on the old columns are lost. The ID column, matched by its
                             // translated name, keeps its TEXT primary key.
-                            cmdString += "[" + currentColumns.Rows[i]["name"].ToString() + "] " + (currentColumns.Rows[i]["name"].ToString().Equals(defaultId, StringComparison.CurrentCultureIgnoreCase) ? "TEXT primary key" : currentColumns.Rows[i]["type"].ToString()) + ",";
-                            columnNames += "[" + currentColumns.Rows[i]["name"].ToString() + "],";
+                            string colName = currentColumns.Rows[i]["name"].ToString();
+                            cmdString += "[" + colName + "] " + (colName.Equals(defaultId, StringComparison.CurrentCultureIgnoreCase) ? "TEXT primary key" : currentColumns.Rows[i]["type"].ToString()) + ",";
+                            columnNames += "[" + colName + "],";
                         }
                         columnNames = columnNames.TrimEnd(',');
                         cmdString += "[" + atter.Name + "] " + SQLiteType.INTEGER + ");";
