@@ -310,6 +310,10 @@ namespace IxlaRia.RhinoCommands
                                 // This branch calls GetElementNames, while the first setup calls
                                 // ListElementNames.
                                 elNames = category.GetElementNames();
+                                // Nothing of the old category is kept: a category with no
+                                // elements, or an element with no properties, ends in Failure.
+                                element = null;
+                                property = null;
 
                                 if (elNames.Count > 0)
                                 {
@@ -408,6 +412,8 @@ namespace IxlaRia.RhinoCommands
 
                                 catCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Category), names, categoryIndex);
                                 eleCombo = gs.AddOptionList(GetTranslationString(RC_Lang_CommandOption.Element), elNames, elementIndex);
+                                // The old element's property is not kept for the new element.
+                                property = null;
 
                                 // Check if there is any Element to deal with
                                 if (category.TryGetElement(elNames[elementIndex], out element))

@@ -240,12 +240,15 @@ namespace IxlaRia.Tests
             APIDataSet boxes = IxlaRiaAPI.DataSetGet(client, "Boxes", false);
             Assert.Equal(24.0, Convert.ToDouble(boxes.GetRecords()[box].Values.First(v => v.Key.Name == "Volume").Value), 6);
 
-            // a property type whose name is taken by another one stops the load
+            // a property type whose name is taken by another one stops the load with an error,
+            // and the schema's property type made before it is taken back
             APISchema clash = Schema(client, box, "Clash");
             IxlaRiaAPI.PropertyTypeCommit(IxlaRiaAPI.PropertyTypeNew(client, "Kind", APIPropertyBaseType.String), false);
+            clash.PropertyTypesAdd(IxlaRiaAPI.PropertyTypeNew(client, "Fresh", APIPropertyBaseType.String));
             clash.PropertyTypesAdd(IxlaRiaAPI.PropertyTypeNew(client, "Kind", APIPropertyBaseType.String));
-            clash.Commit(false);
+            Assert.Contains("'Kind' already exist", Assert.Throws<APIException>(() => clash.Commit(false)).Message);
             Assert.False(IxlaRia.IxlaRiaDoc.ContainsDataSet("Clash"));
+            Assert.False(IxlaRia.IxlaRiaDoc.ContainsPropertyType("Fresh"));
 
             var missing = Assert.Throws<APIException>(() => Schema(client, Guid.NewGuid(), "Missing").Commit(false));
             Assert.Contains("could not be added", missing.Message);

@@ -158,12 +158,19 @@ namespace IxlaRia.Tests
         public void AttributeUpdateValuesWritesValuesAndMovesAPoint()
         {
             Guid[] ids = NewDataSetWithShapes();
-            Host.Run("AF_AttributeAdd Type=String Name", "AF_AttributeAdd Type=ObjectProperty GeometricType=YValue Y");
+            Host.Run("AF_AttributeAdd Type=String Name", "AF_AttributeAdd Type=ObjectProperty GeometricType=YValue Y", "AF_AttributeAdd Type=DateTime Day", "AF_AttributeAdd Type=Boolean Done");
 
             UpdateValues("Walls", "Name", new Dictionary<Guid, object> { { ids[0], "Oak" }, { ids[1], "Pine" } });
             Assert.Equal("Oak", Value("Walls", ids[0], "Name"));
             Host.Run("Undo");
             Assert.Equal(DBNull.Value, Value("Walls", ids[0], "Name"));
+            // a cleared date is stored as NULL
+            UpdateValues("Walls", "Day", new Dictionary<Guid, object> { { ids[0], new DateTime(2024, 5, 1) } });
+            UpdateValues("Walls", "Day", new Dictionary<Guid, object> { { ids[0], null } });
+            Assert.Equal(DBNull.Value, Value("Walls", ids[0], "Day"));
+            UpdateValues("Walls", "Done", new Dictionary<Guid, object> { { ids[0], true } });
+            Assert.DoesNotContain("Failed", Host.Run("Undo"));
+            Assert.Equal(DBNull.Value, Value("Walls", ids[0], "Done"));
 
             Rhino.DocObjects.Tables.ObjectTable objects = IxlaRia.IxlaRiaDoc.RhinoDocument.Objects;
             Rhino.DocObjects.RhinoObject original = objects.FindId(ids[2]);

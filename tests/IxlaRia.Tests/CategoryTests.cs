@@ -318,6 +318,13 @@ namespace IxlaRia.Tests
             Assert.DoesNotContain("Property value updated.", wrong);
             Assert.Contains("New value 'thick' for property 'Thickness' of wrong type.", wrong);
             Assert.Equal(0.24, Element("Walls", "Brick").GetProperty("Thickness").Value);
+            // a value after switching to an element with no properties, or to a category with no
+            // elements, is not sent with the old element's ids
+            string switched = Host.Run("AF_CategoryNew Floors",
+                "AF_PropertyUpdateValue Category=Walls Element=Brick Property=Thickness Element=Concrete 0.5",
+                "AF_PropertyUpdateValue Category=Walls Element=Brick Property=Thickness Category=Floors 0.7");
+            Assert.DoesNotContain("does not exist", switched);
+            Assert.Equal(0.24, Element("Walls", "Brick").GetProperty("Thickness").Value);
             // Enter on an element with no properties, as the panel hands it on, ends the command
             // without an error
             RCAbstract.SelectedCategoryName = "Walls";

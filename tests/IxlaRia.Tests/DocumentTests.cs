@@ -287,18 +287,24 @@ namespace IxlaRia.Tests
         [Fact]
         public void ImportOfASetWithTheSameBooleanAttributeMergesWithoutAsking()
         {
+            // the object is also in a second set of the same schema in both documents
+            string[] doors = { "AF_DataSetNew Doors", "SelAll", "AF_DataSetAddTo DataSet=Doors \"\"", "SelNone" };
             Host.NewDocument();
             Host.Run("IxlaRia", "AF_DataSetNew Walls", "Box 0,0,0 1,1,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd Type=Boolean Done", "SelNone");
+            Host.Run(doors);
             string path = TempFile();
             Host.Run("Save " + path);
             Host.NewDocument();
             Host.Run("AF_DataSetNew Walls", "Box 5,5,0 6,6,1", "SelAll", "AF_DataSetAddTo \"\"", "AF_AttributeAdd Type=Boolean Done", "SelNone");
+            Host.Run(doors);
 
             string output = Host.Run("Import " + path);
             File.Delete(path);
 
             Assert.DoesNotContain("Merge Data", output);
+            Assert.DoesNotContain("Failed", output);
             Assert.Equal(2, IxlaRia.IxlaRiaDoc.GetDataSet("Walls").ListRhinoIds().Count);
+            Assert.Equal(2, IxlaRia.IxlaRiaDoc.GetDataSet("Doors").ListRhinoIds().Count);
         }
 
         [Fact]

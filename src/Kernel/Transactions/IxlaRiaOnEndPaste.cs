@@ -201,9 +201,10 @@ namespace IxlaRia.Kernel.Transactions
           foreach (var pair in entry.Value)
           {
             pair.Value.AddDataSet(entry.Key);
-            // Add throws ArgumentException if the component was already paired, for example by the
-            // same-file merge; this is rethrown as an AFException.
-            args.RecordPairs.Add(pair.Key, pair.Value);
+            // A component already paired, by another set or by the same-file merge, keeps its
+            // pair and only gains this set.
+            if (!args.RecordPairs.Keys.Any(r => r.Id == pair.Key.Id))
+              args.RecordPairs.Add(pair.Key, pair.Value);
           }
 
           // Adds the set once only, even if an earlier step already added it by id.

@@ -38,6 +38,7 @@ namespace IxlaRia.Kernel.Transactions {
 
 			// check the merge bool value and verify that the update of dataSets will be possible
 			bool dataSetFailed = false;
+			string failure = null;
 
 			#region create Propertytypes and Categories or verify that they exist
 			// check and create imported propertyTypes
@@ -48,6 +49,7 @@ namespace IxlaRia.Kernel.Transactions {
 				// if there is a propertyType mismatch break the for loop
 				if (!CheckPropertyType(item.Value, ref newPropertyTypes, ref updatePropertyTypes, Guid.Empty)) {
 					dataSetFailed = true;
+					failure = IxlaRia.GetTranslationString(AF_Lang_Exception.PropertyTypeNameAlreadyExist, item.Value.Name);
 					break;
 				}
 			}
@@ -61,11 +63,19 @@ namespace IxlaRia.Kernel.Transactions {
 					// if there is a Categories mismatch break the for loop
 					if (!CheckCategory(item.Value, ref newCategories, ref updateCategories, Guid.Empty)) {
 						dataSetFailed = true;
+						failure = IxlaRia.GetTranslationString(AF_Lang_Exception.CategoryNameAlreadyExist, item.Value.Name);
 						break;
 					}
 				}
 			}
 			#endregion
+
+			// a mismatch takes back what the checks created and fails the load
+			if (dataSetFailed) {
+				newCategories.ForEach(c => IxlaRia.IxlaRiaDoc.DeleteCategory(c.Id));
+				newPropertyTypes.ForEach(p => IxlaRia.IxlaRiaDoc.DeletePropertyType(p.Id));
+				throw new AFException(AFExceptionCode.Failed, failure);
+			}
 
 			// a list for all new DataSets
 			var newDataSets = new List<AFDataSet>();

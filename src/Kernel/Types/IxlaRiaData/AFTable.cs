@@ -545,7 +545,7 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
             case AFAttributeType.Boolean:
               {
 
-                if (kvp.Value != null)
+                if (kvp.Value != null && kvp.Value != DBNull.Value)
                 {
                   bool bo = Convert.ToBoolean(kvp.Value, IxlaRia.CI);
                   if (bo == true)
@@ -662,7 +662,7 @@ namespace IxlaRia.Kernel.Types.IxlaRiaData
 
             case AFAttributeType.DateTime:
               {
-                if (kvp.Value != DBNull.Value && !string.IsNullOrEmpty(kvp.Value.ToString()))
+                if (kvp.Value != null && kvp.Value != DBNull.Value && !string.IsNullOrEmpty(kvp.Value.ToString()))
                 {
                   try
                   {
